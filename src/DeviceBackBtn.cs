@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class DeviceBackBtn : MonoBehaviour {
+    public List<string> sceneList;
+
+    public string tempScene;
+
+    public string lastScene;
+
+	// Update is called once per frame
+	void Update () {
+        if(SceneManager.GetActiveScene().name != tempScene)
+        {
+            tempScene = SceneManager.GetActiveScene().name;
+            sceneList.Add(tempScene);
+        }
+
+        if (tempScene == "Album")
+        {
+            if (Input.GetKey(KeyCode.Escape))
+            {
+                if(GameObject.Find("Managger").GetComponent<BackBtnFixAlbum>().specificAlbumSelected)
+                {
+                    SceneManager.LoadScene("Album");
+                    GameObject.Find("Managger").GetComponent<BackBtnFixAlbum>().specificAlbumSelected = false;
+                }
+                else
+                {
+                    SceneManager.LoadScene(sceneList[sceneList.Count - 2]);
+                }
+            }
+        }
+        else
+        {
+            if (tempScene != "LogIn" && tempScene != "Menu")
+            {
+                if (Input.GetKey(KeyCode.Escape))
+                {
+                    if (sceneList[sceneList.Count - 2] != "LogIn" && sceneList[sceneList.Count - 2] != "Loading")
+                        SceneManager.LoadScene(sceneList[sceneList.Count - 2]);
+                }
+            }
+        }
+	}
+}

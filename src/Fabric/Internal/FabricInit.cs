@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Fabric.Internal
+{
+  public class FabricInit : MonoBehaviour
+  {
+
+  }
+}

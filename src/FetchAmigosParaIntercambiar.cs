@@ -1,0 +1,311 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+/// <summary>
+/// Drives a row of friend slots that page through the server's suggested friends; each slot shows
+/// the friend whose index in myDta equals its friendCardID.
+/// </summary>
+public class FetchAmigosParaIntercambiar : MonoBehaviour {
+
+
+  public GameObject errorMsj;
+  public string figuToUseId;
+  public string friendToUseID;
+  private UserDataUIFill UIdata;
+  public RawImage lvlIcon;
+  public Text lvlTxt;
+  public List<AmigosAIntercambiar> amigos = new List<AmigosAIntercambiar>();
+  /// <summary>
+  /// friendCardID values read in Start, so every reset puts each slot back on its first friend.
+  /// </summary>
+  private List<int> initialIDs = new List<int>();
+
+  /// <summary>
+  /// Static and keyed 0..n-1 by position in the server response, so it is shared by every instance
+  /// and must be cleared before each refill or Add throws on a duplicate key.
+  /// </summary>
+  public static Dictionary<int, UsersData> myDta = new Dictionary<int, UsersData>();
+
+  void Start()
+  {
+    // Must run before CleanFriends, which indexes initialIDs by slot position.
+    for (int i = 0; i < amigos.Count; i++)
+    {
+      initialIDs.Add(amigos[i].friendCardID);
+    }
+
+   CleanFriends();
+
+  }
+
+  public void Initialize()
+  {
+    UIdata = GameObject.Find("Canvas").GetComponent<UserDataUIFill>();
+    figuToUseId = GameObject.Find("Canvas").GetComponent<InterfaceActions>().selectedStickerID;
+    // The request is deferred one second; AskForFriend clears the slots first.
+    Invoke("AskForFriend", 1f);
+  }
+
+  public void CleanFriends()
+  {
+    myDta.Clear();
+
+    for (int i = 0; i < amigos.Count; i++)
+    {
+      amigos[i].friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_m") as Texture;
+      amigos[i].friendName.text = string.Empty;
+      amigos[i].friendID = string.Empty;
+      amigos[i].url = string.Empty;
+      amigos[i].friendCardID = initialIDs[i];
+	  }
+  }
+
+  public void ResetFriends()
+  {
+    for (int i = 0; i < amigos.Count; i++)
+    {
+      amigos[i].friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_m") as Texture;
+      amigos[i].friendName.text = string.Empty;
+      amigos[i].friendID = string.Empty;
+      amigos[i].url = string.Empty;
+      amigos[i].friendCardID = initialIDs[i];
+
+      SetInfo(amigos[i]);
+    }
+  }
+
+  private void AskForFriend()
+  {
+    CleanFriends();
+    Request.DoOnServer("api/v1/intercambios/usuarios_sugeridos/" + figuToUseId, true, AskForFriendCallback);
+    Loader.InstanceLoader();
+  }
+
+  private void AskForFriendCallback(WWW www)
+  {
+    if ( string.IsNullOrEmpty( www.error ) )
+    {
+      string data = www.text;
+      
+      Users users = JsonUtility.FromJson<Users>(data);
+      for (int i = 0; i < users.users.Length; i++)
+      {
+        // Keys are the array positions, which is what CheckID and SetInfo look up.
+        myDta.Add(i, users.users[i]);
+
+      }
+
+      if (users.users.Length > 0)
+      {
+        for (int i = 0; i < amigos.Count; i++)
+        {
+          // Each slot then pulls its own data; with an empty list nothing is sent and only the
+          // message shows.
+          amigos[i].SendMessage("SendInfo");
+        }
+      }
+      else
+      {
+        errorMsj.SetActive(true);
+        errorMsj.GetComponent<Text>().text = "Lo siento, no tienes amigos con ese sticker para intercambiar";
+      }
+    }
+    else
+    {
+      Intercambios.SetError( www );
+      Debug.LogError("Error en AskForFriendCallback: " + www.error );
+    }
+    Loader.DestroyLoader();
+
+  }
+
+  /// <summary>
+  /// Returns the next friend index for a slot when paging: side true steps past the highest index
+  /// in use, false steps below the lowest. Past either end it wraps, e.g. with 5 friends and slots
+  /// on 3 and 4, forward gives 0.
+  /// </summary>
+  public int CheckID(AmigosAIntercambiar aAI, bool side)
+  {
+    int newID = 0;
+    AmigosAIntercambiar localAIntercambio = amigos[0];
+    // Highest valid key in myDta; with no friends this is -1.
+    int totalAmigos = (myDta.Count-1);
+    if (side)
+    {
+      
+
+      for (int i = 0; i < amigos.Count; i++)
+      {
+        if (amigos[i].friendCardID > localAIntercambio.friendCardID)
+        {
+          localAIntercambio = amigos[i];
+
+        }
+      }
+
+      newID = localAIntercambio.friendCardID + 1;
+
+
+      if (newID > totalAmigos)
+      {
+        newID = 0;
+        for (int i = 0; i < amigos.Count; i++)
+        {
+          if(newID == amigos[i].friendCardID)
+          {
+            newID = amigos[i].friendCardID + 1;
+          }
+
+        }
+
+      }
+
+      // Skips an index a slot already shows, but only checks slots in list order, so a later
+      // slot's match is not rechecked.
+      for (int i = 0; i < amigos.Count; i++)
+      {
+        if (newID == amigos[i].friendCardID)
+        {
+          newID = amigos[i].friendCardID + 1;
+        }
+       
+      }
+      
+    }
+    else
+    {
+      for (int i = 0; i < amigos.Count; i++)
+      {
+        if (amigos[i].friendCardID < localAIntercambio.friendCardID)
+        {
+          localAIntercambio = amigos[i];
+        }
+      }
+      newID = localAIntercambio.friendCardID - 1;
+
+     
+      if (newID < 0)
+      {
+        newID = totalAmigos;
+        for (int i = 0; i < amigos.Count; i++)
+        {
+          if (newID == amigos[i].friendCardID)
+          {
+            newID = amigos[i].friendCardID - 1;
+          }
+        }
+      
+      }
+      for (int i = 0; i < amigos.Count; i++)
+      {
+         if (newID == amigos[i].friendCardID)
+         {
+          newID = amigos[i].friendCardID-1;
+        }
+         
+      }
+
+    }
+    return newID;
+    
+  }
+
+
+  public void SetInfo(AmigosAIntercambiar amigo)
+  {
+
+    // Indexes past the fetched friends leave the slot unchanged.
+    if (myDta.ContainsKey(amigo.friendCardID))
+    {
+      amigo.friendName.text = myDta[amigo.friendCardID].username;
+      amigo.friendID = myDta[amigo.friendCardID].id;
+      amigo.url = myDta[amigo.friendCardID].image;
+      amigo.gender = myDta[amigo.friendCardID].gender;
+      amigo.lvl = myDta[amigo.friendCardID].logros.nivel;
+
+      // A friend without a picture gets the gender default avatar instead of a download.
+      if (amigo.url != string.Empty)
+      {
+        Request.DoOnServerWithCache( amigo.url, SetImageCallback, 96 );
+        // Only one pending image target is kept: if several downloads are in flight, each callback
+        // paints whichever slot was stored last.
+        amigoTemp = amigo.friendPick;
+      }
+      else
+      {
+        if (amigo.gender == "F")
+          amigo.friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_f") as Texture;
+        else
+          amigo.friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_m") as Texture;
+
+
+      }
+      
+      // The level icon and text are shared, so the last filled slot decides what they show.
+      SetLvl(amigo.lvl);
+    }
+
+
+  }
+
+  private GameObject amigoTemp;
+  private void SetImageCallback(WWW www)
+  {
+    if ( string.IsNullOrEmpty( www.error ) )
+    {
+      UIdata.DoSetImage( www.url, amigoTemp );
+    }
+    else
+    {
+      Debug.Log( "CargaImagenAmigosError: " + www.error );
+      Debug.Log( "CargaImagenAmigosText: " + www.text );
+    }
+  }
+
+  /// <summary>
+  /// Maps the server's level name to the shown level 1-5; any other value leaves icon and text as
+  /// they were.
+  /// </summary>
+  public void SetLvl(string nivel)
+  {
+    if (nivel == "inicial")
+    {
+      lvlTxt.text = "NIVEL 1";
+      lvlIcon.texture = Resources.Load("inicial") as Texture;
+ 
+    }
+
+    else if (nivel == "bronce")
+    {
+      lvlTxt.text = "NIVEL 2";
+      lvlIcon.texture = Resources.Load("bronce") as Texture;
+
+    }
+
+    else if (nivel == "plata")
+    {
+      lvlTxt.text = "NIVEL 3";
+      lvlIcon.texture = Resources.Load("plata") as Texture;
+
+    }
+
+    else if (nivel == "oro")
+    {
+      lvlTxt.text = "NIVEL 4";
+      lvlIcon.texture = Resources.Load("oro") as Texture;
+
+    }
+
+    else if (nivel == "luna")
+    {
+      lvlTxt.text = "NIVEL 5";
+      lvlIcon.texture = Resources.Load("luna") as Texture;
+
+    }
+
+  }
+
+
+
+}

@@ -1,0 +1,111 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using SimpleJSON;
+
+/// <summary>
+/// Stickers downloader
+/// </summary>
+public class StickerDownloader : MonoBehaviour {
+
+    public Dictionary<int, StickerData> stickersDataDownloaded = new Dictionary<int, StickerData>();//Contendr치 los datos de los stickers descargados
+    public List<string> urls = new List<string>();          //Contiene los urls de las imagenes de los stickers
+    int index = 0;
+    public bool done = false;
+
+    public void Start()
+    {
+        // Kept across scene loads so the downloaded data and textures can be used in later scenes.
+        DontDestroyOnLoad(gameObject);
+    }
+
+    public void Initialize()
+    {
+        index = 0;
+        FetchFiguritas(false);
+    }
+
+    //Descarga las figuritas
+    void FetchFiguritas(bool reset){
+        Request.DoOnServer("api/v1/figuritas/fetch_figuritas/todas", reset, CallbackFetchFiguritas);
+    }
+
+    /// <summary>
+    /// Toma todas las figuritas
+    /// </summary>
+    /// <param name="www"></param>
+    void CallbackFetchFiguritas(WWW www){
+        if (string.IsNullOrEmpty(www.error)){
+            JSONNode figuritas = JSON.Parse(www.text);
+            StickerData stickerData;
+
+            for (int i = 0; i < figuritas.Count; i++){
+                
+                stickerData = new StickerData();
+                if(figuritas[i]["id"] != null){
+
+                    stickerData.id = figuritas[i]["id"].AsInt;
+                    stickerData.number = figuritas[i]["number"].AsInt;
+                    stickerData.count = figuritas[i]["count"].AsInt;
+                    stickerData.favorite = figuritas[i]["favorite"].AsBool;
+                    stickerData.commentsAmount = figuritas[i]["comments"].AsInt;
+                    stickerData.likes = figuritas[i]["likes"].AsInt;
+                    stickerData.albumId = figuritas[i]["albumId"].AsInt;
+                    stickerData.bloqueada = figuritas[i]["bloqueada"].AsBool;
+                    stickerData.name_br = figuritas[i]["name_br"].ToString();
+                    stickerData.name_es = figuritas[i]["name_es"].ToString();
+                    stickerData.pageId = figuritas[i]["pagina"].AsInt;
+                    stickerData.pegada = figuritas[i]["pegada"].AsBool;
+                    stickerData.seccionId = figuritas[i]["seccionId"].AsInt;
+
+                    // Loops over the userLikes count of the whole response, indexing it with i,
+                    // not j.
+                    for (int j = 0; j < figuritas["userLikes"].Count; j++)
+                    {
+                        stickerData.userLikes.Add(figuritas["userLikes"][i].Value);
+                    }
+
+                    stickerData.imagen = figuritas[i]["image"].Value;
+                    urls.Add(stickerData.imagen);
+                    // The check uses the sticker id but the entry is added under the loop index i,
+                    // so the keys are positions in the response.
+                    if (!stickersDataDownloaded.ContainsKey(figuritas[i]["id"].AsInt))
+                    {
+                        stickersDataDownloaded.Add(i, stickerData);
+                    }
+                }
+
+
+            }
+            Debug.Log("STICKER: " + stickersDataDownloaded.Count);
+            StartCoroutine(DownloadImage());
+
+        } else {
+            Debug.LogError(www.error);
+        }
+    }
+
+
+    IEnumerator DownloadImage(){
+
+        // One request at a time; each finished download starts the next coroutine, and index is
+        // the same position key that is used in stickersDataDownloaded.
+        WWW www = new WWW(urls[index]);
+        yield return www;
+        Texture2D tex = www.texture;
+        www.LoadImageIntoTexture(tex);
+        tex.filterMode = FilterMode.Trilinear;
+        // Throws if a response entry without an id was skipped, because the urls and dictionary
+        // keys then go out of step.
+        stickersDataDownloaded[index].texture = tex;
+        Debug.Log("DOWNLOAD: " + index);
+        www.Dispose();
+        www = null;
+
+
+        index++;
+        if (index < urls.Count) StartCoroutine(DownloadImage());
+        else done = true;
+    }
+
+}
