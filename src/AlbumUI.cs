@@ -90,7 +90,7 @@ public class AlbumUI : MonoBehaviour
 
     public void SectionButtonsBuilder(Secciones _secciones)
     {
-        if(LanguageManager.languageID == SystemLanguage.Portuguese)
+        if(LanguageManager.languageID == 28)
         {
             albumName.text = _secciones.album.name_br;
         }
@@ -179,7 +179,7 @@ public class AlbumUI : MonoBehaviour
             completedPercentagetext.text = currAlbumCompletedPercentage + "%";
         }
     }
-    public void UpdateAlbumInfo(SeccionesData secData)
+    public void UpdateAlbumInfo()
     {
         AlbumServices.GetInfoBySection(this.currentSectionID);
     }

@@ -287,6 +287,44 @@ public class UserNotification
     public string username;
     public string image;
 }
+
+[System.Serializable]
+public class NotificationData
+{
+    public int id;
+    public bool read;
+    public bool sent;
+    public string tipo;
+    public string clase;
+    public DateTime date;
+    public TradeData trade;
+    public ChallengeData challenge;
+}
+
+[System.Serializable]
+public class TradeData
+{
+    public int id;
+    public bool tradePending;
+    public Author petitioner;
+    public StickerData petitionerStickerSelected;
+    public Author requested;
+    public StickerData requestedStickerSelected;
+}
+
+[System.Serializable]
+public class ChallengeData
+{
+    public int id;
+    public int status;
+    public Author challenger;
+    public StickerData challengerStickerSelected;
+    public bool challengedAgreed;
+    public Author challenged;
+    public StickerData challengedStickerSelected;
+    public int winnerId;
+    public int stickerEarnId;
+}
 #endregion
 
 #region API Service
@@ -629,6 +667,35 @@ public class FetchDesafianteFigus
     public string figurita;
 }
 
+[System.Serializable]
+public class IntercambiosAll
+{
+    public IntercambiosData[] data;
+}
+
+[System.Serializable]
+public class IntercambiosData
+{
+    public string createdAt;
+    public string intercambioId;
+    public string solicitanteId;
+    public string figuritaSolicitadoId;
+    public string status;
+    public string statusDescription;
+
+    public DesafiosAllRecibidosDataDesafianteBasicData solicitanteBasicData;
+    public DesafiosAllRecibidosDataDesafianteBasicData solicitadoBasicData;
+    public DesafiosAllRecibidosDataDataFiguritaDesafiadoData figuritaSolicitadoData;
+    public DesafiosAllRecibidosDataDataFiguritaDesafiadoData figuritaSolicitanteData;
+}
+
+[System.Serializable]
+public class IntercambiosDataToSend
+{
+    public string solicitado;
+    public string figurita;
+}
+
 
 [System.Serializable]
 public class RankingDesafioData
@@ -725,6 +792,13 @@ public class FinalizarDesafio
     public string perdedor;
     public string perdiste;
     public string ganaste;
+}
+
+[System.Serializable]
+public class FinalizarIntercambio
+{
+    public DesafiosAllRecibidosDataDataFiguritaDesafiadoData miNuevaFigu;
+    public DesafiosAllRecibidosDataDataFiguritaDesafiadoData nuevaFiguRival;
 }
 
 [System.Serializable]
@@ -922,6 +996,24 @@ public class pagina
     public string number;
 
 }
+#endregion
+
+#region Datos Primer Paquete
+
+[Serializable]
+public class AbrirPrimerPaquete
+{
+    public AbrirPrimerPaqueteData[] figuritas;
+}
+
+[Serializable]
+public class AbrirPrimerPaqueteData
+{
+    public string image;
+    public string number;
+    public string frame;
+}
+
 #endregion
 
 #region Datos mis albumes completos

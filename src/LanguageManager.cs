@@ -10,6 +10,11 @@ public class LanguageManager : MonoBehaviour
     public static LanguageManager instance;
     public static int languageID;
 
+    public enum LanguagesIds
+    {
+        PORTUGUESE = 28
+    }
+
     [SerializeField]
     private List<LanguageText> currentTexts;
 

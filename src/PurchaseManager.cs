@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using System.Collections;
 using System.Collections.Generic;
-using Stores;    // Para los packs de todos los paises
 
 public class PurchaseManager : MonoBehaviour, IStoreListener {
 	static PurchaseManager instance;

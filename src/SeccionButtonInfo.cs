@@ -29,7 +29,7 @@ public class SeccionButtonInfo : MonoBehaviour
     public void SetInfo(SeccionesData seccionData)
     {
         percentage.text = seccionData.completed_percentage + "%";
-        if (LanguageManager.languageID == SystemLanguage.Portuguese)
+        if (LanguageManager.languageID == 28)
         {
             name.text = seccionData.name_br;
         }

@@ -36,14 +36,14 @@ public class Sticker {
     /// <summary>
     /// Does nothing when the data is null, leaving the canvas untouched and stickerData unset.
     /// </summary>
-    public Sticker(StickerData stickerDataPreloaded, GameObject stickerCanvasGo, bool pSpecial = false)
+    public Sticker(StickerData stickerDataPreloaded, GameObject stickerCanvasGo, bool specialHolder = false)
     {
         if (stickerDataPreloaded == null)
             return;
 
         stickerData = stickerDataPreloaded;
         canvasGO = stickerCanvasGo;
-        special = pSpecial;
+        special = specialHolder;
 
         //Seteo en el holder si es especial y si esta pegado
         stickerCanvasGo.GetComponent<StickerHolder>().specialSticker = special;
@@ -56,7 +56,7 @@ public class Sticker {
 
 
         //Seteo visibilidad defualt para stickers especiales (numero)
-        if (!pSpecial) canvasGO.transform.Find("StickerNumber").GetComponent<Text>().text = string.Empty;
+        if (!specialHolder) canvasGO.transform.Find("StickerNumber").GetComponent<Text>().text = string.Empty;
         else canvasGO.transform.Find("StickerNumberHolder").GetComponentInChildren<Text>().text = string.Empty;
         //Seteo visibilidad defualt para comentarios y likes
         canvasGO.transform.Find("ComentsAmmount").GetComponent<Text>().text = string.Empty;

@@ -444,7 +444,7 @@ public class StickerManager : MonoBehaviour
 					if (sH.specialHolder) {
 						sH.ResetStickerHolder ();
 						sH.holderID = rowTR.GetSiblingIndex ();
-						sH.ShowHolder (holderVisible:false, recalculate:true);
+						sH.ShowHolder (false, true);
 
 						for (int i = 0; i < holderTR.childCount; i++) {
 							holderTR.GetChild (i).GetComponent<StickerHolder> ().ResetStickerHolder ();
@@ -665,7 +665,7 @@ public class StickerManager : MonoBehaviour
 
             // hide holder
 
-            holderReference.ShowHolder(holderVisible: false, recalculate: false);
+            holderReference.ShowHolder(false, false);
 
             if (holderReference.specialHolder)
                 holderReference.ModifyHolderID(rowContainer.childCount);
@@ -768,7 +768,7 @@ public class StickerManager : MonoBehaviour
 
             // hide holder
 
-            holderReference.ShowHolder(holderVisible: false, recalculate: false);
+            holderReference.ShowHolder(false, false);
 
             if (holderReference.specialHolder)
                 holderReference.ModifyHolderID(-rowContainer.childCount);
@@ -1333,9 +1333,9 @@ public class StickerManager : MonoBehaviour
         SpHolderGO.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.y);
         SpHolderGO.GetComponent<StickerHolder>().specialSticker = false;
 
-        SpHolderGO.GetComponent<StickerHolder>().SetAsSpecialHolder(specialHolder: true);
-        SpHolderGO.GetComponent<StickerHolder>().SetAsSpecialHolder(id, specialHolder: true);
-        SpHolderGO.GetComponent<StickerHolder>().ShowHolder(holderVisible: false, recalculate: true);
+        SpHolderGO.GetComponent<StickerHolder>().SetAsSpecialHolder(true);
+        SpHolderGO.GetComponent<StickerHolder>().SetAsSpecialHolder(id, true);
+        SpHolderGO.GetComponent<StickerHolder>().ShowHolder(false, true);
 
 		SpHolderGO.transform.SetSiblingIndex (parentTr.childCount-1);
     }
@@ -1419,7 +1419,7 @@ public class StickerManager : MonoBehaviour
 
 			stickerHolderGO.GetComponent<StickerHolder>().SetSubHoldersStickerData(orderIndex, sticker.Value);
 			stickerHolderGO.GetComponent<StickerHolder>().holderID = orderIndex;
-			stickerHolderGO.GetComponent<StickerHolder>().ShowHolder(holderVisible: true, recalculate: true);
+			stickerHolderGO.GetComponent<StickerHolder>().ShowHolder(true, true);
 
 			for (int k = 0; k < sticker.Value.Count; k++)
 			{
@@ -1498,12 +1498,12 @@ public class StickerManager : MonoBehaviour
                 if (sH.specialHolder)
                 {
                     if (sH.GetSubHoldersStickerDataByHolderID(i) == null)
-                        sH.ShowHolder(false, recalculate: true);
+                        sH.ShowHolder(false, true);
                 }
                 else
                 {
                     if (sH.GetNewHolderStickerData() == null)
-                        sH.ShowHolder(false, recalculate: false);
+                        sH.ShowHolder(false, false);
                 }
             }
         }

@@ -1,0 +1,193 @@
+// One run of the game as a device runs it: the commands a user's touches stand for, and a
+// report of what each command changed (the active scene and the texts of active objects).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public sealed class Session
+    {
+        /// <summary>Game seconds run after each command, for its requests and coroutines to finish.</summary>
+        public float settleSeconds = 1f;
+
+        public Session(string serverUrl, string dataPath)
+        {
+            Request.server = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
+            Application.persistentDataPath = dataPath;
+        }
+
+        /// <summary>Loads the first scene and runs frames; returns what it shows.</summary>
+        public string Boot()
+        {
+            PlayerLoop.Reset();
+            Skeletons.Register();
+            return Execute("load Splash");
+        }
+
+        public string Execute(string line)
+        {
+            var before = Snapshot();
+            string[] parts = line.Split(new[] { ' ' }, 2);
+            string rest = parts.Length > 1 ? parts[1].Trim() : "";
+            string note = null;
+            float seconds = settleSeconds;
+            switch (parts[0])
+            {
+                case "load": SceneManager.LoadScene(rest); break;
+                case "call": note = Call(rest); break;
+                case "set": note = Set(rest); break;
+                case "answer": DeviceDialog.NextAnswer = rest == "cancel" ? null : rest; break;
+                case "push": note = Push(rest); break;
+                case "back":
+                    Input.keysHeld.Add(KeyCode.Escape);
+                    PlayerLoop.RunFrame();
+                    Input.keysHeld.Remove(KeyCode.Escape);
+                    break;
+                case "wait": seconds = float.Parse(rest, CultureInfo.InvariantCulture); break;
+                case "show": return Show();
+                default: return "unknown command: " + parts[0] + "\n";
+            }
+            PlayerLoop.RunSeconds(seconds);
+            return (note != null ? note + "\n" : "") + Changes(before, Snapshot());
+        }
+
+        // -------- commands
+
+        static GameObject FindObject(string path)
+        {
+            var go = GameObject.Find(path);
+            if (go != null) return go;
+            // A path below an active object, as the scene names it.
+            return UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Where(t => t.gameObject.activeInHierarchy && PathOf(t).EndsWith("/" + path))
+                .Select(t => t.gameObject).FirstOrDefault();
+        }
+
+        /// <summary>call OBJECT Component.Method [argument]: as a button's OnClick would.</summary>
+        string Call(string rest)
+        {
+            var words = rest.Split(new[] { ' ' }, 3);
+            if (words.Length < 2) return "usage: call OBJECT Component.Method [argument]";
+            var go = FindObject(words[0]);
+            if (go == null) return "no active object " + words[0];
+            int dot = words[1].LastIndexOf('.');
+            string typeName = words[1].Substring(0, dot), methodName = words[1].Substring(dot + 1);
+            var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName);
+            if (component == null) return "no " + typeName + " on " + words[0];
+            string arg = words.Length > 2 ? words[2] : null;
+            var method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
+            if (method == null) return "no public " + methodName + "(" + (arg == null ? "" : "arg") + ") on " + typeName;
+            object[] args = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
+            try { method.Invoke(method.IsStatic ? null : component, args); }
+            catch (TargetInvocationException e) { return "exception: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message; }
+            return null;
+        }
+
+        static object Convert(string arg, Type type)
+        {
+            if (type == typeof(string)) return arg;
+            if (type == typeof(int)) return int.Parse(arg, CultureInfo.InvariantCulture);
+            if (type == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
+            if (type == typeof(bool)) return bool.Parse(arg);
+            var go = FindObject(arg);
+            if (go == null) throw new ArgumentException("no active object " + arg);
+            return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
+        }
+
+        /// <summary>set OBJECT VALUE: an input's text, a dropdown's or slider's value, a toggle.</summary>
+        string Set(string rest)
+        {
+            var words = rest.Split(new[] { ' ' }, 2);
+            var go = FindObject(words[0]);
+            if (go == null) return "no active object " + words[0];
+            string value = words.Length > 1 ? words[1] : "";
+            var input = go.GetComponent<InputField>();
+            if (input != null) { input.TypeText(value); return null; }
+            var drop = go.GetComponent<Dropdown>();
+            if (drop != null) { drop.value = int.Parse(value); return null; }
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null) { toggle.isOn = bool.Parse(value); return null; }
+            var slider = go.GetComponent<Slider>();
+            if (slider != null) { slider.value = float.Parse(value, CultureInfo.InvariantCulture); return null; }
+            return "nothing to set on " + words[0];
+        }
+
+        /// <summary>push TITLE | BODY | key=value;key=value</summary>
+        static string Push(string rest)
+        {
+            var fields = rest.Split('|').Select(f => f.Trim()).ToArray();
+            var data = new Dictionary<string, object>();
+            if (fields.Length > 2)
+                foreach (var pair in fields[2].Split(';').Where(p => p.Contains("=")))
+                    data[pair.Substring(0, pair.IndexOf('=')).Trim()] = pair.Substring(pair.IndexOf('=') + 1).Trim();
+            OneSignal.DeliverPush(fields[0], fields.Length > 1 ? fields[1] : "", data);
+            return null;
+        }
+
+        // -------- what the screen shows
+
+        public static string PathOf(Transform t)
+        {
+            var names = new List<string>();
+            for (; t != null; t = t.parent) names.Insert(0, t.gameObject.name);
+            return string.Join("/", names);
+        }
+
+        /// <summary>The texts of active objects, by their path.</summary>
+        public static Dictionary<string, string> Texts()
+        {
+            var texts = new Dictionary<string, string>();
+            foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
+            {
+                string key = PathOf(text.transform);
+                while (texts.ContainsKey(key)) key += "'";
+                texts[key] = text.text ?? "";
+            }
+            return texts;
+        }
+
+        sealed class State
+        {
+            public string scene;
+            public Dictionary<string, string> texts;
+        }
+
+        static State Snapshot()
+        {
+            return new State { scene = SceneManager.GetActiveScene().name, texts = Texts() };
+        }
+
+        static string Changes(State a, State b)
+        {
+            var sb = new StringBuilder();
+            if (a.scene != b.scene) sb.Append("scene ").Append(a.scene).Append(" -> ").Append(b.scene).Append('\n');
+            foreach (var t in b.texts)
+            {
+                string old;
+                if (a.texts.TryGetValue(t.Key, out old) && old == t.Value) continue;
+                if (t.Value.Length == 0 && old == null) continue;
+                sb.Append("  ").Append(t.Key).Append(": \"").Append(t.Value).Append("\"\n");
+            }
+            foreach (var t in a.texts)
+                if (!b.texts.ContainsKey(t.Key) && t.Value.Length > 0 && a.scene == b.scene)
+                    sb.Append("  gone ").Append(t.Key).Append('\n');
+            return sb.ToString();
+        }
+
+        public static string Show()
+        {
+            var sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+            foreach (var t in Texts().Where(t => t.Value.Length > 0))
+                sb.Append("  ").Append(t.Key).Append(": \"").Append(t.Value).Append("\"\n");
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,131 @@
+// Stand-in for the game's server (billing): the phone-bill and store pack lists, and the charges.
+// Every charge answers unpaid unless a test's own in-process call
+// (GameState.MarkNextPaymentPaidForTest) has marked the next one paid.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public static class PaymentEndpoints
+    {
+        const string Unpaid = "pagos.pagoRechazado";
+
+        public static void Map(Routes r)
+        {
+            r.Add("commons/packs", Packs, true);
+            r.Add("packs/listPackForPurchasesAndroid", StorePacks, true);
+            r.Add("pagos/sendPin", c => c.S.PaymentApproved() ? Reply.Result("status", "OK") : Reply.Error(Unpaid));
+            r.Add("pagos/buyCreditsTCB", BuyCredits);
+            r.Add("pagos/subscribeTCB", Subscribe);
+            r.Add("pagos/validateAlreadySubscribedUser", c =>
+            {
+                if (!c.S.TakePayment()) return Reply.Error("subscription.tcb.notSubscribed");
+                StartSubscription(c.S, c.Me, "tcb");
+                return Reply.Result("status", "OK");
+            });
+            r.Add("pagos/purchaseInAppAndroid", Purchase);
+            r.Add("pagos/suscribtionInAppAndroid", c =>
+            {
+                if (!c.S.TakePayment()) return Reply.Error(Unpaid);
+                StartSubscription(c.S, c.Me, "store");
+                return Reply.Ok();
+            });
+            r.Add("pagos/unsubscribeMP", Unsubscribe);
+            r.Add("pagos/unsubscribeTCB", Unsubscribe);
+        }
+
+        static Reply Packs(Call c)
+        {
+            GameState s = c.S;
+            JsonArray packs = new JsonArray();
+            foreach (PhonePack p in s.PhonePacks)
+            {
+                JsonArray carriers = new JsonArray();
+                foreach (Carrier k in s.Carriers.Where(k => p.Carriers.Contains(k.Id)))
+                {
+                    Country country = s.Countries.First(x => x.Id == k.Country);
+                    carriers.Add(new JsonObject
+                    {
+                        ["id"] = k.Id, ["name"] = k.Name, ["tcb_code"] = k.TcbCode,
+                        ["country"] = new JsonObject { ["id"] = country.Id, ["name"] = country.Name, ["moneda"] = country.Moneda, ["phone_code"] = country.PhoneCode }
+                    });
+                }
+                packs.Add(new JsonObject
+                {
+                    ["id"] = p.Id, ["code"] = p.Code, ["name"] = p.Name, ["description"] = p.Description, ["price"] = p.Price,
+                    ["credits"] = p.Credits, ["payment"] = "celular", ["enabled"] = 1, ["subscription"] = p.Subscription ? 1 : 0,
+                    ["carriers"] = carriers
+                });
+            }
+            return Reply.Json(new JsonObject { ["packs"] = packs });
+        }
+
+        static Reply StorePacks(Call c)
+        {
+            JsonArray a = new JsonArray();
+            foreach (StorePack p in c.S.StorePacks)
+                a.Add(new JsonObject { ["compraInApp"] = p.ProductId, ["credits"] = p.Credits, ["name"] = p.Name, ["price"] = p.Price, ["currency"] = p.Currency });
+            return Reply.Json(a);
+        }
+
+        static PhonePack PhonePackFor(Call c, bool subscription)
+        {
+            int carrier = c.FInt("carrierId");
+            return c.S.PhonePacks.FirstOrDefault(p => p.Code == c.FInt("packCode") && p.Subscription == subscription && p.Carriers.Contains(carrier));
+        }
+
+        static Reply BuyCredits(Call c)
+        {
+            PhonePack pack = PhonePackFor(c, false);
+            if (pack == null) return Reply.Error("pagos.packInvalido", 400);
+            if (!c.S.TakePayment()) return Reply.Error(Unpaid);
+            c.Me.Credits += pack.Credits;
+            c.S.Notify(c.Me, "notifications.tcbCredits", "notifications");
+            return Reply.Json(new JsonObject { ["status"] = "OK", ["credits"] = c.Me.Credits });
+        }
+
+        static void StartSubscription(GameState s, User u, string payment)
+        {
+            u.Premium = true;
+            u.AlreadySubscribed = true;
+            u.SubscriptionStatus = "active";
+            u.SubscriptionPayment = payment;
+            u.SubscriptionSince = s.Now().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
+        static Reply Subscribe(Call c)
+        {
+            PhonePack pack = PhonePackFor(c, true);
+            if (pack == null) return Reply.Error("pagos.packInvalido", 400);
+            string phone = c.F("phone");
+            if (c.S.Users.Any(u => u != c.Me && u.AlreadySubscribed && u.SubscriptionPayment == "tcb" && u.Phone != null && phone != null && phone.EndsWith(u.Phone)))
+                return Reply.Error("subscription.tcb.phoneUsedByOtherUser");
+            if (!c.S.TakePayment()) return Reply.Error(Unpaid);
+            StartSubscription(c.S, c.Me, "tcb");
+            c.Me.Credits += pack.Credits;
+            c.S.Notify(c.Me, "notifications.tcbSubscription", "notifications");
+            return Reply.Result("result", "OK");
+        }
+
+        static Reply Purchase(Call c)
+        {
+            StorePack pack = c.S.StorePacks.FirstOrDefault(p => p.ProductId == c.F("packAndroidId"));
+            if (pack == null) return Reply.Error("inapp.packInvalido", 400);
+            if (!c.S.TakePayment()) return Reply.Error(Unpaid);
+            c.Me.Credits += pack.Credits;
+            return Reply.Json(new JsonObject { ["result"] = "OK", ["credits"] = c.Me.Credits });
+        }
+
+        /// <summary>Cancelling keeps premium until the paid period ends; only renewal stops.</summary>
+        static Reply Unsubscribe(Call c)
+        {
+            if (c.Me.SubscriptionStatus != "active") return Reply.Error("subscription.notSubscribed");
+            c.Me.SubscriptionStatus = "cancelled";
+            c.Me.AlreadySubscribed = false;
+            c.S.Notify(c.Me, "notifications.cancelSubscription", "notifications");
+            return Reply.Ok();
+        }
+    }
+}
