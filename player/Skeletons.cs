@@ -1,6 +1,7 @@
 // The table of scene and prefab skeletons: for each scene the game loads, the named GameObjects
 // (as the code finds them) with the project's components on them; for each prefab that
 // Resources.Load hands out, its skeleton. None of the scenes' art is here: it is all blank.
+// The scenes of each area are in the Skeletons.*.cs files beside this one.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,11 +10,21 @@ using UnityEngine.UI;
 
 namespace Player
 {
-    public static class Skeletons
+    public static partial class Skeletons
     {
         static readonly Dictionary<string, Action<SkeletonBuilder>> scenes = new Dictionary<string, Action<SkeletonBuilder>>
         {
             { "Splash", Splash },
+            { "LogIn", LogIn },
+            { "Loading", Loading },
+            { "Menu", Menu },
+        };
+
+        static readonly Dictionary<string, Action<SkeletonBuilder>> prefabs = new Dictionary<string, Action<SkeletonBuilder>>
+        {
+            { "ErrorMsj", ErrorMsjPrefab },
+            { "Loading", LoadingPrefab },
+            { "CanvasTutorialHome", b => TutorialPrefab(b, "CanvasTutorialHome", 3) },
         };
 
         public static void Register()
@@ -28,14 +39,163 @@ namespace Player
                 build(b);
                 b.Finish();
             };
+            foreach (var p in prefabs)
+            {
+                var build = p.Value;
+                Resources.RegisterPrefab(p.Key, () =>
+                {
+                    var b = new SkeletonBuilder();
+                    build(b);
+                    return b.FinishPrefab();
+                });
+            }
         }
+
+        // -------- shared pieces
+
+        /// <summary>A text object.</summary>
+        static Text Label(SkeletonBuilder b, GameObject parent, string name)
+        {
+            return b.Child(parent, name, typeof(Text)).GetComponent<Text>();
+        }
+
+        /// <summary>A sign: SignController with its Text and Image (and a Button, for popups).</summary>
+        static SignController Sign(SkeletonBuilder b, GameObject parent, string name, bool button = false)
+        {
+            var go = b.Child(parent, name, typeof(Image), typeof(SignController));
+            if (button) go.AddComponent<Button>();
+            var sign = go.GetComponent<SignController>();
+            sign.signText = Label(b, go, "Text");
+            return sign;
+        }
+
+        /// <summary>The message popup (PopUpController), saved hidden.</summary>
+        static PopUpController PopUp(SkeletonBuilder b, GameObject parent, string name)
+        {
+            var go = b.Hidden(b.Child(parent, name, typeof(PopUpController)));
+            var popUp = go.GetComponent<PopUpController>();
+            popUp.popUpMessage = Sign(b, go, "Message");
+            popUp.buttonSign = Sign(b, go, "MainButton", true);
+            popUp.closeBtn = b.Child(go, "CloseButton", typeof(Button));
+            return popUp;
+        }
+
+        /// <summary>An Animator that enters its default state and calls the given behaviours there.</summary>
+        static Animator Anim(GameObject go, string defaultState = null)
+        {
+            var anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+            anim.defaultState = defaultState;
+            return anim;
+        }
+
+        // -------- prefabs
+
+        static void ErrorMsjPrefab(SkeletonBuilder b)
+        {
+            var go = b.Prefab("ErrorMsj", typeof(ErrorMsj));
+            Label(b, go, "Message");
+            b.Child(go, "OkButton", typeof(Button));
+        }
+
+        static void LoadingPrefab(SkeletonBuilder b)
+        {
+            var go = b.Prefab("Loading", typeof(Image));
+            Label(b, go, "Cargando");
+        }
+
+        /// <summary>A tutorial overlay: a step with its pages, and the "Interactuable" child that is
+        /// no step.</summary>
+        static void TutorialPrefab(SkeletonBuilder b, string name, int pages)
+        {
+            var go = b.Prefab(name, typeof(Canvas), typeof(TutorialInterfaceController));
+            var step = b.Child(go, "Steps");
+            for (int i = 1; i <= pages; i++) Label(b, b.Child(step, "Page" + i), "Text").text = name + " " + i + "/" + pages;
+            b.Child(go, "Interactuable", typeof(Button));
+        }
+
+        // -------- start and session
 
         static void Splash(SkeletonBuilder b)
         {
             var canvas = b.Root("Canvas", typeof(Canvas));
-            var anim = b.Child(canvas, "Splash", typeof(Animator)).GetComponent<Animator>();
-            anim.defaultState = "Splash";
+            var anim = Anim(b.Child(canvas, "Splash"), "Splash");
             anim.AddStateBehaviour("Splash", ScriptableObject.CreateInstance<LoadLogIn>());
+        }
+
+        static void LogIn(SkeletonBuilder b)
+        {
+            var canvas = b.Root("Canvas", typeof(Canvas));
+            // The Managger stays for the whole session (Loader keeps it); its tag lets LogOut destroy it.
+            var managger = b.Root("Managger", typeof(Loader), typeof(AutoLog), typeof(InterfaceActions),
+                typeof(CheckForCountry), typeof(CheckForAlbum));
+            managger.tag = "DontDestroyTag";
+            var loader = managger.GetComponent<Loader>();
+            var form = b.Child(canvas, "LoginForm", typeof(Animator));
+            loader.iUser = b.Child(form, "InputUser", typeof(InputField)).GetComponent<InputField>();
+            loader.iPass = b.Child(form, "InputPass", typeof(InputField)).GetComponent<InputField>();
+            var autoLog = managger.GetComponent<AutoLog>();
+            autoLog.loginAnim = form.GetComponent<Animator>();
+            autoLog.loginAnim.AddTransition("makeAnim", "ShowLogin");
+
+            var actions = managger.GetComponent<InterfaceActions>();
+            actions.particleCooldown = 1f;
+            SkeletonBuilder.Wire(actions, "username", loader.iUser);
+            SkeletonBuilder.Wire(actions, "password", loader.iPass);
+            var forgot = b.Child(canvas, "ForgotPassword");
+            SkeletonBuilder.Wire(actions, "emailForgorPassword", b.Child(forgot, "InputEmailForgot", typeof(InputField)).GetComponent<InputField>());
+            actions.popUp = PopUp(b, canvas, "PopUp");
+            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
+            b.Child(actions.blackPanel2, "CenterButton");
+
+            var logInMng = b.Root("LogInMng", typeof(LogInMng)).GetComponent<LogInMng>();
+            logInMng.managger = loader;
+        }
+
+        static void Loading(SkeletonBuilder b)
+        {
+            var canvas = b.Root("Canvas", typeof(Canvas));
+            var screen = b.Root("LoadingManagger", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+            screen.lerpSpeed = 2f;
+            screen.barraFill = b.Child(canvas, "BarraFill", typeof(Image)).GetComponent<Image>();
+            screen.loadingText = Label(b, canvas, "LoadingText");
+            screen.loadingLanguageText = screen.loadingText.gameObject.AddComponent<LanguageUILabel>();
+            // One text for each stage of the chain (ChangeTextFile moves on once per stage).
+            b.Sized(screen.loadingLanguageText, "textArray", 8);
+            screen.tutorial = b.Hidden(b.Root("TutorialManager", typeof(TutorialManager)));
+        }
+
+        static void Menu(SkeletonBuilder b)
+        {
+            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions), typeof(MenuCurrent));
+            var actions = canvas.GetComponent<InterfaceActions>();
+            actions.particleCooldown = 1f;
+            actions.popUp = PopUp(b, canvas, "PopUp");
+            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
+            b.Child(actions.blackPanel2, "CenterButton");
+
+            BuyBar(b, canvas);
+        }
+
+        /// <summary>The buy bar with its shop panels, in the scenes that show it.</summary>
+        static BuyBarController BuyBar(SkeletonBuilder b, GameObject canvas)
+        {
+            var barGo = b.Child(canvas, "BuyBar", typeof(Animator), typeof(BuyBarController));
+            var bar = barGo.GetComponent<BuyBarController>();
+            bar.userStickerPacksText = Label(b, barGo, "Packs");
+            bar.userCreditsText = Label(b, barGo, "Credits");
+            bar.timeLeftToGetMoreCreditsText = Label(b, barGo, "TimeForCredits");
+            bar.bePremiumButton = b.Child(barGo, "BePremium", typeof(Button)).GetComponent<Button>();
+            bar.imPremiumButton = b.Child(barGo, "ImPremium", typeof(Button)).GetComponent<Button>();
+            bar.popUpPanel = PopUp(b, barGo, "BarPopUp");
+            bar.stickerPackMenuScreen = b.Hidden(b.Child(barGo, "StickerPackMenu"));
+            bar.iAmPremiumPackMenuScreen = b.Hidden(b.Child(barGo, "IAmPremiumMenu"));
+            bar.purchaseSuscriptionMenuController = b.Hidden(b.Child(barGo, "PurchaseSuscriptionMenu"));
+            bar.purchaseCoinsMenuController = b.Hidden(b.Child(barGo, "PurchaseCoinsMenu"));
+            bar.suscriptionValidationForm = b.Hidden(b.Child(barGo, "SuscriptionValidationForm"));
+            bar.buyController = b.Hidden(b.Child(barGo, "BuyController"));
+            bar.openStickerPackWindow = b.Hidden(b.Child(barGo, "StickerPackageAperture", typeof(OpenStickerPackController)))
+                .GetComponent<OpenStickerPackController>();
+            return bar;
         }
     }
 }

@@ -17,6 +17,11 @@ public class UpdateManager : MonoBehaviour {
 	private static Dictionary<string, int> storesAppears;
 
 	static UpdateManager () {
+		Create ();
+	}
+
+	// Se crea de nuevo si el objeto se destruyo (LogOut destruye los DontDestroyTag).
+	static void Create () {
 		
 		//Se crea el componente que se mantiene durante todo el juego
 		var _object = NotificationManager.Instance.gameObject;
@@ -30,7 +35,11 @@ public class UpdateManager : MonoBehaviour {
 
 	public static UpdateManager Instance
 	{
-		get { return instance; }
+		get {
+			if (instance == null)
+				Create ();
+			return instance;
+		}
 	}
 
 	public void StartUpdate (string message, Dictionary<string, object> requests) {

@@ -721,7 +721,7 @@ public class User : MonoBehaviour
 	private static void UpdateTimeLeftForCredits() 
 	{
 		secondsLeftForMoreCredits -= new TimeSpan(0,0,0,1);
-		data.segundosParaCredito = secondsLeftForMoreCredits.ToString(); 
+		data.segundosParaCredito = secondsLeftForMoreCredits.TotalSeconds.ToString(); 
 	}
 
 	//Usuario suscripto

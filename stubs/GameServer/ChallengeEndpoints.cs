@@ -60,11 +60,11 @@ namespace GameServer
             User me = c.Me;
             Sticker st = s.StickerById(c.FInt("figurita"));
             if (other == null || other == me || st == null) return Reply.Error("desafios.userCanNotIniciarDesafio");
+            if (s.Challenges.Any(x => x.Status <= 2 && x.Desafiante == me.Id && x.Desafiado == other.Id && x.FiguritaDesafiado == st.Id))
+                return Reply.Error("desafios.desafioYaIniciado");
             if (!s.Stickers.Any(x => s.Free(other, x.Id) > 0)) return Reply.Error("desafios.desafiadoNoTieneFiguritas");
             if (s.Free(other, st.Id) <= 0) return Reply.Error(missingCode);
             if (!s.Stickers.Any(x => s.Free(me, x.Id) > 0)) return Reply.Error("figuritas.userHasNotFiguritas");
-            if (s.Challenges.Any(x => x.Status <= 2 && x.Desafiante == me.Id && x.Desafiado == other.Id && x.FiguritaDesafiado == st.Id))
-                return Reply.Error("desafios.desafioYaIniciado");
             Challenge ch = new Challenge
             {
                 Id = s.NextId(s.Challenges, x => x.Id), Desafiante = me.Id, Desafiado = other.Id, FiguritaDesafiado = st.Id,

@@ -95,6 +95,8 @@ namespace GameServer
     {
         public Settings Settings;
         public List<Country> Countries;
+        /// <summary>The mails the server has sent (password resets), as a mail server would.</summary>
+        public readonly List<string> MailsSent = new List<string>();
         public List<Carrier> Carriers;
         public List<PhonePack> PhonePacks;
         public List<StorePack> StorePacks;

@@ -83,6 +83,7 @@ namespace GameServer
             string email = c.F("email") ?? "";
             if (!c.S.Users.Any(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase)))
                 return Reply.Error("user.emailNotFound");
+            c.S.MailsSent.Add(email);
             return Reply.Json(new JsonObject { ["result"] = "OK", ["message"] = "forgotPass.mailSent" });
         }
 

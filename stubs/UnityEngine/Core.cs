@@ -120,6 +120,9 @@ namespace UnityEngine
         internal bool activeInHierarchyCached;
         internal bool keepOnLoad;
         internal bool isAsset;
+        /// <summary>Set by the player on the objects of a scene's skeleton (a fresh player drops
+        /// them even when DontDestroyOnLoad keeps them).</summary>
+        public bool partOfScene;
         RectTransform rectTransform;
 
         public string tag = "Untagged";

@@ -43,11 +43,15 @@ namespace UnityEngine
             public float repeat;
         }
 
-        /// <summary>Clears every object, coroutine and timer: a fresh player.</summary>
+        /// <summary>A fresh player: every object goes, with its coroutines and timers, but the
+        /// persistent objects that the game's code made for itself outside a scene (its static
+        /// singletons, which live as long as the process).</summary>
         public static void Reset()
         {
-            objects.Clear();
-            behaviours.Clear();
+            foreach (var go in objects.ToArray())
+                if (!go.destroyed && go.transform.parent == null && !(go.keepOnLoad && !go.partOfScene)) DestroyNow(go);
+            foreach (var go in objects.ToArray())
+                if (go.destroyed) objects.Remove(go);
             coroutines.Clear();
             invokes.Clear();
             toDestroy.Clear();

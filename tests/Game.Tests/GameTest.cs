@@ -13,13 +13,16 @@ namespace Game.Tests
     {
         protected readonly GameServer.ServerHost server;
         protected readonly string dataPath;
+        readonly bool keep;
 
         protected GameTest()
         {
             server = GameServer.ServerHost.Start();
             dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
-            Debug.Writer = TextWriter.Null;
+            // GAME_TEST_LOGS=1 keeps each test's folder with the game's log in it.
+            keep = Environment.GetEnvironmentVariable("GAME_TEST_LOGS") == "1";
+            Debug.Writer = keep ? new StreamWriter(Path.Combine(dataPath, "game.log")) { AutoFlush = true } : TextWriter.Null;
             Application.persistentDataPath = dataPath;
             Request.server = server.Url;
             PlayerLoop.Reset();
@@ -29,7 +32,8 @@ namespace Game.Tests
         {
             PlayerLoop.Reset();
             server.Stop();
-            try { Directory.Delete(dataPath, true); } catch (IOException) { }
+            if (keep) Console.Error.WriteLine("game log: " + dataPath + "/game.log");
+            else try { Directory.Delete(dataPath, true); } catch (IOException) { }
         }
     }
 }
