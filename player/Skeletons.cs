@@ -173,7 +173,10 @@ namespace Player
             actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
             b.Child(actions.blackPanel2, "CenterButton");
 
-            BuyBar(b, canvas);
+            var bar = BuyBar(b, canvas);
+            MenuPacks(b, canvas, bar);
+            MenuNotifications(b, canvas);
+            MenuHelp(b, canvas);
         }
 
         /// <summary>The buy bar with its shop panels, in the scenes that show it.</summary>
@@ -195,6 +198,7 @@ namespace Player
             bar.buyController = b.Hidden(b.Child(barGo, "BuyController"));
             bar.openStickerPackWindow = b.Hidden(b.Child(barGo, "StickerPackageAperture", typeof(OpenStickerPackController)))
                 .GetComponent<OpenStickerPackController>();
+            Shop(b, bar);
             return bar;
         }
     }
