@@ -43,6 +43,7 @@ namespace Player
                 case "load": SceneManager.LoadScene(rest); break;
                 case "call": note = Call(rest); break;
                 case "set": note = Set(rest); break;
+                case "click": note = Click(rest); break;
                 case "answer": DeviceDialog.NextAnswer = rest == "cancel" ? null : rest; break;
                 case "push": note = Push(rest); break;
                 case "back":
@@ -100,6 +101,16 @@ namespace Player
             var go = FindObject(arg);
             if (go == null) throw new ArgumentException("no active object " + arg);
             return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
+        }
+
+        /// <summary>click OBJECT: a tap on a button, running the listeners the code gave it.</summary>
+        static string Click(string name)
+        {
+            var go = FindObject(name);
+            var button = go == null ? null : go.GetComponent<Button>();
+            if (button == null) return "no active button " + name;
+            button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            return null;
         }
 
         /// <summary>set OBJECT VALUE: an input's text, a dropdown's or slider's value, a toggle.</summary>
