@@ -337,13 +337,19 @@ namespace UnityEngine
             using (var doc = JsonDocument.Parse(json)) ReadObject(doc.RootElement, target);
         }
 
-        static void ReadObject(JsonElement e, object target)
+        // Unity's serializer leaves no serialized array, list or nested object null: what the JSON
+        // lacks is made empty (nested objects to a depth of 7).
+        static void ReadObject(JsonElement e, object target, int depth = 0)
         {
             foreach (var f in SerializedFields(target.GetType()))
-                if (e.TryGetProperty(f.Name, out var v)) f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target)));
+            {
+                if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty(f.Name, out var v)) f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target), depth + 1));
+                else if (f.GetValue(target) == null && f.FieldType != typeof(string) && depth < 7)
+                    f.SetValue(target, ReadValue(default(JsonElement), f.FieldType, null, depth + 1));
+            }
         }
 
-        static object ReadValue(JsonElement e, Type t, object current)
+        static object ReadValue(JsonElement e, Type t, object current, int depth = 0)
         {
             var inv = System.Globalization.CultureInfo.InvariantCulture;
             if (t == typeof(string))
@@ -362,7 +368,7 @@ namespace UnityEngine
                 var elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                 var items = new List<object>();
                 if (e.ValueKind == JsonValueKind.Array)
-                    foreach (var x in e.EnumerateArray()) items.Add(ReadValue(x, elem, null));
+                    foreach (var x in e.EnumerateArray()) items.Add(ReadValue(x, elem, null, depth));
                 if (t.IsArray)
                 {
                     var arr = Array.CreateInstance(elem, items.Count);
@@ -373,8 +379,9 @@ namespace UnityEngine
                 foreach (var x in items) list.Add(x);
                 return list;
             }
-            var obj = current ?? Activator.CreateInstance(t, true);
-            if (e.ValueKind == JsonValueKind.Object) ReadObject(e, obj);
+            var obj = current ?? (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
+            ReadObject(e, obj, depth);
             return obj;
         }
     }

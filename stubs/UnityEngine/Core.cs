@@ -168,11 +168,19 @@ namespace UnityEngine
             if (type == typeof(Transform) || type == typeof(RectTransform)) return rectTransform;
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.type) == null) AddComponent(r.type);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = CreateComponent(type);
             c.Attach(this);
             components.Add(c);
             if (c is Behaviour b) PlayerLoop.Added(b);
             return c;
+        }
+
+        // As Unity does: the parameterless constructor where there is one, else no constructor.
+        internal static Component CreateComponent(Type type)
+        {
+            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return (Component)Activator.CreateInstance(type, true);
+            return (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -465,7 +473,7 @@ namespace UnityEngine
             foreach (var c in src.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                var copy = GameObject.CreateComponent(c.GetType());
                 copy.Attach(go);
                 go.components.Add(copy);
                 if (c is Behaviour b) ((Behaviour)copy).enabled = b.enabled;
