@@ -46,6 +46,7 @@ namespace Player
                 case "click": note = Click(rest); break;
                 case "answer": DeviceDialog.NextAnswer = rest == "cancel" ? null : rest; break;
                 case "push": note = Push(rest); break;
+                case "drag": note = Drag(rest); break;
                 case "back":
                     Input.keysHeld.Add(KeyCode.Escape);
                     PlayerLoop.RunFrame();
@@ -83,13 +84,23 @@ namespace Player
             var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName);
             if (component == null) return "no " + typeName + " on " + words[0];
             string arg = words.Length > 2 ? words[2] : null;
-            var method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
+            var methods = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .Where(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1)).ToArray();
+            // Of overloads, the one the argument fits (an OnClick names its target's component).
+            var method = methods.FirstOrDefault(m => arg == null || Fits(arg, m.GetParameters()[0].ParameterType)) ?? methods.FirstOrDefault();
             if (method == null) return "no public " + methodName + "(" + (arg == null ? "" : "arg") + ") on " + typeName;
-            object[] args = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
+            object[] args;
+            try { args = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) }; }
+            catch (Exception e) { return e.Message; }
             try { method.Invoke(method.IsStatic ? null : component, args); }
             catch (TargetInvocationException e) { return "exception: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message; }
             return null;
+        }
+
+        static bool Fits(string arg, Type type)
+        {
+            try { return Convert(arg, type) != null; }
+            catch (Exception) { return false; }
         }
 
         static object Convert(string arg, Type type)
@@ -129,6 +140,28 @@ namespace Player
             var slider = go.GetComponent<Slider>();
             if (slider != null) { slider.value = float.Parse(value, CultureInfo.InvariantCulture); return null; }
             return "nothing to set on " + words[0];
+        }
+
+        /// <summary>drag FROM TO: a finger pressed on FROM and held still, moved onto TO and lifted.</summary>
+        static string Drag(string rest)
+        {
+            var words = rest.Split(' ');
+            var from = FindObject(words[0]);
+            var to = words.Length > 1 ? FindObject(words[1]) : null;
+            if (from == null || to == null) return "usage: drag FROM TO (active objects)";
+            Input.mousePosition = from.transform.position;
+            Input.mouseButtonsDown.Add(0);
+            Input.mouseButtonsHeld.Add(0);
+            PlayerLoop.RunFrame();
+            Input.mouseButtonsDown.Remove(0);
+            PlayerLoop.RunSeconds(0.5f);
+            Input.mousePosition = to.transform.position;
+            PlayerLoop.RunFrame();
+            Input.mouseButtonsHeld.Remove(0);
+            Input.mouseButtonsUp.Add(0);
+            PlayerLoop.RunFrame();
+            Input.mouseButtonsUp.Remove(0);
+            return null;
         }
 
         /// <summary>push TITLE | BODY | key=value;key=value</summary>

@@ -18,13 +18,41 @@ namespace Player
             { "LogIn", LogIn },
             { "Loading", Loading },
             { "Menu", Menu },
+            { "MyFriends", MyFriends },
+            { "Intercambios", Intercambios },
+            { "Desafios", Desafios },
+            { "Notifications", Notifications },
+            { "Perfil", Perfil },
+            { "Trivia", Trivia },
+            { "Album", AlbumScene },
+            { "My Stickers", MyStickersScene },
+            { "Ayuda", Ayuda },
+            { "Achievements", Achievements },
         };
 
         static readonly Dictionary<string, Action<SkeletonBuilder>> prefabs = new Dictionary<string, Action<SkeletonBuilder>>
         {
             { "ErrorMsj", ErrorMsjPrefab },
+            { "ErrorMsjMail", ErrorMsjMailPrefab },
             { "Loading", LoadingPrefab },
+            { "PremiumMng", PremiumMngPrefab },
+            { "NotificationCard", NotificationCardPrefab },
+            { "PackStars", StarsPrefab },
             { "CanvasTutorialHome", b => TutorialPrefab(b, "CanvasTutorialHome", 3) },
+            { "CanvasTutorialDesafios", b => TutorialPrefab(b, "CanvasTutorialDesafios", 2) },
+            { "CanvasTutorialIntercambios", b => TutorialPrefab(b, "CanvasTutorialIntercambios", 2) },
+            { "CanvasTutorialPerfilMain", b => TutorialPrefab(b, "CanvasTutorialPerfilMain", 2) },
+            { "CanvasTutorialFiguritasMain", b => TutorialPrefab(b, "CanvasTutorialFiguritasMain", 2) },
+            { "CanvasMainLogros", b => TutorialPrefab(b, "CanvasMainLogros", 2) },
+            { "CanvasTutorialNotifications", b => TutorialPrefab(b, "CanvasTutorialNotifications", 2) },
+            { "CanvasMainCreditos", b => TutorialPrefab(b, "CanvasMainCreditos", 2) },
+            { "CanvasTutorialHomeCanjearPaquete", b => TutorialPrefab(b, "CanvasTutorialHomeCanjearPaquete", 2) },
+            { "CanvasTutorialHomePremium", b => TutorialPrefab(b, "CanvasTutorialHomePremium", 2) },
+            { "CanvasTutorialPerfilRanking", b => TutorialPrefab(b, "CanvasTutorialPerfilRanking", 2) },
+            { "CanvasTutorialPerfilEdit", b => TutorialPrefab(b, "CanvasTutorialPerfilEdit", 2) },
+            { "LunaParticle", LunaParticlePrefab },
+            { "SeccionButton", SeccionButtonPrefab },
+            { "SeccionBullet", SeccionBulletPrefab },
         };
 
         public static void Register()
@@ -77,6 +105,8 @@ namespace Player
             popUp.popUpMessage = Sign(b, go, "Message");
             popUp.buttonSign = Sign(b, go, "MainButton", true);
             popUp.closeBtn = b.Child(go, "CloseButton", typeof(Button));
+            // The scene's button closes the popup, as OnDisable sets it back to after each show.
+            popUp.buttonSign.GetComponent<Button>().onClick.AddListener(popUp.ClosePopUp);
             return popUp;
         }
 
@@ -107,7 +137,13 @@ namespace Player
         /// no step.</summary>
         static void TutorialPrefab(SkeletonBuilder b, string name, int pages)
         {
-            var go = b.Prefab(name, typeof(Canvas), typeof(TutorialInterfaceController));
+            var go = b.Prefab(name, typeof(Canvas), typeof(BoxCollider2D), typeof(TutorialInterfaceController), typeof(SwipeForTutorials));
+            // The overlay covers the screen: a swipe anywhere turns its pages.
+            go.GetComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
+            go.GetComponent<BoxCollider2D>().offset = new Vector2(Screen.width, Screen.height) / 2;
+            // The coins prefab that CashAnimation shows is an asset of its own, not a child (a
+            // child would count as a step).
+            go.GetComponent<TutorialInterfaceController>().cashPrefab = b.Prefab(name + "Cash", typeof(Image));
             var step = b.Child(go, "Steps");
             for (int i = 1; i <= pages; i++) Label(b, b.Child(step, "Page" + i), "Text").text = name + " " + i + "/" + pages;
             b.Child(go, "Interactuable", typeof(Button));
@@ -127,7 +163,7 @@ namespace Player
             var canvas = b.Root("Canvas", typeof(Canvas));
             // The Managger stays for the whole session (Loader keeps it); its tag lets LogOut destroy it.
             var managger = b.Root("Managger", typeof(Loader), typeof(AutoLog), typeof(InterfaceActions),
-                typeof(CheckForCountry), typeof(CheckForAlbum));
+                typeof(CheckForCountry), typeof(CheckForCarrier), typeof(CheckForAlbum), typeof(StaticCorrutine), typeof(BackBtnFixAlbum), typeof(DeviceBackBtn));
             managger.tag = "DontDestroyTag";
             var loader = managger.GetComponent<Loader>();
             var form = b.Child(canvas, "LoginForm", typeof(Animator));
@@ -144,11 +180,14 @@ namespace Player
             var forgot = b.Child(canvas, "ForgotPassword");
             SkeletonBuilder.Wire(actions, "emailForgorPassword", b.Child(forgot, "InputEmailForgot", typeof(InputField)).GetComponent<InputField>());
             actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
+            // The Managger's own fade panel goes with it from scene to scene (FindObjectOfType
+            // finds the Managger's InterfaceActions first, as in CheckForAlbum.SetAlbumData).
+            actions.blackPanel2 = b.Hidden(b.Child(managger, "BlackPanel2", typeof(Animator)));
             b.Child(actions.blackPanel2, "CenterButton");
 
             var logInMng = b.Root("LogInMng", typeof(LogInMng)).GetComponent<LogInMng>();
             logInMng.managger = loader;
+            Registration(b, canvas, form, actions, logInMng);
         }
 
         static void Loading(SkeletonBuilder b)
@@ -162,6 +201,8 @@ namespace Player
             // One text for each stage of the chain (ChangeTextFile moves on once per stage).
             b.Sized(screen.loadingLanguageText, "textArray", 8);
             screen.tutorial = b.Hidden(b.Root("TutorialManager", typeof(TutorialManager)));
+            // It stays for the session, as the Managger does, and LogOut destroys it with its tag.
+            screen.tutorial.tag = "DontDestroyTag";
         }
 
         static void Menu(SkeletonBuilder b)

@@ -398,7 +398,7 @@ public class BuyBarController : MonoBehaviour {
 
 		SetButtonPremium();
 
-        User.userData["premium"] = premiumState.ToString();
+        User.userData["premium"] = premiumState.ToString().ToLower();
 
     }
 

@@ -505,6 +505,7 @@ public class Desafios : MonoBehaviour
                 preguntasList.Add(_prg.preguntas[i]);
             }
             IntroEnfrentamientoMng.preguntasLoaded = true;
+            Debug.Log("DBG preguntas frame " + Time.frameCount);
         }
         else
         {
@@ -527,6 +528,7 @@ public class Desafios : MonoBehaviour
             // fD is replaced only on success. On failure SetInfoWhenRespond is not called and the
             // previous fD remains.
             fD = JsonUtility.FromJson<FetchDesafio>(text);
+            Debug.Log("DBG desafio frame " + Time.frameCount);
             GameObject.Find("Canvas").GetComponent<DesafiosManager>().SendMessage("SetInfoWhenRespond");
         }
         else
@@ -584,7 +586,7 @@ public class Desafios : MonoBehaviour
     {
         string response = string.Empty;
 
-        if (string.IsNullOrEmpty(www.error))
+        if (string.IsNullOrEmpty(www.error) || !string.IsNullOrEmpty(www.text))
         {
             // Order matters for codes like desafioYaIniciado and
             // emailDoesNotExistsWillSendAnEmail, which share the "desafios." prefix but are

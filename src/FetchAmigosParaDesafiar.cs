@@ -149,6 +149,7 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 }
 
 	public void SetInfo (AmigosADesafiar amigo) {//when asking for profile info, this is filled
+		if(!myDta.ContainsKey(amigo.friendCardID)) return;
 		amigo.friendName.text = myDta[amigo.friendCardID].username;
 		amigo.friendID = myDta[amigo.friendCardID].id;
 		amigo.url = myDta[amigo.friendCardID].image;

@@ -227,10 +227,8 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
       // A friend without a picture gets the gender default avatar instead of a download.
       if (amigo.url != string.Empty)
       {
-        Request.DoOnServerWithCache( amigo.url, SetImageCallback, 96 );
-        // Only one pending image target is kept: if several downloads are in flight, each callback
-        // paints whichever slot was stored last.
-        amigoTemp = amigo.friendPick;
+        GameObject amigoPick = amigo.friendPick;
+        Request.DoOnServerWithCache( amigo.url, delegate(WWW www) { SetImageCallback(www, amigoPick); }, 96 );
       }
       else
       {
@@ -249,8 +247,7 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
 
   }
 
-  private GameObject amigoTemp;
-  private void SetImageCallback(WWW www)
+  private void SetImageCallback(WWW www, GameObject amigoTemp)
   {
     if ( string.IsNullOrEmpty( www.error ) )
     {

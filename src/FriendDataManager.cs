@@ -44,7 +44,7 @@ public class FriendDataManager : MonoBehaviour
 
 	/// <summary>
 	/// Waits for the friends request, then starts an empty sticker cache; callback runs even when
-	/// the request failed, and then userFriendsObject may still be null.
+	/// the request failed, and then userFriendsObject is left empty.
 	/// </summary>
 	public static IEnumerator InitialLoad(System.Action callback)
 	{
@@ -167,7 +167,7 @@ public class FriendDataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same flow as ChallengeFriend, but it proposes a swap and checks for the same already-started
+	/// Same flow as ChallengeFriend, but it proposes a swap and checks for the swap's already-started
 	/// code.
 	/// </summary>
 	public static IEnumerator SwapWithFriend(int friendId, int stickerId, System.Action callbackOk, System.Action callbackWrongRequest,  System.Action callbackWrong)
@@ -183,7 +183,7 @@ public class FriendDataManager : MonoBehaviour
 		{
 			callbackOk();
 		}
-		else if(response == "desafios.desafioYaIniciado")
+		else if(response == "error.intercambioYaIniciado")
 		{
 			callbackWrongRequest ();
 		}
@@ -318,6 +318,7 @@ public class FriendDataManager : MonoBehaviour
 		else 
 		{
 			Debug.LogError(www.error);
+			instance.userFriendsObject = new FriendObject[0];
 		}
 
 		instance.StartCoroutine ("DoQueue");

@@ -72,6 +72,7 @@ public class FriendsSelectorPanelController : MonoBehaviour
         myController.SetFriendTo(myFriend);
         // The false flag is passed for a swap and true for a challenge.
         stickerManagerIntercambios.SetChallenge(myFriend.id,false);
+        FriendDataManager.GetFriendStickers(myFriend.id, false);
 
         // Language id 28 gets Portuguese text; every other id falls back to Spanish.
         if(LanguageManager.languageID == 28)
@@ -84,6 +85,7 @@ public class FriendsSelectorPanelController : MonoBehaviour
     {
         myController.SetFriendTo(myFriend);
         stickerManager.SetChallenge(myFriend.id,true);
+        FriendDataManager.GetFriendStickers(myFriend.id, true);
 
         if(LanguageManager.languageID == 28)
             actionBanner.text = "¡Estes são os adesivos\nvocê pode desafiar!";

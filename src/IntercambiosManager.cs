@@ -214,6 +214,7 @@ public class IntercambiosManager : MonoBehaviour {
 			date = date.Replace("-0300",string.Empty);
 			tempIC.createdAt = date.Replace("T"," ");
 			tempIC.figuritaSolicitadoData = g.Value.figuritaSolicitadoData;
+			tempIC.figuritaSolicitanteData = g.Value.figuritaSolicitanteData;
 			tempIC.figuritaSolicitadoId = g.Value.figuritaSolicitadoId;
 			tempIC.intercambioId = g.Value.intercambioId;
 			tempIC.solicitanteBasicData = g.Value.solicitanteBasicData;
@@ -302,6 +303,7 @@ public class IntercambiosManager : MonoBehaviour {
 			date = date.Replace("-0300",string.Empty);
 			tempIC.createdAt = date.Replace("T"," ");
 			tempIC.figuritaSolicitadoData = g.Value.figuritaSolicitadoData;
+			tempIC.figuritaSolicitanteData = g.Value.figuritaSolicitanteData;
 			tempIC.figuritaSolicitadoId = g.Value.figuritaSolicitadoId;
 			tempIC.intercambioId = g.Value.intercambioId;
 			tempIC.solicitanteBasicData = g.Value.solicitanteBasicData;

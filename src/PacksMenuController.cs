@@ -144,12 +144,12 @@ public class PacksMenuController : MonoBehaviour {
 		// and the waiting panel stays up.
 		yield return new WaitUntil(() => operationDone);
 
-		// Only "paquete.compraOk" counts as success; "412" is matched against the error text for
-		// the not-enough-credits case.
+		// Only "paquete.compraOk" counts as success; an error text starting with "412" is the
+		// not-enough-credits case.
 		if(result == "paquete.compraOk"){
 			PackageExchangeOk();
 			GoogleAnalyticsV4.instance.LogEvent("Flujo  Compra de creditos / Suscripcion", "Creditos_Canjearxpaquetes_OK", "Cuando se canjean creditos por paquetes",0);
-		}else if(result == "412"){
+		}else if(result != null && result.StartsWith("412")){
 			PackageExchangeErrorNotEnoughCredits();
 			GoogleAnalyticsV4.instance.LogEvent("Flujo  Compra de creditos / Suscripcion", "Creditos_Canjearxpaquetes_SinCredito", "Cuando se quiere canjear creditos por paquetes pero no tienes credito",0);
 		}else {
@@ -211,9 +211,8 @@ public class PacksMenuController : MonoBehaviour {
 	}
 	
 	void Update () {
-		// Strictly greater: with exactly one pack's worth of credits the total text is not
-		// refreshed each frame.
-		if (userCredits > stickerPackPrice) {
+		// Refreshed each frame while at least one pack is affordable.
+		if (userCredits >= stickerPackPrice) {
 			UpdateFinalCost ();
 		}
 	}

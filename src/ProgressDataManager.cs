@@ -45,6 +45,11 @@ public class ProgressDataManager : MonoBehaviour {
 	private static Dictionary<string, int> storesDisappears;
 
 	static ProgressDataManager() {
+		Create ();
+	}
+
+	// Se crea de nuevo al cargar si LogOut lo destruyo (lleva el tag DontDestroyTag).
+	static void Create () {
 		GameObject _object = new GameObject ("ProgressDataManager");
 		// A new object never already has the component, so this always adds one; DontDestroyOnLoad
 		// keeps it across scenes.
@@ -63,6 +68,8 @@ public class ProgressDataManager : MonoBehaviour {
 	}
 
 	public static IEnumerator InitialLoad (System.Action callback) {
+		if (instance == null)
+			Create ();
 		instance.userAchievements = new Dictionary<AchievementsType, Achievement>();
 
 		// Each request must finish before the next starts, since achievements and their goals rely

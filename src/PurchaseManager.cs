@@ -395,7 +395,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 				
 				string purchaseToken = (string)receiptJson ["purchaseToken"];
 				// Debemos conectarnos con nuestro servidor y hacer un POST:
-				StartCoroutine(ConfirmIAPPurchase (purchaseToken, SUSCRIPTION));
+				StartCoroutine(ConfirmIAPSubscription (purchaseToken));
 			}
 		} else {
 			Debug.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
@@ -549,6 +549,25 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 
 			}
 			foundPacks = true;
+		} else {
+			for (int i = 0; i < instance.countries[country].companies.Length; i++) {
+				if (companyName == instance.countries [country].companies [i].name) {
+					targetCompany = instance.countries [country].companies [i];
+				}
+			}
+			if (targetCompany != null && targetCompany.coinsPacks != null) {
+				packs = new List<StorePacksData> ();
+				for (int i = 0; i < targetCompany.coinsPacks.Length; i++) {
+					StorePacksData pack = new StorePacksData ();
+					pack.compraInApp = targetCompany.coinsPacks [i].code.ToString ();
+					pack.credits = targetCompany.coinsPacks [i].credits.ToString ();
+					pack.name = targetCompany.coinsPacks [i].name;
+					pack.price = targetCompany.coinsPacks [i].price.ToString ();
+					pack.currency = instance.countries [country].currency;
+					packs.Add (pack);
+				}
+				foundPacks = true;
+			}
 		}
 		return foundPacks;
 	}
@@ -690,6 +709,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 				Debug.Log (data ["exception"]["errorCode"].Value);
 				response = data ["exception"]["errorCode"].Value;
 			} else {
+				response = www.error;
 				Debug.LogError (www.error);
 			}
 		}
@@ -717,6 +737,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
 				Debug.Log (data ["exception"]["message"].Value);
 				response = data ["exception"]["errorCode"].Value;
 			} else {
+				response = www.error;
 				Debug.LogError (www.error);
 			}
 		}

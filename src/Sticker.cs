@@ -95,6 +95,7 @@ public class Sticker {
         // for stuck stickers and the data only when the holder is visible.
         if (SceneManager.GetActiveScene().name == "Album")
         {
+            visible = stickerCanvasGo.GetComponent<StickerHolder>().visible;
             LoadStickerImage();
             LoadBasicInfo();
         }else

@@ -269,17 +269,17 @@ public class StickerManager : MonoBehaviour
 
 	private void CheckForStickerCategoryCountPersonajes(bool reset)
 	{
-		Request.DoOnServer("api/v1/figuritas/fetch_figuritas/repetidas", reset, CallbackCategoryCountPersonajes);
+		Request.DoOnServer("api/v1/figuritas/fetch_figuritas/personajes", reset, CallbackCategoryCountPersonajes);
 	}
 
 	private void CheckForStickerCategoryCountEpisodios(bool reset)
 	{
-		Request.DoOnServer("api/v1/figuritas/fetch_figuritas/repetidas", reset, CallbackCategoryCountEpisodios);
+		Request.DoOnServer("api/v1/figuritas/fetch_figuritas/episodios", reset, CallbackCategoryCountEpisodios);
 	}
 
 	private void CheckForStickerCategoryCountJamNRoller(bool reset)
 	{
-		Request.DoOnServer("api/v1/figuritas/fetch_figuritas/repetidas", reset, CallbackCategoryCountJamNRoller);
+		Request.DoOnServer("api/v1/figuritas/fetch_figuritas/jamnroller", reset, CallbackCategoryCountJamNRoller);
 	}
 
 	private void CallbackCategoryCountPegadas(WWW www)
@@ -2142,8 +2142,7 @@ public class StickerManager : MonoBehaviour
 					instance.Invoke ("ReLoadMyStickersScene", 3);	
 				}
 
-                // Requests data by pastedStickerHolderID, the holder id, not by the sticker id.
-                Request.DoOnServer ("api/v1/figuritas/fetchFiguritaData/" + pastedStickerHolderID, true, CallbackFetchStickerData);
+                Request.DoOnServer ("api/v1/figuritas/fetchFiguritaData/" + draggableStickerStickerData.id, true, CallbackFetchStickerData);
 
                 IdsRecienPegados.Add(pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].id);
 			} 

@@ -5,7 +5,7 @@ public class TriviaService {
 
 	#region INICIAR
     /// <summary>
-    /// Started rounds are keyed by trivia id; starting the same id twice throws on Add.
+    /// Started rounds are keyed by trivia id; a round started again under the same id replaces it.
     /// </summary>
     static Dictionary<string, Trivias> triviasActivas = new Dictionary<string, Trivias>();
 
@@ -55,7 +55,7 @@ public class TriviaService {
                 preguntaIDs.Add( trivia.preguntas[i].id );
             }
 
-            triviasActivas.Add( trivia.trivia.ToString(), trivia );
+            triviasActivas[ trivia.trivia.ToString() ] = trivia;
             GameObject.Find("Canvas_Trivias").GetComponent<CurrentTrivia>().Clear();
             GameObject.Find("Canvas_Trivias").GetComponent<CurrentTrivia>().SetTrivia(trivia);
         }
@@ -130,6 +130,7 @@ public class TriviaService {
         else
         {
             Debug.LogError(www.error);
+            Loader.DestroyLoader();
         }
     }
     #endregion
@@ -150,6 +151,7 @@ public class TriviaService {
         else
         {
             Debug.LogError("trivia.statusNotValidForThisAction " + www.error);
+            Loader.DestroyLoader();
         }
     }
     #endregion

@@ -142,9 +142,6 @@ public class TutorialManager : MonoBehaviour
         string TutorialDeRankings = PlayerPrefs.GetString("CanvasTutorialPerfilRanking");
         string TutorialDeEdit = PlayerPrefs.GetString("CanvasTutorialPerfilEdit");
 
-		// Only the seven screen flags and userID are copied into tD. The five Canvas* keys are not
-		// copied, so their saved values in the file are overwritten with whatever tD holds by
-		// default.
 		TutorialData tD = new TutorialData();
 		tD.tutorialHome = tutorialHome;
 		tD.tutorialDesafios = tutorialDesafios;
@@ -153,6 +150,11 @@ public class TutorialManager : MonoBehaviour
 		tD.tutorialNotificaciones = tutorialNotificaciones;
 		tD.tutorialLogros = tutorialLogros;
 		tD.tutorialPerfil = tutorialPerfil;
+		tD.tutoCreditos = tutorialCredit;
+		tD.tutoPaquete = tutorialDeCanjear;
+		tD.tutoPremium = tutorialDePremium;
+		tD.tutoRanking = TutorialDeRankings;
+		tD.tutoEdit = TutorialDeEdit;
 		tD.userID = User.data.id;
 		
 		SaveToJson(tD);
@@ -189,9 +191,6 @@ public class TutorialManager : MonoBehaviour
                     if (go.transform.GetChild(i).name != "Interactuable")
                     {
                         steps.Add(go.transform.GetChild(i).gameObject);
-                        // index is not reset here, so it only points at the newest step while it
-                        // starts at -1. A second overlay opened before ResetTutorialSettings
-                        // pushes index past steps.Count, and LookForChilds then shows nothing.
                         index++;
                     }
                 }
@@ -353,6 +352,8 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	void LookForChilds()
 	{
+		// An overlay left open (the back key) never reset index: the newest step is the last one.
+		index = steps.Count - 1;
 		stepsChilds.Clear();
 		int count = 0;
 		if (index >= 0 && index < steps.Count && steps[index])

@@ -554,8 +554,8 @@ public class User : MonoBehaviour
 		if (!alreadyUsername)
 			EditGratification("username", data);
 
-		if (!alreadyUsername)
-			EditGratification("mail", data);
+		if (!alreadyEmail)
+			EditGratification("email", data);
 
 		if (!alreadyAreaCode)
 			EditGratification("areaCode", data);
@@ -586,7 +586,7 @@ public class User : MonoBehaviour
 		foreach (KeyValuePair<string, string> entry in data)
 		{
 			string field = entry.Key.ToString();
-			string value = entry.Value.ToString();
+			string value = entry.Value;
 
 			if (field == "birthDate")
 			{
@@ -659,6 +659,10 @@ public class User : MonoBehaviour
 			{
 				userJson.email = value;
 
+			}
+			if (field == "carrier")
+			{
+				userJson.carrier = value;
 			}
 		}
 

@@ -226,7 +226,8 @@ namespace GameServer
                 case "favoritas": filter = x => me.Favorites.Contains(x.Id); break;
                 case "faltantesdesafiables":
                 case "faltantesintercambiables": filter = x => s.Missing(me, x.Id) && friends.Any(f => s.Free(f, x.Id) > 0); break;
-                default: return Reply.Error("figuritas.categoryDoesntExist", 404);
+                // Any other category is a part of the album by its section's name (personajes, ...).
+                default: filter = x => Has(s, me, x) && s.SectionOf(x).NameEs.Replace(" ", "").ToLowerInvariant() == c.Arg(0).ToLowerInvariant(); break;
             }
             return StickerList(c, s.Stickers.Where(filter).OrderBy(x => x.Number));
         }

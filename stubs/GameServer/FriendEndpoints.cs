@@ -12,9 +12,10 @@ namespace GameServer
         {
             r.Add("user/fetchMyFriends", MyFriends);
             r.Add("user/invitar", Invitar);
-            r.Add("figuritas/figuritas_para_desafiar/{userId}", c => WithUser(c, f =>
+            r.Add("figuritas/figuritas_para_desafiar/{userId}", c => WithUser(c, f => AllReserved(c.S, f, c.Me) ??
                 Reply.Json(new JsonObject { ["figuritas"] = Stickers(c.S, c.Me, FreeMissing(c.S, f, c.Me)), ["user_id"] = f.Id })));
-            r.Add("intercambios/figuritas_usuario_faltantes/{userId}", c => WithUser(c, f => Reply.Json(Stickers(c.S, c.Me, FreeMissing(c.S, f, c.Me)))));
+            r.Add("intercambios/figuritas_usuario_faltantes/{userId}", c => WithUser(c, f => AllReserved(c.S, f, c.Me) ??
+                Reply.Json(Stickers(c.S, c.Me, FreeMissing(c.S, f, c.Me)))));
             r.Add("intercambios/figuritas_usuario/{userId}", c => WithUser(c, f =>
                 Reply.Json(Stickers(c.S, c.Me, c.S.Stickers.Where(s => c.S.Free(f, s.Id) > 0)))));
             r.Add("figuritas/usuarios_desafio/{stickerId}", FriendsHolding);
@@ -31,6 +32,14 @@ namespace GameServer
         public static IEnumerable<Sticker> FreeMissing(GameState s, User owner, User viewer)
         {
             return s.Stickers.Where(x => s.Free(owner, x.Id) > 0 && s.Missing(viewer, x.Id));
+        }
+
+        /// <summary>The "all reserved" reply: the owner holds stickers the viewer is missing, but every
+        /// copy is locked by an open challenge or trade.</summary>
+        static Reply AllReserved(GameState s, User owner, User viewer)
+        {
+            bool held = s.Stickers.Any(x => s.Held(owner, x.Id) > 0 && s.Missing(viewer, x.Id));
+            return held && !FreeMissing(s, owner, viewer).Any() ? Reply.Error("error.todasReservadasParaDesafios") : null;
         }
 
         static JsonArray Stickers(GameState s, User viewer, IEnumerable<Sticker> list)

@@ -1,5 +1,5 @@
-// Stand-in for the game's server (billing): the phone-bill and store pack lists, and the charges.
-// Every charge answers unpaid unless a test's own in-process call
+// Stand-in for the game's server (billing): the phone-bill and store pack lists, the PIN by SMS,
+// and the charges. Every charge answers unpaid unless a test's own in-process call
 // (GameState.MarkNextPaymentPaidForTest) has marked the next one paid.
 using System;
 using System.Globalization;
@@ -16,7 +16,7 @@ namespace GameServer
         {
             r.Add("commons/packs", Packs, true);
             r.Add("packs/listPackForPurchasesAndroid", StorePacks, true);
-            r.Add("pagos/sendPin", c => c.S.PaymentApproved() ? Reply.Result("status", "OK") : Reply.Error(Unpaid));
+            r.Add("pagos/sendPin", SendPin);
             r.Add("pagos/buyCreditsTCB", BuyCredits);
             r.Add("pagos/subscribeTCB", Subscribe);
             r.Add("pagos/validateAlreadySubscribedUser", c =>
@@ -68,6 +68,17 @@ namespace GameServer
             foreach (StorePack p in c.S.StorePacks)
                 a.Add(new JsonObject { ["compraInApp"] = p.ProductId, ["credits"] = p.Credits, ["name"] = p.Name, ["price"] = p.Price, ["currency"] = p.Currency });
             return Reply.Json(a);
+        }
+
+        /// <summary>The PIN goes by SMS to a phone of the carrier's country; sending it charges nothing.</summary>
+        static Reply SendPin(Call c)
+        {
+            Carrier carrier = c.S.Carriers.FirstOrDefault(k => k.Id == c.FInt("carrierId"));
+            Country country = carrier == null ? null : c.S.Countries.First(x => x.Id == carrier.Country);
+            string phone = c.F("phone") ?? "";
+            if (country == null || !phone.StartsWith(country.PhoneCode) || phone.Length < country.PhoneCode.Length + 6)
+                return Reply.Error("subscription.cantSendPin");
+            return Reply.Result("status", "OK");
         }
 
         static PhonePack PhonePackFor(Call c, bool subscription)

@@ -146,8 +146,6 @@ namespace GameServer
         /// <summary>Lets the next billing charge or store receipt succeed (one per call).</summary>
         public void MarkNextPaymentPaidForTest() { lock (this) paidPayments++; }
 
-        internal bool PaymentApproved() { return paidPayments > 0; }
-
         internal bool TakePayment()
         {
             if (paidPayments == 0) return false;

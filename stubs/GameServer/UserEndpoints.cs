@@ -156,6 +156,7 @@ namespace GameServer
             string v = c.F("email");
             if (!string.IsNullOrEmpty(v) && v != u.Email)
             {
+                if (!ValidEmail(v)) return Reply.Error("user.forminvalid", 400);
                 if (EmailTaken(s, v, u))
                     return Reply.Error("SQLSTATE[23000]: Integrity constraint violation: 1062 Duplicate entry '" + v + "' for key 'email'", 400);
                 u.Email = v;

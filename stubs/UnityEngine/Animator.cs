@@ -54,6 +54,8 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer)
         {
+            // As Unity: an Animator on an inactive or disabled object plays nothing.
+            if (!isActiveAndEnabled) { Debug.LogWarning("Animator is not playing an AnimatorController"); return; }
             currentState = stateName;
             playedStates.Add(stateName);
             var info = new AnimatorStateInfo { stateName = stateName };

@@ -477,6 +477,8 @@ namespace UnityEngine
                 copy.Attach(go);
                 go.components.Add(copy);
                 if (c is Behaviour b) ((Behaviour)copy).enabled = b.enabled;
+                // The copy's behaviours get their Start and Update, as any added component does.
+                if (copy is Behaviour cb) PlayerLoop.Added(cb);
                 map[c] = copy;
             }
             foreach (var child in source.children)

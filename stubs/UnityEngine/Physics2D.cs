@@ -1,7 +1,8 @@
 // Stand-in for the little of Unity's 2D physics the game uses: Physics2D.Raycast tests a point
 // against the active BoxCollider2D rectangles placed by their transforms; a Rigidbody2D turns by
 // its angular velocity each frame and slows by its angular drag until it stops;
-// PolygonCollider2D.IsTouching tests two polygons as their transforms place them.
+// PolygonCollider2D.IsTouching tests two polygons as their transforms place them (the parents'
+// turns included).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,18 +35,21 @@ namespace UnityEngine
     {
         public Vector2[] points = new Vector2[0];
 
-        // The points as the transform places them: scaled, turned about z, moved.
+        // The points as the hierarchy places them: each transform up to the root scales them,
+        // turns them about z and moves them, so a collider turns with the parents it sits on.
         internal Vector2[] WorldPoints()
         {
-            var t = transform;
-            float a = t.eulerAngles.z * Mathf.Deg2Rad;
-            float c = Mathf.Cos(a), s = Mathf.Sin(a);
-            var scale = t.lossyScale;
-            var pos = (Vector2)t.position;
             return points.Select(p =>
             {
-                var q = new Vector2((p.x + offset.x) * scale.x, (p.y + offset.y) * scale.y);
-                return pos + new Vector2(q.x * c - q.y * s, q.x * s + q.y * c);
+                var q = p + offset;
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    float a = t.localEulerAngles.z * Mathf.Deg2Rad;
+                    float c = Mathf.Cos(a), s = Mathf.Sin(a);
+                    q = new Vector2(q.x * t.localScale.x, q.y * t.localScale.y);
+                    q = (Vector2)t.localPosition + new Vector2(q.x * c - q.y * s, q.x * s + q.y * c);
+                }
+                return q;
             }).ToArray();
         }
 

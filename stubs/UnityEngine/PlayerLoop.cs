@@ -149,15 +149,15 @@ namespace UnityEngine
             Refresh(go.transform, parentActive);
         }
 
+        // As in Unity, the whole hierarchy's active state changes first, then the messages go out
+        // (a parent's Awake/OnEnable finds its active children).
         static void Refresh(Transform t, bool parentActive)
         {
-            var go = t.gameObject;
-            if (go.destroyed || go.isAsset) return;
-            bool now = parentActive && go.activeSelfFlag;
-            bool before = go.activeInHierarchyCached;
-            go.activeInHierarchyCached = now;
-            if (now != before)
+            var changed = new List<GameObject>();
+            MarkActive(t, parentActive, changed);
+            foreach (var go in changed)
             {
+                bool now = go.activeInHierarchyCached;
                 foreach (var c in go.components.ToArray())
                 {
                     if (!(c is Behaviour b)) continue;
@@ -169,7 +169,19 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (var child in t.children.ToArray()) Refresh(child, now);
+        }
+
+        static void MarkActive(Transform t, bool parentActive, List<GameObject> changed)
+        {
+            var go = t.gameObject;
+            if (go.destroyed || go.isAsset) return;
+            bool now = parentActive && go.activeSelfFlag;
+            if (now != go.activeInHierarchyCached)
+            {
+                go.activeInHierarchyCached = now;
+                changed.Add(go);
+            }
+            foreach (var child in t.children) MarkActive(child, now, changed);
         }
 
         internal static MethodInfo FindMethod(Type type, string name, int args)

@@ -1,8 +1,10 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): the members PurchaseManager calls. It is a
 // billing stand-in for the Google Play store: it initialises at once with the products the code
-// asks for, and every purchase fails as unpaid (PaymentDeclined). Only a test's own call to
+// asks for, and every purchase fails as unpaid (PaymentDeclined), answered on the next frame as
+// the store's purchase sheet answers. Only a test's own call to
 // UnityPurchasing.SucceedNextPurchaseForTest makes the next purchase go through, with the receipt
 // the test gives.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -172,19 +174,33 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get { return collection; } }
 
+            /// <summary>The store's purchase sheet opens; its answer comes on the next frame.</summary>
             public void InitiatePurchase(Product product)
             {
                 string receipt = nextPurchaseReceipt;
                 nextPurchaseReceipt = null;
+                GameObject go = new GameObject("StorePurchase");
+                Object.DontDestroyOnLoad(go);
+                go.AddComponent<Answerer>().StartCoroutine(AnswerNextFrame(go, product, receipt));
+            }
+
+            IEnumerator AnswerNextFrame(GameObject go, Product product, string receipt)
+            {
+                yield return null;
+                Object.Destroy(go);
                 if (receipt == null)
                 {
                     Debug.Log("Purchasing: " + product.definition.storeSpecificId + " not paid (PaymentDeclined)");
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                    return;
+                    yield break;
                 }
                 product.receipt = receipt;
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
+        }
+
+        class Answerer : MonoBehaviour
+        {
         }
     }
 }

@@ -296,6 +296,16 @@ namespace UnityEngine.UI
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         private OnValidateInput m_OnValidateInput;
+        [SerializeField] private Text m_TextComponent;
+
+        /// <summary>The child Text that shows what the field holds.</summary>
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; Show(); } }
+
+        void Show()
+        {
+            if (m_TextComponent != null)
+                m_TextComponent.text = m_Text;
+        }
 
         /// <summary>Set by code: the text is taken as it is and onValueChanged fires if it
         /// changed.</summary>
@@ -309,6 +319,7 @@ namespace UnityEngine.UI
                 if (m_Text == value)
                     return;
                 m_Text = value;
+                Show();
                 m_OnValueChanged.Invoke(m_Text);
             }
         }
@@ -344,11 +355,13 @@ namespace UnityEngine.UI
                 if (m_CharacterLimit > 0 && m_Text.Length >= m_CharacterLimit)
                     continue;
                 m_Text += c;
+                Show();
                 m_OnValueChanged.Invoke(m_Text);
             }
             if (selected && string.IsNullOrEmpty(value))
             {
                 m_Text = "";
+                Show();
                 m_OnValueChanged.Invoke(m_Text);
             }
             m_OnEndEdit.Invoke(m_Text);

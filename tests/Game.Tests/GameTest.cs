@@ -17,6 +17,8 @@ namespace Game.Tests
 
         protected GameTest()
         {
+            // The frames block on the in-process server's replies: keep threads at hand for both.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
             server = GameServer.ServerHost.Start();
             dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);

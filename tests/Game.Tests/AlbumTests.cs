@@ -1,0 +1,113 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 9-12: open the album from the Menu, the sections carousel, open a section, paste a sticker.
+    public class AlbumTests : PlayerTest
+    {
+        string OpenAlbum()
+        {
+            LogIn("ana", "ana123");
+            return Do("call Canvas MenuCurrent.CheckAlbum Mi Album");
+        }
+
+        [Fact]
+        public void TheMenuOpensTheAlbumWithItsSectionsAndTheCarouselPicksTheCentredOne()
+        {
+            var output = OpenAlbum();
+
+            Assert.Contains("scene Menu -> Album", output);
+            Assert.Equal("Mi Album", Text("Canvas/AlbumName"));
+            Assert.Contains("SeccionButton(Clone)/Name: \"Personajes\"", output);
+            Assert.Contains("SeccionButton(Clone)/Percentage'': \"0%\"", output);
+            // The album's counters by category: ana holds 6 stickers of Personajes, 2 of Episodios.
+            Assert.Equal("6", Text("stickersPersonajesText"));
+            Assert.Equal("2", Text("stickersEpisodiosText"));
+
+            var carousel = GameObject.Find("Carousel").GetComponent<ButtonsMenuController>();
+            Assert.Equal(0, carousel.current);
+            var panel = GameObject.Find("Panel").GetComponent<RectTransform>();
+            panel.anchoredPosition = new Vector2(-1100, 0);
+            Do("wait 1");
+            Assert.Equal(2, carousel.current);
+            Assert.Equal(-1100f, panel.anchoredPosition.x, 0);
+        }
+
+        [Fact]
+        public void ASectionShowsItsStickersAndProgressAndItsSlotsKeepTheServersData()
+        {
+            OpenAlbum();
+            Do("call SeccionButton(Clone) SeccionButtonInfo.Press");
+
+            Assert.Equal("Personajes", Text("Canvas/AlbumName"));
+            Assert.Equal("#1", Text("Sticker0/StickerNumber"));
+            Assert.Equal("#12", Text("Sticker11/StickerNumber"));
+            Assert.Equal("12", Text("CurrentSection/TotalStickers"));
+            Assert.Equal("4", Text("CurrentSection/UserStickers"));
+            Assert.Equal("33%", Text("CurrentSection/CompletedPercentage"));
+            Assert.True(GameObject.Find("Sticker0").GetComponent<StickerHolder>().pasted);
+            Assert.False(GameObject.Find("Sticker4").GetComponent<StickerHolder>().pasted);
+
+            // Sticker #1 is one of ana's favourites (fetchFiguritaData): the like button takes it back.
+            Do("call Canvas StickerManager.ViewSticker Sticker0", "call StickerView StickerViewManager.LikeSticker");
+            Assert.DoesNotContain(81, ServerUser("ana").Favorites);
+        }
+
+        [Fact]
+        public void FromMyStickersASectionOpensInTheAlbumWithItsStickersToPasteFirst()
+        {
+            LogIn("ana", "ana123");
+            Do("load My Stickers");
+            Assert.Equal("#14", Text("Pegar2/StickerNumber"));
+
+            var output = Do("call StickersParaPegar StickerParaPegarManager.SendAlbumInfo Pegar2");
+
+            Assert.Contains("scene My Stickers -> Album", output);
+            Assert.Equal("Episodios", Text("Canvas/AlbumName"));
+            Assert.Equal("#13", Text("Sticker0/StickerNumber"));
+            Assert.Equal("#14", Text("Pegar0/StickerNumber"));
+            Assert.Equal("#5", Text("Pegar1/StickerNumber"));
+            Assert.Equal("#8", Text("Pegar2/StickerNumber"));
+            Assert.Equal("#19", Text("Pegar3/StickerNumber"));
+        }
+
+        [Fact]
+        public void DraggingAStickerOntoItsSlotPastesItAndTheProgressGoesUp()
+        {
+            OpenAlbum();
+            Do("call SeccionButton(Clone) SeccionButtonInfo.Press");
+            Assert.Equal("#8", Text("Pegar1/StickerNumber"));
+            Assert.Equal("#8", Text("Sticker7/StickerNumber"));
+
+            Do("drag Pegar1 Sticker7");
+
+            var ana = ServerUser("ana");
+            Assert.True(ana.Stickers[88].Pasted);
+            Assert.Equal("41%", Text("CurrentSection/CompletedPercentage"));
+            Assert.Equal("5", Text("CurrentSection/UserStickers"));
+            Assert.Equal("#14", Text("Pegar1/StickerNumber"));
+            Assert.Equal(ana.Points, ProgressDataManager.GetUserTotalPoints());
+            // The slot's data comes back from the server: one copy of #8 left.
+            Assert.Equal(1, GameObject.Find("Sticker7").GetComponent<StickerHolder>().GetNewHolderStickerData().count);
+
+            Do("load Album", "call SeccionButton(Clone) SeccionButtonInfo.Press");
+            Assert.True(GameObject.Find("Sticker7").GetComponent<StickerHolder>().pasted);
+        }
+
+        [Theory]
+        [InlineData(1, "Pegar0", "Sticker4", 85, "Lo siento, ese sticker esta siendo desafiado")]
+        [InlineData(2, "Pegar0", "Sticker1", 94, "Lo siento, ese sticker esta siendo intercambiado")]
+        public void ALockedStickerShowsItsMessageAndStaysUnpasted(int section, string from, string slot, int sticker, string message)
+        {
+            LogIn("ana", "ana123");
+            AlbumUI.FindMatchingSeccion(1, section);
+            Do("load Album");
+
+            Do("drag " + from + " " + slot);
+
+            Assert.Equal(message, Text("ErrorMsj(Clone)/Message"));
+            Assert.False(ServerUser("ana").Stickers[sticker].Pasted);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 32-33: the notifications list, the Menu badge, and a push.
+    public class NotificationTests : PlayerTest
+    {
+        [Fact]
+        public void ATradeProposedByAnotherUserShowsAsANotificationWhoseButtonOpensTheTrade()
+        {
+            LogIn("beto", "beto123");
+            Intercambios.EnviarIntercambio(ServerUser("ana").Id.ToString(), "88");
+            Do("wait 1", "call Canvas InterfaceActions.DoLogOut");
+
+            Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            Assert.Equal("4", Text("NotificationCounter/Text"));
+
+            Do("call NotificationButton NotificationButtonController.GoToNotifications", "wait 1");
+            Assert.Equal("Notifications", Scene);
+            Assert.Equal("beto te ha propuesto hacer un intercambio por el sticker " + server.State.StickerById(88).Number + ".",
+                Text("Notification_0/Text"));
+
+            Do("click Notification_0/ActionButton", "wait 1");
+            Assert.Equal("Intercambios", Scene);
+            Assert.DoesNotContain(server.State.Notifications, n => n.User == ServerUser("ana").Id && !n.Read);
+            Do("load Menu");
+            Assert.False(Active("NotificationCounter"));
+        }
+
+        [Fact]
+        public void APushRefreshesTheBadgeAndShowsItsMessage()
+        {
+            LogIn("ana", "ana123");
+            Assert.Equal("3", Text("NotificationCounter/Text"));
+            server.State.Notify(ServerUser("ana"), "notifications.freeCreditsForTime", "notifications");
+
+            Do("push Creditos | Ya tienes creditos gratis | tipo=creditos");
+
+            Assert.Equal("4", Text("NotificationCounter/Text"));
+            Assert.Equal("Ya tienes creditos gratis", Text("NotificationSign/Text"));
+        }
+
+        [Fact]
+        public void ANewNotificationKeepsTheCachedOnesAfterAnUpdate()
+        {
+            LogIn("ana", "ana123");
+            server.State.Notify(ServerUser("ana"), "notifications.freeCreditsForTime", "notifications");
+
+            Do("push Creditos | Ya tienes creditos gratis | tipo=creditos");
+
+            Assert.Equal(6, NotificationManager.NotificationsAmount());
+            Assert.Equal("notifications.freeCreditsForTime", NotificationManager.GetNotification(1).tipo);
+            Assert.Equal("notifications.fuisteDesafiado", NotificationManager.GetNotification(2).tipo);
+            Assert.Equal("firstLogin.welcome", NotificationManager.GetNotification(6).tipo);
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 13-14: My Stickers by category with its counters, and the sticker view.
+    public class StickerTests : PlayerTest
+    {
+        [Fact]
+        public void MyStickersShowsTheCountersAndEachCategoryFromTheServer()
+        {
+            LogIn("ana", "ana123");
+            Do("load My Stickers");
+
+            Assert.Equal("5", Text("Counters/Pegadas"));
+            Assert.Equal("15", Text("Counters/Faltantes"));
+            Assert.Equal("1", Text("Counters/Repetidas"));
+            Assert.Equal("Mis Stickers", Text("Canvas/CategoryTitle"));
+            Assert.Equal("#19", Text("Sticker8/StickerNumber"));
+
+            Do("call Canvas StickerManager.FilterMenuClick");
+            Assert.True(Active("FilterContainer"));
+            Do("call Canvas StickerManager.GetFiguritasByCategory pegadas");
+            Assert.False(Active("FilterContainer"));
+            Assert.Equal("Stickers Pegados", Text("Canvas/CategoryTitle"));
+            Assert.Equal("#13", Text("Sticker4/StickerNumber"));
+            Assert.False(Active("Sticker5"));
+
+            Do("call Canvas StickerManager.GetFiguritasByCategory repetidas");
+            Assert.Equal("#8", Text("Sticker0/StickerNumber"));
+            Assert.False(Active("Sticker1"));
+        }
+
+        [Fact]
+        public void AnEmptyCategoryShowsItsMessage()
+        {
+            LogIn("carla", "carla123");
+            Do("load My Stickers", "call Canvas StickerManager.GetFiguritasByCategory favoritas");
+
+            Assert.Equal("Lo siento, el usuario no tiene las figuritas necesarias", Text("ErrorMsj(Clone)/Message"));
+        }
+
+        [Fact]
+        public void TheRowsRecycleAsTheGridScrolls()
+        {
+            LogIn("ana", "ana123");
+            foreach (var s in server.State.Stickers) server.State.Users[0].Own(s.Id).Count++;
+            Do("load My Stickers");
+            Assert.Equal("#14", Text("Sticker13/StickerNumber"));
+
+            GameObject.Find("Rows").GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 300);
+            Do("wait 1");
+
+            Assert.Equal("#15", Text("Sticker0/StickerNumber"));
+            Assert.Equal("#16", Text("Sticker1/StickerNumber"));
+            Assert.Equal("#3", Text("Sticker2/StickerNumber"));
+        }
+
+        [Fact]
+        public void TheStickerViewLikesAndCommentsAndBothAreThereAfterTheNextLogIn()
+        {
+            LogIn("ana", "ana123");
+            Do("load My Stickers", "call Canvas StickerManager.ViewSticker Sticker1");
+            Assert.Equal("#2", Text("StickerFrame/ViewNumber"));
+            Assert.Equal("0", Text("LikesCount/Text"));
+
+            Do("call StickerView StickerViewManager.LikeSticker", "call StickerView StickerViewManager.ViewComments",
+                "set CommentInput Que puto sticker", "call StickerView StickerViewManager.SendComment",
+                "call StickerView StickerViewManager.CloseSticker");
+            Assert.Contains(82, ServerUser("ana").Favorites);
+            Assert.Equal("Que puto sticker", server.State.Comments.Single(c => c.Sticker == 82).Message);
+            Assert.Equal(Vector3.zero, GameObject.Find("StickerContainer").transform.localScale);
+
+            Do("call Managger InterfaceActions.DoLogOut", "set InputUser ana", "set InputPass ana123",
+                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            Do("load My Stickers", "call Canvas StickerManager.ViewSticker Sticker1");
+            Assert.Equal("1", Text("LikesCount/Text"));
+            Assert.Equal("1", Text("CommentsCount/Text"));
+            Do("call StickerView StickerViewManager.ViewComments");
+            Assert.Contains("que XXXXX sticker", Text("CommentsContainer/Comments"));
+        }
+    }
+}
