@@ -54,10 +54,13 @@ namespace Player
             start.profilePick = b.Child(go, "Avatar", typeof(RawImage));
             start.border = b.Child(go, "Borde", typeof(RawImage)).GetComponent<RawImage>();
             // The proposer's stickers: this StickerManager loads them (not the player's own
-            // missing ones) once its panel opens.
+            // missing ones) once its button opens the panel.
             var picker = b.Hidden(b.Child(go, "ElegirFigurita"));
             start.sM = PickStickerGrid(b, picker, "Elegir", 3);
             start.sM.figuritasParaPedirDesafio = true;
+            var elegir = b.Child(go, "BotonElegir", typeof(Button)).GetComponent<Button>();
+            elegir.onClick.AddListener(start.BuscarFigus);
+            elegir.onClick.AddListener(() => picker.SetActive(true));
 
             // The result stands in the scene shrunk to nothing until SetInfo shows it.
             var result = b.Child(canvas, "FinalizarIntercambio", typeof(FinalizarIntercambioMng));

@@ -505,7 +505,6 @@ public class Desafios : MonoBehaviour
                 preguntasList.Add(_prg.preguntas[i]);
             }
             IntroEnfrentamientoMng.preguntasLoaded = true;
-            Debug.Log("DBG preguntas frame " + Time.frameCount);
         }
         else
         {
@@ -528,7 +527,6 @@ public class Desafios : MonoBehaviour
             // fD is replaced only on success. On failure SetInfoWhenRespond is not called and the
             // previous fD remains.
             fD = JsonUtility.FromJson<FetchDesafio>(text);
-            Debug.Log("DBG desafio frame " + Time.frameCount);
             GameObject.Find("Canvas").GetComponent<DesafiosManager>().SendMessage("SetInfoWhenRespond");
         }
         else

@@ -54,7 +54,6 @@ public RawImage desafianteBordeFigu;
 	}
 
 	void OnEnable () {
-		preguntasLoaded = false;
 		uDUF = GameObject.Find("Canvas").GetComponent<UserDataUIFill>();
 		SetInfo();
 		FetchFiguInfo(figuIDDesafiado);

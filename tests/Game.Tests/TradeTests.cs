@@ -107,7 +107,7 @@ namespace Game.Tests
             Assert.Equal("#6", Text("StartIntercambio/Numero"));
 
             // The button opens ana's stickers that beto is missing; beto picks #19.
-            Do("call StartIntercambio StartIntercambioMng.BuscarFigus", "call StartIntercambio/ElegirFigurita GameObject.SetActive true");
+            Do("click StartIntercambio/BotonElegir");
             Assert.Equal("#8", Text("ElegirHolder0/StickerNumber"));
             Assert.Equal("#19", Text("ElegirHolder1/StickerNumber"));
             Do("call StartIntercambio StartIntercambioMng.ElegirFigurita ElegirHolder1", "call StartIntercambio StartIntercambioMng.DoAceptar");
