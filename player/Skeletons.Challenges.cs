@@ -11,12 +11,7 @@ namespace Player
         static void Desafios(SkeletonBuilder b)
         {
             // DesafioCard, Desafios and the popups look for these on the object named Canvas.
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions), typeof(UserDataUIFill), typeof(DesafiosManager));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions), typeof(UserDataUIFill), typeof(DesafiosManager));
             var fill = canvas.GetComponent<UserDataUIFill>();
             BuyBar(b, canvas);
 
@@ -97,21 +92,10 @@ namespace Player
         /// <summary>A row of the list ("0", "1", ...) with its DesafioCard.</summary>
         static void DesafioCardRow(SkeletonBuilder b, GameObject rows, int i)
         {
-            var row = b.Child(rows, i.ToString());
-            var go = b.Child(row, "Card" + i, typeof(StickerHolder), typeof(DesafioCard));
-            var card = go.GetComponent<DesafioCard>();
-            card.cardID = i;
-            card.sticker = b.Child(go, "Sticker", typeof(RawImage));
-            card.cardProbabilityImage = b.Child(go, "Borde", typeof(RawImage)).GetComponent<RawImage>();
-            card.profilepick = b.Child(go, "Avatar", typeof(RawImage));
-            card.stickerNumber = Label(b, go, "Number");
-            card.playerName = Label(b, go, "Name");
-            card.hora = Label(b, go, "Date");
-            card.status = Label(b, go, "Status");
-            card.estado = Label(b, go, "Estado");
-            card.buttonDesafio = b.Hidden(b.Child(go, "Aceptar", typeof(Button)));
-            card.buttonTerminar = b.Hidden(b.Child(go, "Terminar", typeof(Button)));
-            card.buttonPegar = b.Hidden(b.Child(go, "Pegar", typeof(Button)));
+            var card = (DesafioCard)CardRow(b, rows, i, typeof(DesafioCard));
+            card.buttonDesafio = b.Hidden(b.Child(card.gameObject, "Aceptar", typeof(Button)));
+            card.buttonTerminar = b.Hidden(b.Child(card.gameObject, "Terminar", typeof(Button)));
+            card.buttonPegar = b.Hidden(b.Child(card.gameObject, "Pegar", typeof(Button)));
         }
 
         /// <summary>The friends who hold the sticker, to challenge one of them, or a friend by e-mail.</summary>
@@ -119,16 +103,7 @@ namespace Player
         {
             var panel = b.Hidden(b.Child(canvas, "AmigosParaDesafiar", typeof(FetchAmigosParaDesafiar)));
             var fetch = panel.GetComponent<FetchAmigosParaDesafiar>();
-            for (int i = 0; i < 3; i++)
-            {
-                var go = b.Child(panel, "Amigo" + i, typeof(Button), typeof(BoxCollider2D), typeof(AmigosADesafiar));
-                var amigo = go.GetComponent<AmigosADesafiar>();
-                amigo.friendCardID = i;
-                amigo.fetchAmigos = fetch;
-                amigo.friendPick = b.Child(go, "Foto", typeof(RawImage));
-                amigo.friendName = Label(b, go, "Nombre");
-                fetch.amigos.Add(amigo);
-            }
+            FriendCards(b, panel, fetch, fetch.amigos, typeof(AmigosADesafiar));
             fetch.errorMsj = b.Hidden(b.Child(panel, "SinAmigos", typeof(Text)));
             var email = b.Child(panel, "InputEmail", typeof(InputField)).GetComponent<InputField>();
             email.textComponent = Label(b, email.gameObject, "EmailText");

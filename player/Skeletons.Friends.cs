@@ -14,12 +14,7 @@ namespace Player
 
         static void MyFriends(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(InterfaceActions));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(CanvasScaler), typeof(InterfaceActions));
             BuyBar(b, canvas);
 
             // The panel first: its Start hides the sticker grids before theirs runs, so a grid loads

@@ -113,12 +113,7 @@ namespace Player
         /// <summary>The achievements screen: nothing in it is found by the code but its tutorial.</summary>
         static void Achievements(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions));
         }
 
         // -------- Ayuda
@@ -127,12 +122,8 @@ namespace Player
         /// FAQ is a list of questions (A_botones) whose answers open and close.</summary>
         static void Ayuda(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(InterfaceActions));
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(CanvasScaler), typeof(InterfaceActions));
             var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
             b.Root("HelpController", typeof(HelpController));
             LanguageAssets(b, canvas, "Ayuda");
 

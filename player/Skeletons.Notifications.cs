@@ -19,11 +19,7 @@ namespace Player
 
         static void Notifications(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions));
 
             var scrollGo = b.Child(canvas, "Notifications ScrollView", typeof(ScrollRect), typeof(ScrollViewController));
             var scroll = scrollGo.GetComponent<ScrollViewController>();

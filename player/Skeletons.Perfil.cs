@@ -16,12 +16,8 @@ namespace Player
 
         static void Perfil(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions), typeof(UserDataUIFill));
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions), typeof(UserDataUIFill));
             var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
             BuyBar(b, canvas);
 
             var fill = canvas.GetComponent<UserDataUIFill>();

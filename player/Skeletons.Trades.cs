@@ -11,12 +11,7 @@ namespace Player
         static void Intercambios(SkeletonBuilder b)
         {
             // IntercambioCard, Intercambios and FetchAmigosParaIntercambiar look for these on "Canvas".
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions), typeof(UserDataUIFill), typeof(IntercambiosManager));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions), typeof(UserDataUIFill), typeof(IntercambiosManager));
             var fill = canvas.GetComponent<UserDataUIFill>();
             BuyBar(b, canvas);
 
@@ -79,20 +74,40 @@ namespace Player
         /// <summary>A row of the list ("0", "1", ...) with its IntercambioCard.</summary>
         static void IntercambioCardRow(SkeletonBuilder b, GameObject rows, int i)
         {
+            var card = (IntercambioCard)CardRow(b, rows, i, typeof(IntercambioCard));
+            card.buttonIntercambio = b.Hidden(b.Child(card.gameObject, "Intercambiar", typeof(Button)));
+            card.buttonPegar = b.Hidden(b.Child(card.gameObject, "Pegar", typeof(Button)));
+        }
+
+        /// <summary>A card of the trades or challenges list (DesafioCard and IntercambioCard name
+        /// their inspector fields alike): sticker, border, avatar and texts.</summary>
+        static Component CardRow(SkeletonBuilder b, GameObject rows, int i, System.Type cardType)
+        {
             var row = b.Child(rows, i.ToString());
-            var go = b.Child(row, "Card" + i, typeof(StickerHolder), typeof(IntercambioCard));
-            var card = go.GetComponent<IntercambioCard>();
-            card.cardID = i;
-            card.sticker = b.Child(go, "Sticker", typeof(RawImage));
-            card.cardProbabilityImage = b.Child(go, "Borde", typeof(RawImage)).GetComponent<RawImage>();
-            card.profilepick = b.Child(go, "Avatar", typeof(RawImage));
-            card.stickerNumber = Label(b, go, "Number");
-            card.playerName = Label(b, go, "Name");
-            card.hora = Label(b, go, "Date");
-            card.status = Label(b, go, "Status");
-            card.estado = Label(b, go, "Estado");
-            card.buttonIntercambio = b.Hidden(b.Child(go, "Intercambiar", typeof(Button)));
-            card.buttonPegar = b.Hidden(b.Child(go, "Pegar", typeof(Button)));
+            var go = b.Child(row, "Card" + i, typeof(StickerHolder), cardType);
+            var card = go.GetComponent(cardType);
+            SkeletonBuilder.Wire(card, "cardID", i);
+            SkeletonBuilder.Wire(card, "sticker", b.Child(go, "Sticker", typeof(RawImage)));
+            SkeletonBuilder.Wire(card, "cardProbabilityImage", b.Child(go, "Borde", typeof(RawImage)).GetComponent<RawImage>());
+            SkeletonBuilder.Wire(card, "profilepick", b.Child(go, "Avatar", typeof(RawImage)));
+            foreach (var text in new[] { "stickerNumber:Number", "playerName:Name", "hora:Date", "status:Status", "estado:Estado" })
+                SkeletonBuilder.Wire(card, text.Split(':')[0], Label(b, go, text.Split(':')[1]));
+            return card;
+        }
+
+        /// <summary>The three friend cards (AmigosAIntercambiar or AmigosADesafiar) of a friends panel.</summary>
+        static void FriendCards(SkeletonBuilder b, GameObject panel, Component fetch, System.Collections.IList amigos, System.Type cardType)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                var go = b.Child(panel, "Amigo" + i, typeof(Button), typeof(BoxCollider2D), cardType);
+                var amigo = go.GetComponent(cardType);
+                SkeletonBuilder.Wire(amigo, "friendCardID", i);
+                SkeletonBuilder.Wire(amigo, "fetchAmigos", fetch);
+                SkeletonBuilder.Wire(amigo, "friendPick", b.Child(go, "Foto", typeof(RawImage)));
+                SkeletonBuilder.Wire(amigo, "friendName", Label(b, go, "Nombre"));
+                amigos.Add(amigo);
+            }
         }
 
         /// <summary>The friends who hold the sticker, to propose the trade to one of them.</summary>
@@ -100,16 +115,7 @@ namespace Player
         {
             var panel = b.Hidden(b.Child(canvas, "AmigosParaIntercambiar", typeof(FetchAmigosParaIntercambiar)));
             var fetch = panel.GetComponent<FetchAmigosParaIntercambiar>();
-            for (int i = 0; i < 3; i++)
-            {
-                var go = b.Child(panel, "Amigo" + i, typeof(Button), typeof(BoxCollider2D), typeof(AmigosAIntercambiar));
-                var amigo = go.GetComponent<AmigosAIntercambiar>();
-                amigo.friendCardID = i;
-                amigo.fetchAmigos = fetch;
-                amigo.friendPick = b.Child(go, "Foto", typeof(RawImage));
-                amigo.friendName = Label(b, go, "Nombre");
-                fetch.amigos.Add(amigo);
-            }
+            FriendCards(b, panel, fetch, fetch.amigos, typeof(AmigosAIntercambiar));
             fetch.lvlTxt = Label(b, panel, "Nivel");
             fetch.errorMsj = b.Hidden(b.Child(panel, "SinAmigos", typeof(Text)));
             return panel;

@@ -14,12 +14,7 @@ namespace Player
 
         static void Trivia(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions));
 
             var trivias = b.Root("Canvas_Trivias", typeof(Canvas), typeof(TriviaManager), typeof(CurrentTrivia));
             var mgr = trivias.GetComponent<TriviaManager>();

@@ -110,7 +110,20 @@ namespace Player
             return popUp;
         }
 
-        /// <summary>An Animator that enters its default state and calls the given behaviours there.</summary>
+        /// <summary>A scene's Canvas with its InterfaceActions (among the components given): the
+        /// popup, and the fade panel with its centre button.</summary>
+        static GameObject SceneCanvas(SkeletonBuilder b, params Type[] components)
+        {
+            var canvas = b.Root("Canvas", components);
+            var actions = canvas.GetComponent<InterfaceActions>();
+            actions.particleCooldown = 1f;
+            actions.popUp = PopUp(b, canvas, "PopUp");
+            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
+            b.Child(actions.blackPanel2, "CenterButton");
+            return canvas;
+        }
+
+                /// <summary>An Animator that enters its default state and calls the given behaviours there.</summary>
         static Animator Anim(GameObject go, string defaultState = null)
         {
             var anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
@@ -207,12 +220,7 @@ namespace Player
 
         static void Menu(SkeletonBuilder b)
         {
-            var canvas = b.Root("Canvas", typeof(Canvas), typeof(InterfaceActions), typeof(MenuCurrent));
-            var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
-            actions.popUp = PopUp(b, canvas, "PopUp");
-            actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
-            b.Child(actions.blackPanel2, "CenterButton");
+            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions), typeof(MenuCurrent));
 
             var bar = BuyBar(b, canvas);
             MenuPacks(b, canvas, bar);
