@@ -169,6 +169,11 @@ namespace Player
             var canvas = b.Root("Canvas", typeof(Canvas));
             var anim = Anim(b.Child(canvas, "Splash"), "Splash");
             anim.AddStateBehaviour("Splash", ScriptableObject.CreateInstance<LoadLogIn>());
+            // The app-wide pieces the first scene starts: the frame cap and the music (both stay
+            // for the session), the logger switch, and the memory cleaner of this scene.
+            b.Root("Sistema", typeof(FpsController), typeof(SetDebbugs)).GetComponent<FpsController>().frameRate = 30;
+            b.Root("Musica", typeof(MusicManagger), typeof(AudioSource));
+            b.Root("MemoryCleaner", typeof(AllocatedMemoryCleaner));
         }
 
         static void LogIn(SkeletonBuilder b)
