@@ -22,8 +22,6 @@ namespace Player
         /// <summary>The Menu's pack opening, packs menu and level progress.</summary>
         static void MenuPacks(SkeletonBuilder b, GameObject canvas, BuyBarController bar)
         {
-            // The bar popup's button closes it (its OnClick in the scene), before what the code adds.
-            bar.popUpPanel.buttonSign.GetComponent<Button>().onClick.AddListener(bar.popUpPanel.ClosePopUp);
             PackWindow(b, bar.openStickerPackWindow);
             PacksMenu(b, bar);
             LevelProgress(b, canvas);

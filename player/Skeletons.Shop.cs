@@ -57,7 +57,6 @@ namespace Player
             check.buttonConfirm = Sign(b, go, "Confirm", true);
             check.WaitForAMoment = b.Hidden(b.Child(go, "WaitForAMoment"));
             check.popUp = PopUp(b, go, "ValidationPopUp");
-            check.popUp.buttonSign.GetComponent<Button>().onClick.AddListener(check.popUp.ClosePopUp);
         }
 
         /// <summary>The buy flow under "BuyController": carousel of packs, phone form, PIN form,
@@ -70,7 +69,6 @@ namespace Player
             buy.waitingPanel = b.Hidden(b.Child(go, "WaitingPanel")).GetComponent<RectTransform>();
             Label(b, buy.waitingPanel.gameObject, "Text").text = "Procesando";
             buy.popUp = PopUp(b, go, "BuyPopUp");
-            buy.popUp.buttonSign.GetComponent<Button>().onClick.AddListener(buy.popUp.ClosePopUp);
             buy.parentForAnim = b.Child(go, "StarsParent", typeof(Animator));
             buy.starsPrefab = Resources.Load<GameObject>("PackStars");
 
