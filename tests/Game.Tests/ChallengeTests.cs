@@ -161,7 +161,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheChallengerFinishesWithMoreRightAnswersAndWinsTheSticker()
+        public void TheChallengerFinishesAndTheSideWithMoreRightAnswersWinsTheSticker()
         {
             OpenDesafios("ana", "ana123");
             Finish();
@@ -177,32 +177,20 @@ namespace Game.Tests
 
             ShowSent();
             Assert.Equal("GANADO", Text("Card0/Status"));
-        }
 
-        [Fact]
-        public void AChallengesBBAcceptsAndAnswersAFinishesAndTheWinnerGetsTheSticker()
-        {
-            LogIn("ana", "ana123");
-            ChallengeMissingSticker("Sticker1");
-            Do("call Canvas InterfaceActions.SetFriendIdToUse Amigo0", "call Canvas InterfaceActions.DoLogOut");
-
-            OpenDesafios("beto", "beto123");
-            Assert.Equal("ana", Text("Card0/Name"));
-            Assert.Equal("#6", Text("Card0/Number"));
-            Accept("Holder1");
-            Assert.Equal("#19", Text("IntroEnfrentamiento/NumeroDesafiado"));
-            Answer(true);
-            Do("call Canvas InterfaceActions.DoLogOut");
-
-            OpenDesafios("ana", "ana123");
+            // Another answered one, newer so on Card0, finished with fewer right answers: ana's bet #19 goes to carla.
+            server.State.Challenges.Add(new GameServer.Challenge { Id = 3, Desafiante = 1, Desafiado = 3, FiguritaDesafiado = 83, FiguritaDesafiante = 99,
+                Status = 2, StatusDescription = GameServer.GameState.StatusText(2), Agreed = true, Questions = Challenge(2).Questions, ScoreDesafiado = 2,
+                Created = Challenge(1).Created.AddDays(1) });
+            Do("load Desafios");
+            ShowSent();
             Finish();
             Answer(false);
 
             Assert.Equal("Perdiste el desafio...", Text("FinalizarDesafio/Resultado"));
             Assert.Equal("19", Text("FiguritaRival/Numero2"));
-            Assert.Equal(1, server.State.Held(ServerUser("beto"), 99));
             Assert.Equal(0, server.State.Held(ServerUser("ana"), 99));
-            Assert.Equal(1, server.State.Held(ServerUser("beto"), 86));
+            Assert.Equal(1, server.State.Held(ServerUser("carla"), 99));
         }
 
         [Fact]

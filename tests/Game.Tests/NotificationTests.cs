@@ -30,7 +30,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APushRefreshesTheBadgeAndShowsItsMessage()
+        public void APushRefreshesTheBadgeShowsItsMessageAndKeepsTheCachedNotifications()
         {
             LogIn("ana", "ana123");
             Assert.Equal("3", Text("NotificationCounter/Text"));
@@ -40,16 +40,6 @@ namespace Game.Tests
 
             Assert.Equal("4", Text("NotificationCounter/Text"));
             Assert.Equal("Ya tienes creditos gratis", Text("NotificationSign/Text"));
-        }
-
-        [Fact]
-        public void ANewNotificationKeepsTheCachedOnesAfterAnUpdate()
-        {
-            LogIn("ana", "ana123");
-            server.State.Notify(ServerUser("ana"), "notifications.freeCreditsForTime", "notifications");
-
-            Do("push Creditos | Ya tienes creditos gratis | tipo=creditos");
-
             Assert.Equal(6, NotificationManager.NotificationsAmount());
             Assert.Equal("notifications.freeCreditsForTime", NotificationManager.GetNotification(1).tipo);
             Assert.Equal("notifications.fuisteDesafiado", NotificationManager.GetNotification(2).tipo);
