@@ -109,6 +109,8 @@ namespace Game.Tests
 
             Assert.True(Active("FriendsSelector"));
             Assert.False(Active("StickerScroll"));
+            // The reply came (412, all reserved) and took the loader down.
+            Assert.False(Active("Loading(Clone)"));
             Assert.DoesNotContain(server.State.Challenges, c => c.Desafiante == 1 && c.Desafiado == 2);
         }
     }

@@ -89,7 +89,10 @@ namespace Game.Tests
 
             Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
             Assert.Equal("Menu", Scene);
-            Assert.True(UpdateManager.Instance != null);
+            server.State.Notify(ServerUser("ana"), "notifications.fuisteDesafiado", "notifications.desafios");
+            Do("push Desafio | beto te ha desafiado | tipo=desafio");
+            Assert.Equal("4", Text("NotificationCounter/Text"));
+            Assert.Equal("beto te ha desafiado", Text("NotificationSign/Text"));
         }
 
         [Fact]
