@@ -5,9 +5,6 @@ namespace ExifLib
 {
     public class JpegInfo
     {
-        public string FileName;
-        /// <summary>True when the bytes start as a JPEG file does.</summary>
-        public bool IsValid;
         /// <summary>The EXIF Orientation tag; Undefined when the file has none.</summary>
         public ExifOrientation Orientation = ExifOrientation.Undefined;
     }
@@ -17,11 +14,9 @@ namespace ExifLib
         public static JpegInfo ReadJpeg(byte[] FileContents, string FileName)
         {
             JpegInfo info = new JpegInfo();
-            info.FileName = FileName;
             byte[] d = FileContents;
             if (d == null || d.Length < 4 || d[0] != JpegId.START || d[1] != JpegId.SOI)
                 return info;
-            info.IsValid = true;
 
             int pos = 2;
             while (pos + 3 < d.Length && d[pos] == JpegId.START)

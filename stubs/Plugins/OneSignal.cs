@@ -25,7 +25,6 @@ public class OneSignal
     public static readonly string PlayerId = Guid.NewGuid().ToString();
 
     static NotificationReceived receivedHandler;
-    static NotificationOpened openedHandler;
 
     public class UnityBuilder
     {
@@ -55,7 +54,6 @@ public class OneSignal
         public void EndInit()
         {
             receivedHandler = received;
-            openedHandler = opened;
             Debug.Log("OneSignal: initialised for app " + appID + " (in focus: " + displayOption + ")");
         }
     }
@@ -75,9 +73,8 @@ public class OneSignal
     }
 
     /// <summary>Hook for the player and tests: a push arrives. The received handler that the game
-    /// registered gets it; when opened is true the user also taps it, and the opened handler gets
-    /// it too. Before the game has initialised OneSignal the push calls nothing.</summary>
-    public static void DeliverPush(string title, string body, Dictionary<string, object> additionalData, bool opened = false)
+    /// registered gets it. Before the game has initialised OneSignal the push calls nothing.</summary>
+    public static void DeliverPush(string title, string body, Dictionary<string, object> additionalData)
     {
         OSNotification notification = new OSNotification();
         notification.payload = new OSNotificationPayload();
@@ -87,12 +84,6 @@ public class OneSignal
         Debug.Log("OneSignal: push \"" + title + "\": " + body);
         if (receivedHandler != null)
             receivedHandler(notification);
-        if (opened && openedHandler != null)
-        {
-            OSNotificationOpenedResult result = new OSNotificationOpenedResult();
-            result.notification = notification;
-            openedHandler(result);
-        }
     }
 }
 

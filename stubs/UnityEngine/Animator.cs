@@ -8,11 +8,8 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal string stateName;
-
         public float length { get { return 0f; } }
         public float normalizedTime { get { return 1f; } }
-        public bool IsName(string name) { return stateName == name; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -25,7 +22,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, List<StateMachineBehaviour>> stateBehaviours = new Dictionary<string, List<StateMachineBehaviour>>();
         readonly Dictionary<string, string> transitions = new Dictionary<string, string>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         /// <summary>The state entered when the Animator is enabled (set by the skeleton).</summary>
         public string defaultState;
@@ -58,7 +54,7 @@ namespace UnityEngine
             if (!isActiveAndEnabled) { Debug.LogWarning("Animator is not playing an AnimatorController"); return; }
             currentState = stateName;
             playedStates.Add(stateName);
-            var info = new AnimatorStateInfo { stateName = stateName };
+            var info = new AnimatorStateInfo();
             if (!stateBehaviours.TryGetValue(stateName, out var list)) return;
             foreach (var b in list.ToArray()) Call(() => b.OnStateEnter(this, info, 0));
             foreach (var b in list.ToArray()) Call(() => b.OnStateExit(this, info, 0));
@@ -80,19 +76,14 @@ namespace UnityEngine
             if (transitions.TryGetValue(name, out var to)) Play(to);
         }
 
-        public void ResetTrigger(string name) { }
-
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
             if (value && transitions.TryGetValue(name, out var to)) Play(to);
         }
 
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { stateName = currentState };
+            return new AnimatorStateInfo();
         }
     }
 }

@@ -60,10 +60,6 @@ namespace UnityEngine
 
         public void SetPixels32(Color32[] colors) { SetPixels(colors.Select(c => (Color)c).ToArray()); }
 
-        public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-
         public void Apply() { }
 
         public void Apply(bool updateMipmaps) { }
@@ -129,8 +125,6 @@ namespace UnityEngine
             return png.ToArray();
         }
 
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
-
         static void WriteInt(Stream s, int v)
         {
             s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v);
@@ -183,16 +177,12 @@ namespace UnityEngine
 
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
         public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float v) ? v : 0f; }
-
-        public void SetTextureOffset(string propertyName, Vector2 offset) { mainTextureOffset = offset; }
-        public Vector2 GetTextureOffset(string propertyName) { return mainTextureOffset; }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material material = new Material();
-        public int sortingOrder;
     }
 
     public class MeshRenderer : Renderer { }
@@ -255,8 +245,6 @@ namespace UnityEngine
             blank.name = path.Contains("/") ? path.Substring(path.LastIndexOf('/') + 1) : path;
             return blank;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class JsonUtility
@@ -330,11 +318,6 @@ namespace UnityEngine
                 if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
                 return ReadValue(doc.RootElement, type, null);
             }
-        }
-
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            using (var doc = JsonDocument.Parse(json)) ReadObject(doc.RootElement, target);
         }
 
         // Unity's serializer leaves no serialized array, list or nested object null: what the JSON

@@ -49,12 +49,7 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; } = PlayerLoop.FrameStep;
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        public static float realtimeSinceStartup { get { return time; } }
         public static int frameCount { get; private set; }
-        public static float timeScale = 1f;
-        static float levelLoadTime;
 
         internal static void Advance(float step)
         {
@@ -63,9 +58,7 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void LevelLoaded() { levelLoadTime = time; }
-
-        internal static void Reset() { time = 0; frameCount = 0; levelLoadTime = 0; }
+        internal static void Reset() { time = 0; frameCount = 0; }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -102,9 +95,6 @@ namespace UnityEngine
         /// <summary>True once the game has asked to quit.</summary>
         public static bool quitRequested;
 
-        /// <summary>The last URL the game asked the device to open.</summary>
-        public static string lastOpenedURL;
-
         public static void Quit()
         {
             if (quitRequested) return;
@@ -117,7 +107,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
             Debug.Log("OpenURL " + url);
         }
     }
@@ -177,8 +166,6 @@ namespace UnityEngine
 
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 
-        public static void DeleteAll() { Values.Clear(); Save(); }
-
         public static void Save()
         {
             if (values == null) return;
@@ -194,14 +181,9 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27, Return = 13, Space = 32 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
-        public int fingerId;
     }
 
     /// <summary>The player sets the pointer, the touches and the keys held in a frame.</summary>
@@ -219,7 +201,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return mouseButtonsDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return mouseButtonsUp.Contains(button); }
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keysHeld.Contains(key); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
@@ -231,16 +212,13 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.CompareTag("MainCamera")) return c;
+                foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.tag == "MainCamera") return c;
                 return Object.FindObjectOfType<Camera>();
             }
         }
 
-        public float orthographicSize = 5f;
-
         // No projection: screen and world share one plane.
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 
     public class YieldInstruction { }

@@ -15,8 +15,6 @@ namespace UnityEngine.EventSystems
         /// <summary>The enabled event system of the scene, if there is one.</summary>
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-
         public void SetSelectedGameObject(GameObject selected)
         {
             m_CurrentSelected = selected;

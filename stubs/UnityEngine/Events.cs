@@ -19,11 +19,6 @@ namespace UnityEngine.Events
                 calls.Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            calls.Remove(call);
-        }
-
         /// <summary>The listeners as they are when the event starts: a listener added or removed
         /// while it runs takes effect from the next Invoke, as in Unity.</summary>
         protected Delegate[] PrepareInvoke()
@@ -42,7 +37,6 @@ namespace UnityEngine.Events
         public UnityEvent() { }
 
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {
@@ -56,7 +50,6 @@ namespace UnityEngine.Events
         public UnityEvent() { }
 
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0)
         {

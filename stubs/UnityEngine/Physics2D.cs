@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         internal virtual bool ContainsPoint(Vector2 p) { return false; }
     }
@@ -93,7 +92,6 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public float inertia = 1f;
         public Vector2 velocity;
-        public bool isKinematic;
 
         public Rigidbody2D() { PhysicsStep.bodies.Add(this); }
 

@@ -6,13 +6,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
         public bool IsValid() { return name != null; }
     }
 
@@ -27,8 +24,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Builds a scene's skeleton; set by the player.</summary>
         public static Action<string> sceneBuilder;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
         public static Scene GetActiveScene() { return active; }
 
         public static void LoadScene(string sceneName) { pending = sceneName; }
@@ -41,10 +36,8 @@ namespace UnityEngine.SceneManagement
             pending = null;
             PlayerLoop.UnloadScene();
             active = new Scene { name = sceneName, buildIndex = scenesInBuild.IndexOf(sceneName) };
-            Time.LevelLoaded();
             if (sceneBuilder != null) sceneBuilder(sceneName);
             PlayerLoop.SendToAll("OnLevelWasLoaded", active.buildIndex);
-            if (sceneLoaded != null) sceneLoaded(active, LoadSceneMode.Single);
         }
 
         internal static void LoadPending()

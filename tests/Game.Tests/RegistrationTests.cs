@@ -14,7 +14,8 @@ namespace Game.Tests
         void IDisposable.Dispose()
         {
             foreach (var premium in UnityEngine.Object.FindObjectsOfType<PremiumMngForRegister>())
-                UnityEngine.Object.DestroyImmediate(premium.gameObject);
+                UnityEngine.Object.Destroy(premium.gameObject);
+            PlayerLoop.RunFrame();
             Dispose();
         }
 
