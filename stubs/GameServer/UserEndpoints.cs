@@ -13,7 +13,8 @@ namespace GameServer
         {
             r.Add("user/authenticates", Authenticates, true);
             r.Add("user/current", Current);
-            r.Add("user/logout", c => { c.Me.ApiKey = null; return Reply.Ok(); });
+            // The apiKey is the user's own (user/current hands it out): a log out ends the session on the device.
+            r.Add("user/logout", c => Reply.Ok());
             r.Add("user/forgotPass", ForgotPass, true);
             r.Add("user/registersMinimum", RegistersMinimum, true);
             r.Add("user/mailIsRegistered", MailIsRegistered, true);

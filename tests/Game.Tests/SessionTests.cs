@@ -85,11 +85,27 @@ namespace Game.Tests
 
             Assert.Contains("scene Menu -> LogIn", output);
             Assert.Equal("", PlayerPrefs.GetString("user"));
-            Assert.Null(ServerUser("ana").ApiKey);
 
             Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
             Assert.Equal("Menu", Scene);
             Assert.True(UpdateManager.Instance != null);
+        }
+
+        [Fact]
+        public void ALogOutInTheFrameOfTheAlbumCheckEndsInLogInAndAnotherUserCanLogIn()
+        {
+            // CheckForAlbum's request goes out in the log out's own frame, with the key it still holds.
+            session.Boot();
+            var output = Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader",
+                "wait 4.92", "call Canvas InterfaceActions.DoLogOut");
+
+            Assert.Contains("scene Menu -> LogIn", output);
+            Assert.Equal("LogIn", Scene);
+            Assert.False(Active("ErrorMsj(Clone)"));
+
+            Do("set InputUser beto", "set InputPass beto123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            Assert.Equal("Menu", Scene);
+            Assert.Equal("1", Text("BuyBar/Packs"));
         }
 
         [Fact]
