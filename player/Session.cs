@@ -52,6 +52,9 @@ namespace Player
                     PlayerLoop.RunFrame();
                     Input.keysHeld.Remove(KeyCode.Escape);
                     break;
+                case "network":
+                    Application.internetReachability = rest == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
                 case "wait": seconds = float.Parse(rest, CultureInfo.InvariantCulture); break;
                 case "show": return Show();
                 default: return "unknown command: " + parts[0] + "\n";

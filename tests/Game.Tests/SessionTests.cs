@@ -136,10 +136,9 @@ namespace Game.Tests
         public void WithoutNetworkARequestShowsTheConnectionMessage()
         {
             LogIn("ana", "ana123");
-            Application.internetReachability = NetworkReachability.NotReachable;
             try
             {
-                Do("wait 61");
+                Do("network off", "wait 61");
                 Assert.Equal("Por favor, verifica tu conexión a internet y vuelve a intentarlo.", Text("ErrorMsj(Clone)/Message"));
             }
             finally
