@@ -167,7 +167,7 @@ public class FriendDataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same flow as ChallengeFriend, but it proposes a swap and checks for the swap's already-started
+	/// Same flow as ChallengeFriend, but it proposes a swap and checks for the same already-started
 	/// code.
 	/// </summary>
 	public static IEnumerator SwapWithFriend(int friendId, int stickerId, System.Action callbackOk, System.Action callbackWrongRequest,  System.Action callbackWrong)
@@ -183,7 +183,7 @@ public class FriendDataManager : MonoBehaviour
 		{
 			callbackOk();
 		}
-		else if(response == "error.intercambioYaIniciado")
+		else if(response == "desafios.desafioYaIniciado")
 		{
 			callbackWrongRequest ();
 		}

@@ -5,7 +5,7 @@ public class TriviaService {
 
 	#region INICIAR
     /// <summary>
-    /// Started rounds are keyed by trivia id; a round started again under the same id replaces it.
+    /// Started rounds are keyed by trivia id; starting the same id twice throws on Add.
     /// </summary>
     static Dictionary<string, Trivias> triviasActivas = new Dictionary<string, Trivias>();
 
@@ -55,7 +55,7 @@ public class TriviaService {
                 preguntaIDs.Add( trivia.preguntas[i].id );
             }
 
-            triviasActivas[ trivia.trivia.ToString() ] = trivia;
+            triviasActivas.Add( trivia.trivia.ToString(), trivia );
             GameObject.Find("Canvas_Trivias").GetComponent<CurrentTrivia>().Clear();
             GameObject.Find("Canvas_Trivias").GetComponent<CurrentTrivia>().SetTrivia(trivia);
         }

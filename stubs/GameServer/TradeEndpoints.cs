@@ -51,7 +51,7 @@ namespace GameServer
             Sticker st = s.StickerById(c.FInt("figurita"));
             if (other == null || st == null || other == me) return Reply.Error("error.intercambioNotExists");
             if (s.Trades.Any(t => t.Status == 0 && t.Solicitante == me.Id && t.Solicitado == other.Id && t.FiguritaSolicitado == st.Id))
-                return Reply.Error("error.intercambioYaIniciado");
+                return Reply.Error("desafios.desafioYaIniciado");
             if (s.Free(other, st.Id) <= 0) return Reply.Error("error.figuritaNoDisponible");
             if (!me.Premium && me.IntercambiosExtras <= 0) return Reply.Error("error.notRemainingSwaps");
             if (!me.Premium) me.IntercambiosExtras--;

@@ -39,13 +39,17 @@ namespace GameServer
             return t.Status == status ? then(t) : Reply.Error(error);
         }
 
+        /// <summary>Round ids never repeat within a process, as the real server's never repeat:
+        /// the game keeps its started rounds in a static table keyed by id.</summary>
+        static int lastTriviaId;
+
         static Reply Iniciar(Call c)
         {
             GameState s = c.S;
             if (c.Me.TriviasRestantes <= 0) return Reply.Error("trivia.noTriviasRestantes");
             c.Me.TriviasRestantes--;
             List<int> pool = s.Questions.Select(q => q.Id).ToList();
-            Trivia t = new Trivia { Id = s.NextId(s.Trivias, x => x.Id), User = c.Me.Id, Prize = s.Settings.TriviaPrize, Status = "jugando", Questions = new int[4] };
+            Trivia t = new Trivia { Id = System.Threading.Interlocked.Increment(ref lastTriviaId), User = c.Me.Id, Prize = s.Settings.TriviaPrize, Status = "jugando", Questions = new int[4] };
             for (int i = 0; i < 4; i++)
             {
                 int k = s.Rng.Next(pool.Count);
