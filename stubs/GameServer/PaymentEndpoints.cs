@@ -19,12 +19,7 @@ namespace GameServer
             r.Add("pagos/sendPin", SendPin);
             r.Add("pagos/buyCreditsTCB", BuyCredits);
             r.Add("pagos/subscribeTCB", Subscribe);
-            r.Add("pagos/validateAlreadySubscribedUser", c =>
-            {
-                if (!c.S.TakePayment()) return Reply.Error("subscription.tcb.notSubscribed");
-                StartSubscription(c.S, c.Me, "tcb");
-                return Reply.Result("status", "OK");
-            });
+            r.Add("pagos/validateAlreadySubscribedUser", ValidateAlreadySubscribed);
             r.Add("pagos/purchaseInAppAndroid", Purchase);
             r.Add("pagos/suscribtionInAppAndroid", c =>
             {
@@ -106,18 +101,37 @@ namespace GameServer
             u.SubscriptionSince = s.Now().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The user whose active phone-bill subscription is on this phone (the international
+        /// number, as the subscription was charged to it), or null.</summary>
+        static User PhoneSubscriber(GameState s, string phone)
+        {
+            return s.Users.FirstOrDefault(u => u.AlreadySubscribed && u.SubscriptionPayment == "tcb" && u.SubscriptionPhone == phone);
+        }
+
         static Reply Subscribe(Call c)
         {
             PhonePack pack = PhonePackFor(c, true);
             if (pack == null) return Reply.Error("pagos.packInvalido", 400);
             string phone = c.F("phone");
-            if (c.S.Users.Any(u => u != c.Me && u.AlreadySubscribed && u.SubscriptionPayment == "tcb" && u.Phone != null && phone != null && phone.EndsWith(u.Phone)))
-                return Reply.Error("subscription.tcb.phoneUsedByOtherUser");
+            User holder = PhoneSubscriber(c.S, phone);
+            if (holder != null && holder != c.Me) return Reply.Error("subscription.tcb.phoneUsedByOtherUser");
             if (!c.S.TakePayment()) return Reply.Error(Unpaid);
             StartSubscription(c.S, c.Me, "tcb");
+            c.Me.SubscriptionPhone = phone;
             c.Me.Credits += pack.Credits;
             c.S.Notify(c.Me, "notifications.tcbSubscription", "notifications");
             return Reply.Result("result", "OK");
+        }
+
+        /// <summary>Checks a phone that is said to hold the caller's phone-bill subscription: OK only
+        /// when it does. A check is no payment.</summary>
+        static Reply ValidateAlreadySubscribed(Call c)
+        {
+            Country country = c.S.Countries.FirstOrDefault(x => x.Id == c.FInt("country"));
+            User holder = country == null ? null : PhoneSubscriber(c.S, country.PhoneCode + c.F("areaCode") + c.F("phone"));
+            if (holder == null) return Reply.Error("subscription.tcb.notSubscribed");
+            if (holder != c.Me) return Reply.Error("subscription.tcb.phoneUsedByOtherUser");
+            return Reply.Result("status", "OK");
         }
 
         static Reply Purchase(Call c)

@@ -38,7 +38,7 @@ namespace GameServer
         public int Credits, Packs, TriviasRestantes, IntercambiosExtras, Points;
         public int DesafiosGanados, TriviasGanadas, AmigosInvitados, DiasConsecutivos, IntercambiosHechos, DesafiosEnviados, PaquetesAbiertos, StickersPegados;
         public bool Premium, AlreadySubscribed, FirstPackOpened;
-        public string SubscriptionStatus = "notsuscribed", SubscriptionPayment = "", SubscriptionSince = "";
+        public string SubscriptionStatus = "notsuscribed", SubscriptionPayment = "", SubscriptionSince = "", SubscriptionPhone;
         public string ApiKey, OneSignalId;
         public DateTime NextCreditsAt;
         public List<int> Friends = new List<int>();

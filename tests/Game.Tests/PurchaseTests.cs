@@ -23,6 +23,13 @@ namespace Game.Tests
             Do("set PhoneDataForm/AreaCode 11", "set PhoneDataForm/Phone 45678901", "call PhoneDataForm PhoneDataFormController.Confirm");
         }
 
+        void ValidatePhone()
+        {
+            Do("call BuyBar BuyBarController.OpenSuscriptionValidation",
+                "set SuscriptionValidationForm/AreaCode 11", "set SuscriptionValidationForm/Phone 45678901",
+                "call SuscriptionValidationForm SuscriptionValidationFormController.Confirm");
+        }
+
         /// <summary>From the credits shop through the phone form to the PIN form; returns the credits
         /// of the pack the carousel offered.</summary>
         int BuyCreditsByPhone()
@@ -131,9 +138,10 @@ namespace Game.Tests
             Assert.Equal("¡Ups, Algo ha fallado!", Text(Popup));
             Request.server = server.Url;
 
-            Do("click BuyPopUp/MainButton", "call BuyBar BuyBarController.OpenSuscriptionValidation",
-                "set SuscriptionValidationForm/AreaCode 11", "set SuscriptionValidationForm/Phone 45678901",
-                "call SuscriptionValidationForm SuscriptionValidationFormController.Confirm");
+            // A check of a phone with no subscription is refused, and it takes no payment.
+            server.State.MarkNextPaymentPaidForTest();
+            Do("click BuyPopUp/MainButton");
+            ValidatePhone();
             Assert.Equal("Los datos ingresados son incorrectos", Text("ValidationPopUp/Message/Text"));
             Assert.False(ServerUser("ana").Premium);
             Assert.True(Active("BePremium"));
@@ -153,6 +161,23 @@ namespace Game.Tests
             Assert.True(Active("ImPremium"));
             Do("click BuyPopUp/MainButton");
             Assert.True(Active("IAmPremiumMenu"));
+        }
+
+        [Fact]
+        public void APhoneThatHoldsAnotherUsersSubscriptionIsTaken()
+        {
+            LogIn("beto", "beto123");
+            Do("call BuyBar BuyBarController.OpenPremiumShop", "call PurchaseSuscriptionMenu PurchaseSuscriptionMenuController.PurchaseByPhone");
+            PhoneForm();
+            server.State.MarkNextPaymentPaidForTest();
+            Do("set PinDataForm/Pin 1234", "call PinDataForm CompletePurchaseFormController.SendPin");
+            Assert.True(ServerUser("beto").Premium);
+
+            Do("call Canvas InterfaceActions.DoLogOut", "set InputUser ana", "set InputPass ana123",
+                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            ValidatePhone();
+            Assert.Equal("Ese telefono ya fue ingresado", Text("ValidationPopUp/Message/Text"));
+            Assert.False(ServerUser("ana").Premium);
         }
     }
 }
