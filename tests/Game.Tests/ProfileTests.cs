@@ -80,8 +80,10 @@ namespace Game.Tests
                 "answer 1", "call Canvas InterfaceActions.OpenMonthPicker",
                 "answer 26", "call Canvas InterfaceActions.OpenYearPicker", "call EditPanel EditAnim.NextStep",
                 "set DropdownPais 1", "call Canvas InterfaceActions.SetCountry2 DropdownPais", "call EditPanel EditAnim.NextStep",
-                "call Canvas InterfaceActions.SetMovileByCountry DropdownMovil", "set DropdownMovil 2",
-                "call Canvas InterfaceActions.SetCarrier DropdownMovil", "call EditPanel EditAnim.NextStep",
+                "call Canvas InterfaceActions.SetMovileByCountry DropdownMovil", "set DropdownMovil 2");
+            // Brasil's carriers, picked by the country's id.
+            Assert.Equal("Oi", Text("DropdownMovil/Label"));
+            Do("call Canvas InterfaceActions.SetCarrier DropdownMovil", "call EditPanel EditAnim.NextStep",
                 "set InputArea 21", "call EditPanel EditAnim.NextStep",
                 "set InputNumero 99887766", "call EditPanel EditAnim.NextStep");
             Assert.Equal("100%", Text("EditPanel/Percentaje"));
@@ -89,12 +91,12 @@ namespace Game.Tests
             Do("call Canvas InterfaceActions.DoEdit");
 
             var ana = ServerUser("ana");
-            Assert.Equal(new[] { "Anita", "Perez", "M", "2", "2", "21", "99887766" },
+            Assert.Equal(new[] { "Anita", "Perez", "M", "5", "2", "21", "99887766" },
                 new[] { ana.FirstName, ana.LastName, ana.Gender, ana.Pais, ana.Carrier, ana.AreaCode, ana.Phone });
             Assert.Equal(new System.DateTime(System.DateTime.Now.Year - 26, 2, 7), DateTimeUtils.SinceEpoch((int)ana.BirthDate));
             Assert.Equal("Anita", Text("Profile/firstName"));
             Assert.Equal("99887766", Text("Profile/phone"));
-            Assert.Equal("2", User.userData["pais"]);
+            Assert.Equal("5", User.userData["pais"]);
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace Game.Tests
                 "call Managger Loader.GoToLoader", "wait 5");
 
             var user = ServerUser("nuevo");
-            Assert.Equal(new[] { "nuevo@example.com", "nuevo123", "2" }, new[] { user.Email, user.Password, user.Pais });
+            Assert.Equal(new[] { "nuevo@example.com", "nuevo123", "5" }, new[] { user.Email, user.Password, user.Pais });
             Assert.Equal("Menu", Scene);
             Assert.Equal("nuevo", PlayerPrefs.GetString("user"));
             Assert.Equal("50", Text("BuyBar/Credits"));
