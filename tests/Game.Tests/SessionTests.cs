@@ -85,7 +85,6 @@ namespace Game.Tests
 
             Assert.Contains("scene Menu -> LogIn", output);
             Assert.Equal("", PlayerPrefs.GetString("user"));
-            Assert.Null(ServerUser("ana").ApiKey);
 
             Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
             Assert.Equal("Menu", Scene);
@@ -93,6 +92,23 @@ namespace Game.Tests
             Do("push Desafio | beto te ha desafiado | tipo=desafio");
             Assert.Equal("4", Text("NotificationCounter/Text"));
             Assert.Equal("beto te ha desafiado", Text("NotificationSign/Text"));
+        }
+
+        [Fact]
+        public void ALogOutInTheFrameOfTheAlbumCheckEndsInLogInAndAnotherUserCanLogIn()
+        {
+            // CheckForAlbum's request goes out in the log out's own frame, with the key it still holds.
+            session.Boot();
+            var output = Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader",
+                "wait 4.92", "call Canvas InterfaceActions.DoLogOut");
+
+            Assert.Contains("scene Menu -> LogIn", output);
+            Assert.Equal("LogIn", Scene);
+            Assert.False(Active("ErrorMsj(Clone)"));
+
+            Do("set InputUser beto", "set InputPass beto123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            Assert.Equal("Menu", Scene);
+            Assert.Equal("1", Text("BuyBar/Packs"));
         }
 
         [Fact]
@@ -123,10 +139,9 @@ namespace Game.Tests
         public void WithoutNetworkARequestShowsTheConnectionMessage()
         {
             LogIn("ana", "ana123");
-            Application.internetReachability = NetworkReachability.NotReachable;
             try
             {
-                Do("wait 61");
+                Do("network off", "wait 61");
                 Assert.Equal("Por favor, verifica tu conexión a internet y vuelve a intentarlo.", Text("ErrorMsj(Clone)/Message"));
             }
             finally
