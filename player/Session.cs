@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -114,13 +115,17 @@ namespace Player
             return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
         }
 
-        /// <summary>click OBJECT: a tap on a button, running the listeners the code gave it.</summary>
+        /// <summary>click OBJECT: a tap on a button, running the listeners the code gave it. The
+        /// finger touches the screen there for a tenth of a second, and the click comes as it lifts.</summary>
         static string Click(string name)
         {
             var go = FindObject(name);
             var button = go == null ? null : go.GetComponent<Button>();
             if (button == null) return "no active button " + name;
-            button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            Input.touches.Add(new Touch { position = go.transform.position });
+            PlayerLoop.RunSeconds(0.1f);
+            button.OnPointerClick(new PointerEventData(EventSystem.current));
+            Input.touches.Clear();
             return null;
         }
 
@@ -142,26 +147,55 @@ namespace Player
             return "nothing to set on " + words[0];
         }
 
-        /// <summary>drag FROM TO: a finger pressed on FROM and held still, moved onto TO and lifted.</summary>
+        /// <summary>drag FROM TO: a finger pressed on FROM and held still, moved onto TO and lifted.
+        /// As Unity's EventSystem does, the drag (begin, drag, end) goes to the first object from
+        /// FROM up its parents that handles it.</summary>
         static string Drag(string rest)
         {
             var words = rest.Split(' ');
             var from = FindObject(words[0]);
             var to = words.Length > 1 ? FindObject(words[1]) : null;
             if (from == null || to == null) return "usage: drag FROM TO (active objects)";
+            var target = DragTarget(from);
+            var data = new PointerEventData(EventSystem.current) { position = from.transform.position };
             Input.mousePosition = from.transform.position;
+            Input.touches.Add(new Touch { position = data.position });
             Input.mouseButtonsDown.Add(0);
             Input.mouseButtonsHeld.Add(0);
             PlayerLoop.RunFrame();
             Input.mouseButtonsDown.Remove(0);
             PlayerLoop.RunSeconds(0.5f);
+            foreach (var h in Handlers<IBeginDragHandler>(target)) h.OnBeginDrag(data);
+            data.delta = (Vector2)to.transform.position - data.position;
+            data.position = to.transform.position;
             Input.mousePosition = to.transform.position;
+            Input.touches[0] = new Touch { position = data.position };
+            foreach (var h in Handlers<IDragHandler>(target)) h.OnDrag(data);
             PlayerLoop.RunFrame();
             Input.mouseButtonsHeld.Remove(0);
             Input.mouseButtonsUp.Add(0);
+            Input.touches.Clear();
+            foreach (var h in Handlers<IEndDragHandler>(target)) h.OnEndDrag(data);
             PlayerLoop.RunFrame();
             Input.mouseButtonsUp.Remove(0);
             return null;
+        }
+
+        /// <summary>The object that takes a drag pressed on go: the first one up from it with an
+        /// enabled drag handler.</summary>
+        static GameObject DragTarget(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (Handlers<IDragHandler>(t.gameObject).Length > 0) return t.gameObject;
+            return null;
+        }
+
+        /// <summary>The components of go that take the event: active and enabled.</summary>
+        static T[] Handlers<T>(GameObject go) where T : IEventSystemHandler
+        {
+            if (go == null) return new T[0];
+            return go.GetComponents<Component>().OfType<T>()
+                .Where(c => !(c is Behaviour) || ((Behaviour)(object)c).isActiveAndEnabled).ToArray();
         }
 
         /// <summary>push TITLE | BODY | key=value;key=value</summary>

@@ -75,6 +75,9 @@ namespace Player
             manager.scrollrect = manager.scrollR = view.GetComponent<ScrollRect>();
             manager.stickersBar = (RectTransform)view.transform;
             manager.rowContainer = (RectTransform)b.Child(view, "Rows").transform;
+            // The grid scrolls up and down: a drag moves its rows.
+            manager.scrollrect.content = manager.rowContainer;
+            manager.scrollrect.horizontal = false;
             manager.CategoryTitleText = Label(b, canvas, "CategoryTitle");
             manager.topLimit = b.Child(view, "TopLimit");
             manager.topLimit.transform.localPosition = new Vector3(0, 150);

@@ -19,14 +19,6 @@ namespace Player
             }
         }
 
-        /// <summary>The Menu's pack opening, packs menu and level progress.</summary>
-        static void MenuPacks(SkeletonBuilder b, GameObject canvas, BuyBarController bar)
-        {
-            PackWindow(b, bar.openStickerPackWindow);
-            PacksMenu(b, bar);
-            LevelProgress(b, canvas);
-        }
-
         /// <summary>The pack window: entering it shows the closed pack; a tap on the pack sets "Open",
         /// whose clip tears it and shows the five stickers, then the buttons; "GoingOut" hides it.</summary>
         static void PackWindow(SkeletonBuilder b, OpenStickerPackController window)
@@ -85,7 +77,7 @@ namespace Player
             menu.starsPrefab = Resources.Load<GameObject>("PackStars");
         }
 
-        /// <summary>The Menu's level widget: level, badge, points and bar.</summary>
+        /// <summary>The level widget of the scenes with the buy bar: level, badge, points and bar.</summary>
         static void LevelProgress(SkeletonBuilder b, GameObject canvas)
         {
             var go = b.Child(canvas, "LevelProgress", typeof(LevelProgressController));

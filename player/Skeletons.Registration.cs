@@ -25,6 +25,9 @@ namespace Player
             logInMng.coins = b.Hidden(b.Child(panel, "Coins"));
             var paquete = b.Hidden(b.Child(panel, "Paquete", typeof(UserDataUIFill)));
             PageButton(b, logInMng.coins, "AbrirPaquete", logInMng.coins, paquete);
+            // The new user's first step marks the session's user as new (Menu's CashAnimation reads it).
+            var isNew = logInMng.managger.GetComponent<IsNewUser>();
+            logInMng.coins.transform.Find("AbrirPaquete").GetComponent<Button>().onClick.AddListener(() => isNew.SetNew(true));
             logInMng.UIdata = paquete.GetComponent<UserDataUIFill>();
             logInMng.cardsOpenPack = Cards(b, Folded(b, paquete, "PrimerPaquete"), 5);
             logInMng.pegarPrimerFiguPanel = Folded(b, paquete, "PegarPrimerFigu");

@@ -181,7 +181,7 @@ namespace Player
             var canvas = b.Root("Canvas", typeof(Canvas));
             // The Managger stays for the whole session (Loader keeps it); its tag lets LogOut destroy it.
             var managger = b.Root("Managger", typeof(Loader), typeof(AutoLog), typeof(InterfaceActions),
-                typeof(CheckForCountry), typeof(CheckForCarrier), typeof(CheckForAlbum), typeof(StaticCorrutine), typeof(BackBtnFixAlbum), typeof(DeviceBackBtn));
+                typeof(CheckForCountry), typeof(CheckForCarrier), typeof(CheckForAlbum), typeof(StaticCorrutine), typeof(BackBtnFixAlbum), typeof(DeviceBackBtn), typeof(IsNewUser));
             managger.tag = "DontDestroyTag";
             var loader = managger.GetComponent<Loader>();
             var form = b.Child(canvas, "LoginForm", typeof(Animator));
@@ -227,13 +227,13 @@ namespace Player
         {
             var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions), typeof(MenuCurrent));
 
-            var bar = BuyBar(b, canvas);
-            MenuPacks(b, canvas, bar);
+            BuyBar(b, canvas);
             MenuNotifications(b, canvas);
             MenuHelp(b, canvas);
         }
 
-        /// <summary>The buy bar with its shop panels, in the scenes that show it.</summary>
+        /// <summary>The buy bar with its shop panels, the pack window and the packs menu, and the
+        /// level widget beside it, in the scenes that show it.</summary>
         static BuyBarController BuyBar(SkeletonBuilder b, GameObject canvas)
         {
             var barGo = b.Child(canvas, "BuyBar", typeof(Animator), typeof(BuyBarController));
@@ -253,6 +253,9 @@ namespace Player
             bar.openStickerPackWindow = b.Hidden(b.Child(barGo, "StickerPackageAperture", typeof(OpenStickerPackController)))
                 .GetComponent<OpenStickerPackController>();
             Shop(b, bar);
+            PackWindow(b, bar.openStickerPackWindow);
+            PacksMenu(b, bar);
+            LevelProgress(b, canvas);
             return bar;
         }
     }

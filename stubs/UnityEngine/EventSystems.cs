@@ -46,6 +46,9 @@ namespace UnityEngine.EventSystems
 
         /// <summary>Screen position of the pointer.</summary>
         public Vector2 position { get; set; }
+
+        /// <summary>How far the pointer moved since the last event.</summary>
+        public Vector2 delta { get; set; }
     }
 
     public interface IEventSystemHandler { }

@@ -504,13 +504,15 @@ namespace UnityEngine.UI
         public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
     }
 
-    public class ScrollRect : UIBehaviour
+    /// <summary>A drag on it moves its content by the pointer's movement, along the axes it allows.</summary>
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
 
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private Scrollbar m_VerticalScrollbar;
+        [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
         [SerializeField] private bool m_Inertia = true;
@@ -521,6 +523,8 @@ namespace UnityEngine.UI
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 
         public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
+
+        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
 
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 
@@ -534,6 +538,18 @@ namespace UnityEngine.UI
             get { return m_VerticalNormalizedPosition; }
             set { m_VerticalNormalizedPosition = value; }
         }
+
+        public void OnBeginDrag(PointerEventData eventData) { }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (m_Content == null)
+                return;
+            var delta = eventData.delta;
+            m_Content.anchoredPosition += new Vector2(m_Horizontal ? delta.x : 0, m_Vertical ? delta.y : 0);
+        }
+
+        public void OnEndDrag(PointerEventData eventData) { }
     }
 
     public class ContentSizeFitter : UIBehaviour

@@ -30,6 +30,13 @@ namespace Game.Tests
             Assert.NotNull(beto.GetFriendObject().image);
             Assert.Same(beto.GetFriendObject().image, beto.friendFoto.sprite);
             Assert.False(Active("FindFriendsMessage"));
+
+            // A swipe to the right centres carla, with her level, wins and stickers.
+            Do("drag Item0 Item1");
+            Assert.Equal("Nivel 3", Text("LevelSign/Text"));
+            Assert.Contains("Desafíos Ganados: </color><color=#ff6dd7>5<", Text("ChallengesWon/Text"));
+            Do("call Carousel FriendSelectorController.ShowOptionsOnFriend 0", "call FriendsSelector FriendsSelectorPanelController.ChallengeFriend");
+            Assert.Equal("#10", Text("DesafioHolder0/StickerNumber")); // carla's, not beto's
         }
 
         [Theory]

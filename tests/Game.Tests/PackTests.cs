@@ -36,6 +36,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APackOpensFromTheBuyBarOfOtherScenesAndMenuShowsItsPoints()
+        {
+            LogIn("ana", "ana123");
+            foreach (var scene in new[] { "My Stickers", "MyFriends" })
+            {
+                Do("load " + scene, "call BuyBar BuyBarController.OpenStickerPackage", "click StickerPackClosed");
+                Assert.All(Enumerable.Range(1, 5), i => Assert.StartsWith("#", Text("StickerPackOpen/Sticker" + i + "/Number")));
+            }
+            Assert.Equal(1, ServerUser("ana").Packs);
+            Do("load Menu");
+            Assert.Contains(">62<", Text("LevelProgress/Points"));
+        }
+
+        [Fact]
         public void WithNoPacksThePopUpOffersTheShop()
         {
             LogIn("carla", "carla123");

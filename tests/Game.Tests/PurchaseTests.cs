@@ -61,13 +61,16 @@ namespace Game.Tests
             Assert.Equal("¡Ups, Algo ha fallado!\nHubo un error en la compra", Text(Popup));
             Assert.Equal(120, ServerUser("ana").Credits);
 
-            Do("click BuyPopUp/MainButton", "call PurchaseCoinsMenu PurchaseCoinsMenuController.BuyCreditsByIStore");
+            // A swipe brings the next pack to the centre: that is the one bought.
+            Do("click BuyPopUp/MainButton", "call PurchaseCoinsMenu PurchaseCoinsMenuController.BuyCreditsByIStore", "drag Item3 Item2");
+            Assert.Contains("100 Créditos", Text("ChooseCoinPackMenu/TotalPrice/Text"));
+            Assert.Contains("0.99", Text("ChooseCoinPackMenu/TotalPrice/Text"));
             UnityPurchasing.SucceedNextPurchaseForTest(Receipt("tok-2"));
             server.State.MarkNextPaymentPaidForTest();
             Do("call ChooseCoinPackMenu ChooseCoinPackMenuController.SelectPack");
             Assert.Equal("¡Compra de Créditos\nExitosa!", Text(Popup));
-            Assert.Equal(820, ServerUser("ana").Credits);
-            Assert.Equal("820", Text("BuyBar/Credits"));
+            Assert.Equal(220, ServerUser("ana").Credits);
+            Assert.Equal("220", Text("BuyBar/Credits"));
         }
 
         [Fact]

@@ -63,6 +63,9 @@ namespace Game.Tests
             Assert.Equal("nuevo", PlayerPrefs.GetString("user"));
             Assert.Equal("50", Text("BuyBar/Credits"));
             Assert.True(Active("PurchaseSuscriptionMenu"));
+            // The credits tutorial shows a new user the coins.
+            Do("call Canvas InterfaceActions.TutorialCall CanvasMainCreditos", "call CanvasMainCreditos(Clone) TutorialInterfaceController.CashAnimation");
+            Assert.True(Active("CanvasMainCreditosCash(Clone)"));
         }
 
         [Fact]

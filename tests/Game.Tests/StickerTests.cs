@@ -42,19 +42,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRowsRecycleAsTheGridScrolls()
+        public void ADragScrollsTheGridToTheStickersPastItsRows()
         {
             LogIn("ana", "ana123");
-            foreach (var s in server.State.Stickers) server.State.Users[0].Own(s.Id).Count++;
-            Do("load My Stickers");
-            Assert.Equal("#14", Text("Sticker13/StickerNumber"));
+            Do("load My Stickers", "call Canvas StickerManager.GetFiguritasByCategory faltantes");
+            Assert.Equal("#23", Text("Sticker13/StickerNumber"));
 
-            GameObject.Find("Rows").GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 300);
-            Do("wait 1");
-
-            Assert.Equal("#15", Text("Sticker0/StickerNumber"));
-            Assert.Equal("#16", Text("Sticker1/StickerNumber"));
-            Assert.Equal("#3", Text("Sticker2/StickerNumber"));
+            // The top row goes to the bottom with the 15th missing sticker; nothing follows it.
+            Do("drag Sticker12 Sticker0");
+            Assert.Equal("#24", Text("Sticker0/StickerNumber"));
+            Assert.Equal("#9", Text("Sticker2/StickerNumber"));
         }
 
         [Fact]
