@@ -19,13 +19,17 @@ namespace Player
             ui.albumName = Label(b, canvas, "AlbumName");
             ui.albumBackground = b.Child(canvas, "AlbumBackground", typeof(RawImage)).GetComponent<RawImage>();
 
-            // The carousel of sections, centred on "Center"; the section buttons go under "Panel".
-            var carousel = b.Child(canvas, "Carousel", typeof(AlbumScrollSnap), typeof(ButtonsMenuController));
+            // The carousel of sections, centred on "Center"; the section buttons go under "Panel",
+            // which a drag moves sideways.
+            var carousel = b.Child(canvas, "Carousel", typeof(ScrollRect), typeof(AlbumScrollSnap), typeof(ButtonsMenuController));
             var center = (RectTransform)b.Child(carousel, "Center").transform;
             ui.scrollSnap = carousel.GetComponent<AlbumScrollSnap>();
             ui.scrollSnap.panel = (RectTransform)b.Child(carousel, "Panel").transform;
             ui.scrollSnap.center = center;
             ui.scrollSnap.force = 10f;
+            carousel.GetComponent<ScrollRect>().content = ui.scrollSnap.panel;
+            carousel.GetComponent<ScrollRect>().viewport = center;
+            carousel.GetComponent<ScrollRect>().vertical = false;
             ui.btnMenCtrl = carousel.GetComponent<ButtonsMenuController>();
             ui.btnMenCtrl.center = center;
             ui.btnMenCtrl.lockedAlbumIcon = b.Child(carousel, "LockedAlbum", typeof(Image)).GetComponent<Image>();
@@ -91,6 +95,7 @@ namespace Player
                 for (int i = 0; i < 2; i++)
                 {
                     var holder = StickerHolderObject(b, row, "Sticker" + (r * 2 + i));
+                    holder.tag = "Sticker";
                     holder.transform.localPosition = new Vector3(i == 0 ? -60 : 60, 0);
                     manager.stickerGos[r * 2 + i] = holder;
                 }
@@ -98,11 +103,11 @@ namespace Player
             return manager;
         }
 
-        /// <summary>A sticker holder as Sticker and CSticker fill it.</summary>
+        /// <summary>A sticker holder as StickerManager, Sticker and CSticker fill it (number, counts,
+        /// image, likes), in every scene's grid.</summary>
         static GameObject StickerHolderObject(SkeletonBuilder b, GameObject parent, string name)
         {
             var holder = b.Child(parent, name, typeof(RawImage), typeof(Button), typeof(StickerHolder));
-            holder.tag = "Sticker";
             b.Child(holder, "StickerImage", typeof(RawImage));
             b.Child(holder, "DownloadingIcon", typeof(Image));
             Label(b, holder, "StickerNumber");
@@ -136,7 +141,6 @@ namespace Player
             for (int i = 0; i < PasteHolders; i++)
             {
                 var holder = StickerHolderObject(b, bar.stickerContainer.gameObject, "Pegar" + i);
-                holder.tag = "Untagged";
                 holder.transform.localPosition = new Vector3(-400 + 120 * i, 0);
                 bar.stickerHolders[i] = holder;
             }

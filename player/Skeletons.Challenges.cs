@@ -130,7 +130,7 @@ namespace Player
             for (int r = 0; r < 3; r++)
             {
                 var row = b.Child(rows, "Fila" + r);
-                for (int k = 0; k < 2; k++) sm.stickerGos[r * 2 + k] = PickableSticker(b, row, "Holder" + (r * 2 + k));
+                for (int k = 0; k < 2; k++) sm.stickerGos[r * 2 + k] = StickerHolderObject(b, row, "Holder" + (r * 2 + k));
             }
             start.sM = sm;
             // The scene's OnClick of the pick button: the picker opens with the challenger's stickers.
@@ -140,23 +140,5 @@ namespace Player
             return start;
         }
 
-        /// <summary>A sticker slot as StickerManager fills it.</summary>
-        static GameObject PickableSticker(SkeletonBuilder b, GameObject row, string name)
-        {
-            var go = b.Child(row, name, typeof(RawImage), typeof(Button), typeof(StickerHolder));
-            b.Child(go, "StickerImage", typeof(RawImage));
-            b.Child(go, "DownloadingIcon");
-            Label(b, go, "StickerNumber");
-            Label(b, go, "ComentsAmmount");
-            Label(b, go, "LikesAmmount");
-            return go;
-        }
-
-        static void ErrorMsjMailPrefab(SkeletonBuilder b)
-        {
-            var go = b.Prefab("ErrorMsjMail", typeof(ErrorMsj));
-            Label(b, go, "Message");
-            b.Child(go, "OkButton", typeof(Button));
-        }
     }
 }

@@ -35,9 +35,23 @@ namespace Player
             selector.levelSign.signText = Label(b, levelGo, "Text");
             b.Sized(selector.levelSign, "friendLevelsSign", 5);
 
-            // The carousel: friend slots side by side in the scroll's content.
-            var carouselGo = b.Child(selectorGo, "Carousel", typeof(ScrollRect), typeof(HorizontalScrollSnap), typeof(FriendSelectorController));
+            // The carousel: friend slots side by side in the scroll's content ("Item" slots, which the
+            // ScrollItems controllers find: the nearest one is centred, drawn on top, clearest and
+            // biggest).
+            var carouselGo = b.Child(selectorGo, "Carousel", typeof(ScrollRect), typeof(HorizontalScrollSnap), typeof(FriendSelectorController),
+                typeof(ScrollItemsCenterController), typeof(ScrollItemsDepthController), typeof(ScrollItemsFadeController), typeof(ScrollItemsSizeController));
+            carouselGo.GetComponent<ScrollItemsCenterController>().activateCenterItem = true;
+            carouselGo.GetComponent<ScrollItemsDepthController>().activateDepthDistance = true;
+            carouselGo.GetComponent<ScrollItemsFadeController>().activateFadeDistance = true;
+            carouselGo.GetComponent<ScrollItemsFadeController>().minFadeValue = 0.5f;
+            var size = carouselGo.GetComponent<ScrollItemsSizeController>();
+            size.activateResizeDistance = true;
+            size.minResizePorcentage = 0.8f;
+            size.maxResizePorcentage = 1f;
+            // Slots 200 apart: the neighbours shrink too.
+            size.resizeDistanceAdjustment = -100;
             var scroll = carouselGo.GetComponent<ScrollRect>();
+            scroll.vertical = false;
             selector.myFriendsCarousel = scroll;
             scroll.viewport = (RectTransform)b.Child(carouselGo, "Viewport").transform;
             scroll.content = (RectTransform)b.Child(scroll.viewport.gameObject, "Content").transform;
@@ -74,13 +88,33 @@ namespace Player
             selector.actionBannerIntercambios = Label(b, panel.stickerScrollIntercambios, "ActionBanner");
             selector.stickerManagerIntercambios = PickStickerGrid(b, panel.stickerScrollIntercambios, "Intercambio", 4);
 
-            // The friend's stickers list as FriendStickerPanelController keeps it (no containers).
+            // The friend's stickers list as FriendStickerPanelController keeps it: a column that
+            // fills itself with rows of two stickers (VerticalScrollItemsAmountSetter), wraps them
+            // (VerticalScrollSnap) and bounces at its ends (VerticalScrollElasticBounce). Its rows are
+            // made at run time, so the panel's containers list stays empty. Nothing in the code
+            // shows this panel.
             var friendStickersGo = b.Hidden(b.Child(panelGo, "FriendStickers", typeof(FriendStickerPanelController)));
             var friendStickers = friendStickersGo.GetComponent<FriendStickerPanelController>();
             panel.stickerPanelController = friendStickers;
             friendStickers.mainSign = Sign(b, friendStickersGo, "MainSign");
-            friendStickers.verticalScrollSnap = b.Child(friendStickersGo, "StickerSnap", typeof(VerticalScrollSnap)).GetComponent<VerticalScrollSnap>();
+            var snapGo = b.Child(friendStickersGo, "StickerSnap", typeof(ScrollRect), typeof(VerticalScrollItemsAmountSetter), typeof(VerticalScrollSnap), typeof(VerticalScrollElasticBounce));
+            var column = snapGo.GetComponent<ScrollRect>();
+            column.horizontal = false;
+            column.viewport = (RectTransform)b.Child(snapGo, "Viewport").transform;
+            column.content = (RectTransform)b.Child(column.viewport.gameObject, "Content").transform;
+            snapGo.GetComponent<VerticalScrollItemsAmountSetter>().itemPrefab = Resources.Load<GameObject>("FriendStickersItem");
+            snapGo.GetComponent<VerticalScrollItemsAmountSetter>().maxItemsAmount = 7;
+            snapGo.GetComponent<VerticalScrollElasticBounce>().activateBouncer = true;
+            friendStickers.verticalScrollSnap = snapGo.GetComponent<VerticalScrollSnap>();
+            friendStickers.verticalScrollSnap.activateSnapping = true;
             friendStickers.EmptyText = Label(b, friendStickersGo, "EmptyText");
+        }
+
+        /// <summary>A row of the friend's stickers list: two stickers (FriendsStickersContainer).</summary>
+        static void FriendStickersItemPrefab(SkeletonBuilder b)
+        {
+            var go = b.Prefab("Item", typeof(FriendsStickersContainer));
+            for (int i = 0; i < 2; i++) b.Child(go, "Sticker" + i, typeof(RawImage), typeof(FriendStickerController));
         }
 
         /// <summary>The friends popup (FriendsPopUpController) with its message and two buttons, saved hidden.</summary>
@@ -94,8 +128,7 @@ namespace Player
             return popUp;
         }
 
-        /// <summary>A StickerManager's grid of rows of two StickerHolders, each with the parts that
-        /// StickerManager and Sticker fill (number, counts, image, border).</summary>
+        /// <summary>A StickerManager's grid of rows of two StickerHolders.</summary>
         static StickerManager PickStickerGrid(SkeletonBuilder b, GameObject parent, string prefix, int rows)
         {
             var go = b.Child(parent, prefix + "Stickers", typeof(StickerManager));
@@ -106,17 +139,7 @@ namespace Player
             for (int r = 0; r < rows; r++)
             {
                 var row = b.Child(rowsGo, prefix + "Row" + r);
-                for (int k = 0; k < 2; k++)
-                {
-                    var holder = b.Child(row, prefix + "Holder" + holders.Count, typeof(RawImage), typeof(Button), typeof(StickerHolder));
-                    b.Child(holder, "StickerImage", typeof(RawImage));
-                    b.Child(holder, "DownloadingIcon");
-                    Label(b, holder, "StickerNumber");
-                    Label(b, holder, "ComentsAmmount");
-                    Label(b, holder, "LikesAmmount");
-                    b.Child(holder, "LikesImage", typeof(Image));
-                    holders.Add(holder);
-                }
+                for (int k = 0; k < 2; k++) holders.Add(StickerHolderObject(b, row, prefix + "Holder" + holders.Count));
             }
             manager.stickerGos = holders.ToArray();
             return manager;

@@ -113,7 +113,7 @@ namespace Player
         /// <summary>The achievements screen: nothing in it is found by the code but its tutorial.</summary>
         static void Achievements(SkeletonBuilder b)
         {
-            var canvas = SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions));
+            SceneCanvas(b, typeof(Canvas), typeof(InterfaceActions));
         }
 
         // -------- Ayuda

@@ -19,12 +19,13 @@ namespace Player
             }
         }
 
-        /// <summary>The pack window: entering it shows the closed pack; a tap on the pack sets "Open",
-        /// whose clip tears it and shows the five stickers, then the buttons; "GoingOut" hides it.</summary>
+        /// <summary>The pack window: entering it shows the closed pack; a long swipe on the pack
+        /// (SwipeMgr, which takes the closed pack as the window's first child) sets "Open", whose
+        /// clip tears it and shows the five stickers, then the buttons; "GoingOut" hides it.</summary>
         static void PackWindow(SkeletonBuilder b, OpenStickerPackController window)
         {
             var go = window.gameObject;
-            window.stickerPackClosed = b.Hidden(b.Child(go, "StickerPackClosed", typeof(Image), typeof(Button))).GetComponent<RectTransform>();
+            window.stickerPackClosed = b.Hidden(b.Child(go, "StickerPackClosed", typeof(Image), typeof(Button), typeof(Animator))).GetComponent<RectTransform>();
             var open = b.Hidden(b.Child(go, "StickerPackOpen"));
             window.stickerPackOpen = open.GetComponent<RectTransform>();
             window.stickerInPack = new StickerPackSticker[5];

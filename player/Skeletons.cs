@@ -32,8 +32,8 @@ namespace Player
 
         static readonly Dictionary<string, Action<SkeletonBuilder>> prefabs = new Dictionary<string, Action<SkeletonBuilder>>
         {
-            { "ErrorMsj", ErrorMsjPrefab },
-            { "ErrorMsjMail", ErrorMsjMailPrefab },
+            { "ErrorMsj", b => ErrorMsjPrefab(b, "ErrorMsj") },
+            { "ErrorMsjMail", b => ErrorMsjPrefab(b, "ErrorMsjMail") },
             { "Loading", LoadingPrefab },
             { "PremiumMng", PremiumMngPrefab },
             { "NotificationCard", NotificationCardPrefab },
@@ -51,6 +51,7 @@ namespace Player
             { "CanvasTutorialPerfilRanking", b => TutorialPrefab(b, "CanvasTutorialPerfilRanking", 2) },
             { "CanvasTutorialPerfilEdit", b => TutorialPrefab(b, "CanvasTutorialPerfilEdit", 2) },
             { "LunaParticle", LunaParticlePrefab },
+            { "FriendStickersItem", FriendStickersItemPrefab },
             { "SeccionButton", SeccionButtonPrefab },
             { "SeccionBullet", SeccionBulletPrefab },
         };
@@ -111,19 +112,21 @@ namespace Player
         }
 
         /// <summary>A scene's Canvas with its InterfaceActions (among the components given): the
-        /// popup, and the fade panel with its centre button.</summary>
+        /// popup, the fade panel with its centre button, and the particle a touch drops (one a
+        /// tap).</summary>
         static GameObject SceneCanvas(SkeletonBuilder b, params Type[] components)
         {
             var canvas = b.Root("Canvas", components);
             var actions = canvas.GetComponent<InterfaceActions>();
-            actions.particleCooldown = 1f;
+            actions.particleCooldown = 0.1f;
+            actions.doTouchAnimation = true;
             actions.popUp = PopUp(b, canvas, "PopUp");
             actions.blackPanel2 = b.Hidden(b.Child(canvas, "BlackPanel2", typeof(Animator)));
             b.Child(actions.blackPanel2, "CenterButton");
             return canvas;
         }
 
-                /// <summary>An Animator that enters its default state and calls the given behaviours there.</summary>
+        /// <summary>An Animator that enters its default state and calls the given behaviours there.</summary>
         static Animator Anim(GameObject go, string defaultState = null)
         {
             var anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
@@ -133,9 +136,10 @@ namespace Player
 
         // -------- prefabs
 
-        static void ErrorMsjPrefab(SkeletonBuilder b)
+        /// <summary>A message with its OK button (ErrorMsj), under either of its names.</summary>
+        static void ErrorMsjPrefab(SkeletonBuilder b, string name)
         {
-            var go = b.Prefab("ErrorMsj", typeof(ErrorMsj));
+            var go = b.Prefab(name, typeof(ErrorMsj));
             Label(b, go, "Message");
             b.Child(go, "OkButton", typeof(Button));
         }
@@ -237,6 +241,8 @@ namespace Player
         static BuyBarController BuyBar(SkeletonBuilder b, GameObject canvas)
         {
             var barGo = b.Child(canvas, "BuyBar", typeof(Animator), typeof(BuyBarController));
+            // The bar sits at the bottom of the screen; the pack window over the screen's middle.
+            barGo.transform.localPosition = new Vector3(Screen.width / 2, 100);
             var bar = barGo.GetComponent<BuyBarController>();
             bar.userStickerPacksText = Label(b, barGo, "Packs");
             bar.userCreditsText = Label(b, barGo, "Credits");
@@ -250,8 +256,9 @@ namespace Player
             bar.purchaseCoinsMenuController = b.Hidden(b.Child(barGo, "PurchaseCoinsMenu"));
             bar.suscriptionValidationForm = b.Hidden(b.Child(barGo, "SuscriptionValidationForm"));
             bar.buyController = b.Hidden(b.Child(barGo, "BuyController"));
-            bar.openStickerPackWindow = b.Hidden(b.Child(barGo, "StickerPackageAperture", typeof(OpenStickerPackController)))
+            bar.openStickerPackWindow = b.Hidden(b.Child(barGo, "StickerPackageAperture", typeof(OpenStickerPackController), typeof(AudioSource), typeof(SwipeMgr)))
                 .GetComponent<OpenStickerPackController>();
+            bar.openStickerPackWindow.transform.localPosition = new Vector3(0, Screen.height / 2 - 100);
             Shop(b, bar);
             PackWindow(b, bar.openStickerPackWindow);
             PacksMenu(b, bar);

@@ -27,11 +27,10 @@ namespace Game.Tests
 
             var carousel = GameObject.Find("Carousel").GetComponent<ButtonsMenuController>();
             Assert.Equal(0, carousel.current);
-            var panel = GameObject.Find("Panel").GetComponent<RectTransform>();
-            panel.anchoredPosition = new Vector2(-1100, 0);
-            Do("wait 1");
+            // A swipe to the right brings the last section round to the centre.
+            Do("drag SeccionButton(Clone) BuyBar/Packs");
             Assert.Equal(2, carousel.current);
-            Assert.Equal(-1100f, panel.anchoredPosition.x, 0);
+            Assert.Equal(550f, GameObject.Find("Panel").GetComponent<RectTransform>().anchoredPosition.x, 0);
         }
 
         [Fact]

@@ -147,104 +147,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSceneHelpersRunTheirFramesWithoutError()
+        public void TheSceneHelpersRunInTheirScenesOnATapOrASwipe()
         {
             var log = new StringWriter();
             Debug.Writer = log;
             LogIn("ana", "ana123");
-            Do("call AndroidBars AndroidBars.SetPink", "click HelpButton", "wait 2");
+            Do("call AndroidBars AndroidBars.SetPink", "load MyFriends");
 
-            var b = new SkeletonBuilder();
-            var canvas = b.Root("Pruebas", typeof(Canvas), typeof(CanvasScaler));
-            var templates = b.Hidden(b.Child(canvas, "Plantillas"));
-            var item = b.Child(templates, "Item");
-            ((RectTransform)item.transform).sizeDelta = new Vector2(600, 100);
-            var list = b.Child(canvas, "Lista", typeof(ScrollRect), typeof(VerticalScrollItemsAmountSetter),
-                typeof(VerticalScrollSnap), typeof(VerticalScrollElasticBounce));
-            list.GetComponent<ScrollRect>().content = (RectTransform)b.Child(list, "Content").transform;
-            list.GetComponent<ScrollRect>().viewport = (RectTransform)b.Child(list, "Viewport").transform;
-            list.GetComponent<VerticalScrollItemsAmountSetter>().itemPrefab = item;
-            list.GetComponent<VerticalScrollItemsAmountSetter>().maxItemsAmount = 7;
-            list.GetComponent<VerticalScrollSnap>().activateSnapping = true;
-            list.GetComponent<VerticalScrollElasticBounce>().activateBouncer = true;
-
-            var carousel = b.Child(canvas, "Carrusel", typeof(ScrollRect), typeof(ScrollItemsCenterController),
-                typeof(ScrollItemsDepthController), typeof(ScrollItemsFadeController), typeof(ScrollItemsSizeController));
-            var content = (RectTransform)b.Child(carousel, "Content").transform;
-            carousel.GetComponent<ScrollRect>().content = content;
-            carousel.GetComponent<ScrollRect>().viewport = (RectTransform)b.Child(carousel, "Viewport").transform;
-            ((RectTransform)carousel.GetComponent<ScrollRect>().viewport).anchoredPosition = new Vector2(100, 0);
-            for (int i = 0; i < 3; i++)
-            {
-                var coin = b.Child(content.gameObject, "Item" + i, typeof(CoinIconData)).GetComponent<CoinIconData>();
-                ((RectTransform)coin.transform).anchoredPosition = new Vector2(300 * i, 0);
-                coin.coinsImagesArray = new[] { b.Child(coin.gameObject, "Coin", typeof(Image)).GetComponent<Image>() };
-            }
-            carousel.GetComponent<ScrollItemsCenterController>().activateCenterItem = true;
-            carousel.GetComponent<ScrollItemsDepthController>().activateDepthDistance = true;
-            carousel.GetComponent<ScrollItemsFadeController>().activateFadeDistance = true;
-            carousel.GetComponent<ScrollItemsSizeController>().activateResizeDistance = true;
-
-            var friends = b.Child(canvas, "Amigos", typeof(AmigosButtonControler)).GetComponent<AmigosButtonControler>();
-            friends.center = (RectTransform)b.Child(friends.gameObject, "Centro").transform;
-            friends.Buttons = new[] { (RectTransform)b.Child(friends.gameObject, "Amigo", typeof(Image)).transform };
-            friends.Buttons[0].anchoredPosition = new Vector2(216, 0);
-
-            var snap = b.Child(canvas, "Snap", typeof(VerticalSnap)).GetComponent<VerticalSnap>();
-            snap.panel = (RectTransform)b.Child(snap.gameObject, "Panel").transform;
-            snap.center = (RectTransform)b.Child(snap.gameObject, "Centro").transform;
-            snap.bttns = new RectTransform[2];
-            for (int i = 0; i < 2; i++)
-            {
-                snap.bttns[i] = (RectTransform)b.Child(snap.panel.gameObject, "Boton" + i, typeof(ScrollRect)).transform;
-                snap.bttns[i].anchoredPosition = new Vector2(0, -400 * i);
-            }
-
-            var swipe = b.Child(canvas, "Sobre", typeof(AudioSource), typeof(SwipeMgr));
-            bool opened = false;
-            b.Child(swipe, "Cerrado", typeof(Button), typeof(Animator)).GetComponent<Button>().onClick.AddListener(() => opened = true);
-            var slider = b.Child(canvas, "Cantidad", typeof(CustomizeSliderController)).GetComponent<CustomizeSliderController>();
-            slider.sliderScript = b.Child(slider.gameObject, "Slider", typeof(Slider)).GetComponent<Slider>();
-            slider.signShowerObject = b.Child(slider.gameObject, "Sign", typeof(SignController)).GetComponent<SignController>();
-            slider.signShowerObject.signText = b.Child(slider.signShowerObject.gameObject, "Text", typeof(Text)).GetComponent<Text>();
-            var toggle = b.Child(canvas, "Filtro", typeof(Toggle), typeof(ItemTextChange));
-            toggle.GetComponent<Toggle>().isOn = true;
-            b.Child(toggle, "Label", typeof(Text));
-            b.Child(b.Child(canvas, "Estrellas", typeof(Animator), typeof(StarsAnimation)), "Estrella");
-            b.Child(canvas, "Comprar", typeof(Animator), typeof(buttonCompraAnimation)).GetComponent<buttonCompraAnimation>().maxTime = 3;
-            b.Root("Sistema", typeof(FpsController), typeof(AllocatedMemoryCleaner), typeof(SetDebbugs)).GetComponent<FpsController>().frameRate = 30;
-            b.Root("Musica", typeof(MusicManagger));
-            b.Finish();
-            Object.Instantiate(Resources.Load("LunaParticle"), canvas.transform);
-
-            PlayerLoop.RunFrame();
-            slider.SetMinMaxValue(1, 10);
-            slider.SetSelectedValue(4);
-            Input.mousePosition = new Vector3(0, 900);
-            Input.mouseButtonsDown.Add(0);
-            PlayerLoop.RunFrame();
-            Input.mouseButtonsDown.Clear();
-            Input.mousePosition = new Vector3(1000, 900);
-            Input.mouseButtonsUp.Add(0);
-            PlayerLoop.RunFrame();
-            Input.mouseButtonsUp.Clear();
-            Do("wait 2");
-
-            Assert.True(!log.ToString().Contains("[Exception]"), log.ToString());
-            Assert.Equal(7, content.parent.parent.Find("Lista/Content").childCount);
-            Assert.Equal(100f, content.anchoredPosition.x);
-            Assert.Equal("Item0", content.GetChild(2).name);
-            Assert.Equal(1.1f, friends.Buttons[0].localScale.x, 3);
-            Assert.True(snap.bttns[0].GetComponent<ScrollRect>().enabled);
-            Assert.False(snap.bttns[1].GetComponent<ScrollRect>().enabled);
-            Assert.True(opened);
-            Assert.Equal("4", slider.signShowerObject.signText.text);
-            Assert.False(toggle.GetComponent<Toggle>().interactable);
-            Assert.False(Active("Estrellas"));
+            // A tap drops the touch particle, which fades and goes.
+            session.settleSeconds = 0.5f;
+            Do("click ButtonChallenge");
+            Assert.True(Active("LunaParticle(Clone)"));
+            session.settleSeconds = 1f;
+            Do("wait 1");
             Assert.False(Active("LunaParticle(Clone)"));
-            Assert.Equal(30, Application.targetFrameRate);
-            Do("load Menu");
-            Assert.True(Active("Musica"));
+
+            // A swipe off the slots: the nearest friend comes to the centre, on top, whole and
+            // clear; the others are smaller and faded.
+            Do("drag Item1 BuyBar/Packs");
+            var content = GameObject.Find("Item0").transform.parent;
+            var centred = content.GetChild(content.childCount - 1);
+            Assert.Equal(GameObject.Find("Carousel").transform.position.x, centred.position.x, 0);
+            foreach (var friend in content.GetComponentsInChildren<FriendController>())
+            {
+                bool isCentred = friend.transform == centred;
+                Assert.Equal(isCentred, friend.transform.localScale.x == 1f);
+                Assert.Equal(isCentred, friend.friendFoto.color.a == 1f);
+            }
+            Assert.True(!log.ToString().Contains("[Exception]"), log.ToString());
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Game.Tests
             LogIn("ana", "ana123");
             int held = ServerUser("ana").Stickers.Values.Sum(o => o.Count);
 
-            Do("call BuyBar BuyBarController.OpenStickerPackage", "click StickerPackClosed");
+            Do("call BuyBar BuyBarController.OpenStickerPackage", "drag StickerPackClosed BuyBar/Packs");
 
             Assert.Equal("2", Text("BuyBar/Packs"));
             Assert.Equal(2, ServerUser("ana").Packs);
@@ -41,7 +41,7 @@ namespace Game.Tests
             LogIn("ana", "ana123");
             foreach (var scene in new[] { "My Stickers", "MyFriends" })
             {
-                Do("load " + scene, "call BuyBar BuyBarController.OpenStickerPackage", "click StickerPackClosed");
+                Do("load " + scene, "call BuyBar BuyBarController.OpenStickerPackage", "drag StickerPackClosed BuyBar/Packs");
                 Assert.All(Enumerable.Range(1, 5), i => Assert.StartsWith("#", Text("StickerPackOpen/Sticker" + i + "/Number")));
             }
             Assert.Equal(1, ServerUser("ana").Packs);
