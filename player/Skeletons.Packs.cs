@@ -19,20 +19,13 @@ namespace Player
             }
         }
 
-        /// <summary>The Menu's pack opening, packs menu and level progress.</summary>
-        static void MenuPacks(SkeletonBuilder b, GameObject canvas, BuyBarController bar)
-        {
-            PackWindow(b, bar.openStickerPackWindow);
-            PacksMenu(b, bar);
-            LevelProgress(b, canvas);
-        }
-
-        /// <summary>The pack window: entering it shows the closed pack; a tap on the pack sets "Open",
-        /// whose clip tears it and shows the five stickers, then the buttons; "GoingOut" hides it.</summary>
+        /// <summary>The pack window: entering it shows the closed pack; a long swipe on the pack
+        /// (SwipeMgr, which takes the closed pack as the window's first child) sets "Open", whose
+        /// clip tears it and shows the five stickers, then the buttons; "GoingOut" hides it.</summary>
         static void PackWindow(SkeletonBuilder b, OpenStickerPackController window)
         {
             var go = window.gameObject;
-            window.stickerPackClosed = b.Hidden(b.Child(go, "StickerPackClosed", typeof(Image), typeof(Button))).GetComponent<RectTransform>();
+            window.stickerPackClosed = b.Hidden(b.Child(go, "StickerPackClosed", typeof(Image), typeof(Button), typeof(Animator))).GetComponent<RectTransform>();
             var open = b.Hidden(b.Child(go, "StickerPackOpen"));
             window.stickerPackOpen = open.GetComponent<RectTransform>();
             window.stickerInPack = new StickerPackSticker[5];
@@ -85,7 +78,7 @@ namespace Player
             menu.starsPrefab = Resources.Load<GameObject>("PackStars");
         }
 
-        /// <summary>The Menu's level widget: level, badge, points and bar.</summary>
+        /// <summary>The level widget of the scenes with the buy bar: level, badge, points and bar.</summary>
         static void LevelProgress(SkeletonBuilder b, GameObject canvas)
         {
             var go = b.Child(canvas, "LevelProgress", typeof(LevelProgressController));

@@ -16,7 +16,7 @@ namespace Game.Tests
             LogIn("ana", "ana123");
             int held = ServerUser("ana").Stickers.Values.Sum(o => o.Count);
 
-            Do("call BuyBar BuyBarController.OpenStickerPackage", "click StickerPackClosed");
+            Do("call BuyBar BuyBarController.OpenStickerPackage", "drag StickerPackClosed BuyBar/Packs");
 
             Assert.Equal("2", Text("BuyBar/Packs"));
             Assert.Equal(2, ServerUser("ana").Packs);
@@ -33,6 +33,20 @@ namespace Game.Tests
 
             Do("call StickerPackageAperture OpenStickerPackController.JumpToMyStickerScene");
             Assert.Equal("My Stickers", Scene);
+        }
+
+        [Fact]
+        public void APackOpensFromTheBuyBarOfOtherScenesAndMenuShowsItsPoints()
+        {
+            LogIn("ana", "ana123");
+            foreach (var scene in new[] { "My Stickers", "MyFriends" })
+            {
+                Do("load " + scene, "call BuyBar BuyBarController.OpenStickerPackage", "drag StickerPackClosed BuyBar/Packs");
+                Assert.All(Enumerable.Range(1, 5), i => Assert.StartsWith("#", Text("StickerPackOpen/Sticker" + i + "/Number")));
+            }
+            Assert.Equal(1, ServerUser("ana").Packs);
+            Do("load Menu");
+            Assert.Contains(">62<", Text("LevelProgress/Points"));
         }
 
         [Fact]
