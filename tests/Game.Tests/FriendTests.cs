@@ -48,8 +48,8 @@ namespace Game.Tests
             // reply failing (500: a missing list).
             LogIn("ana", "ana123");
             ServerUser("ana").Friends = listFails ? null : new System.Collections.Generic.List<int>();
-            Do("call Canvas InterfaceActions.DoLogOut", "set InputUser ana", "set InputPass ana123",
-                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5", "load MyFriends");
+            LogInAgainAs("ana", "ana123");
+            Do("load MyFriends");
 
             Assert.Equal("MyFriends", Scene);
             Assert.Equal("Invita y\ndesafía a\ntus amigos", Text("FindFriendsMessage"));

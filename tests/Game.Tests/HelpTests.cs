@@ -26,13 +26,6 @@ namespace Game.Tests
             Input.mouseButtonsUp.Clear();
         }
 
-        /// <summary>Logs out and in again through the form.</summary>
-        void Relog(string user, string pass)
-        {
-            Do("call Canvas InterfaceActions.DoLogOut", "set InputUser " + user, "set InputPass " + pass,
-                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
-        }
-
         [Fact]
         public void TheMenuTutorialShowsPageByPageOncePerUser()
         {
@@ -47,14 +40,14 @@ namespace Game.Tests
 
             // Another user of the device sees it too, and steps past its last page; the first one
             // does not see it again.
-            Relog("beto", "beto123");
+            LogInAgainAs("beto", "beto123");
             Assert.Single(Object.FindObjectsOfType<TutorialManager>());
             Assert.Equal("CanvasTutorialHome 1/3", Text(Tutorial + "/Steps/Page1/Text"));
             Assert.Null(Text(Tutorial + "/Steps/Page2/Text"));
             for (int i = 0; i < 3; i++) Do("call " + Tutorial + " TutorialInterfaceController.TutorialControls 1");
             Assert.False(Active(Tutorial));
             Assert.Contains("\"tutorialHome\":\"true\"", TutorialFile("2"));
-            Relog("ana", "ana123");
+            LogInAgainAs("ana", "ana123");
             Assert.Equal("Menu", Scene);
             Assert.False(Active(Tutorial));
         }

@@ -12,9 +12,8 @@ namespace Game.Tests
         {
             LogIn("beto", "beto123");
             Intercambios.EnviarIntercambio(ServerUser("ana").Id.ToString(), "88");
-            Do("wait 1", "call Canvas InterfaceActions.DoLogOut");
-
-            Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            Do("wait 1");
+            LogInAgainAs("ana", "ana123");
             Assert.Equal("4", Text("NotificationCounter/Text"));
 
             Do("call NotificationButton NotificationButtonController.GoToNotifications", "wait 1");

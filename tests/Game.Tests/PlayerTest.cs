@@ -28,6 +28,18 @@ namespace Game.Tests
         protected string LogIn(string user, string pass)
         {
             session.Boot();
+            return TypeLogIn(user, pass);
+        }
+
+        /// <summary>Logs out (through the InterfaceActions on holder) and in again through the form.</summary>
+        protected string LogInAgainAs(string user, string pass, string holder = "Canvas")
+        {
+            return Do("call " + holder + " InterfaceActions.DoLogOut") + TypeLogIn(user, pass);
+        }
+
+        /// <summary>Logs in through the form that LogIn shows.</summary>
+        protected string TypeLogIn(string user, string pass)
+        {
             return Do("set InputUser " + user, "set InputPass " + pass,
                 "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
         }

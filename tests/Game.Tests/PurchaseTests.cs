@@ -176,8 +176,7 @@ namespace Game.Tests
             Do("set PinDataForm/Pin 1234", "call PinDataForm CompletePurchaseFormController.SendPin");
             Assert.True(ServerUser("beto").Premium);
 
-            Do("call Canvas InterfaceActions.DoLogOut", "set InputUser ana", "set InputPass ana123",
-                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            LogInAgainAs("ana", "ana123");
             ValidatePhone();
             Assert.Equal("Ese telefono ya fue ingresado", Text("ValidationPopUp/Message/Text"));
             Assert.False(ServerUser("ana").Premium);

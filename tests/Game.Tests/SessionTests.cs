@@ -86,7 +86,7 @@ namespace Game.Tests
             Assert.Contains("scene Menu -> LogIn", output);
             Assert.Equal("", PlayerPrefs.GetString("user"));
 
-            Do("set InputUser ana", "set InputPass ana123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            TypeLogIn("ana", "ana123");
             Assert.Equal("Menu", Scene);
             server.State.Notify(ServerUser("ana"), "notifications.fuisteDesafiado", "notifications.desafios");
             Do("push Desafio | beto te ha desafiado | tipo=desafio");
@@ -106,7 +106,7 @@ namespace Game.Tests
             Assert.Equal("LogIn", Scene);
             Assert.False(Active("ErrorMsj(Clone)"));
 
-            Do("set InputUser beto", "set InputPass beto123", "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            TypeLogIn("beto", "beto123");
             Assert.Equal("Menu", Scene);
             Assert.Equal("1", Text("BuyBar/Packs"));
         }

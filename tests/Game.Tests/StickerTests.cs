@@ -69,8 +69,7 @@ namespace Game.Tests
             Assert.Equal("Que puto sticker", server.State.Comments.Single(c => c.Sticker == 82).Message);
             Assert.Equal(Vector3.zero, GameObject.Find("StickerContainer").transform.localScale);
 
-            Do("call Managger InterfaceActions.DoLogOut", "set InputUser ana", "set InputPass ana123",
-                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
+            LogInAgainAs("ana", "ana123", "Managger");
             Do("load My Stickers", "call Canvas StickerManager.ViewSticker Sticker1");
             Assert.Equal("1", Text("LikesCount/Text"));
             Assert.Equal("1", Text("CommentsCount/Text"));

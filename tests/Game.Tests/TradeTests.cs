@@ -25,12 +25,6 @@ namespace Game.Tests
             Do("call Canvas InterfaceActions.SetFriendIdToUse Amigo0");
         }
 
-        void LogInAgainAs(string user, string pass)
-        {
-            Do("call Canvas InterfaceActions.DoLogOut", "set InputUser " + user, "set InputPass " + pass,
-                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5");
-        }
-
         static GameObject Part(string owner, string part) { return GameObject.Find(owner).transform.Find(part).gameObject; }
 
         static string Texture(string owner, string part) { return Part(owner, part).GetComponent<RawImage>().texture.name; }
