@@ -2148,6 +2148,7 @@ public class StickerManager : MonoBehaviour
 			} 
             else
             {
+                sppm.RewindAndGetFiguritasParaPegar ();
                 // The lock reason is searched for in the body first and then in the error text; a
                 // failed response with no matching text shows no message.
                 if (LanguageManager.languageID == (int)SystemLanguage.Portuguese)
@@ -2236,8 +2237,9 @@ public class StickerManager : MonoBehaviour
                 }
             }
 			// The loader is cleared here only on transport errors; on success
-			// CallbackFetchStickerData clears it, and a non-OK result code leaves it showing.
+			// CallbackFetchStickerData clears it, and after a non-OK result code the bar's reload does.
 			Loader.DestroyLoader ();
+			sppm.RewindAndGetFiguritasParaPegar ();
 		}
 
 	}

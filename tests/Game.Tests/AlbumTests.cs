@@ -98,15 +98,17 @@ namespace Game.Tests
         [Theory]
         [InlineData(1, "Pegar0", "Sticker4", 85, "Lo siento, ese sticker esta siendo desafiado")]
         [InlineData(2, "Pegar0", "Sticker1", 94, "Lo siento, ese sticker esta siendo intercambiado")]
-        public void ALockedStickerShowsItsMessageAndStaysUnpasted(int section, string from, string slot, int sticker, string message)
+        public void ALockedStickerShowsItsMessageAtEachTryAndStaysUnpasted(int section, string from, string slot, int sticker, string message)
         {
             LogIn("ana", "ana123");
             AlbumUI.FindMatchingSeccion(1, section);
             Do("load Album");
 
-            Do("drag " + from + " " + slot);
+            // The refusal reloads the bar, so a second try is refused again.
+            Do("drag " + from + " " + slot, "drag " + from + " " + slot);
 
             Assert.Equal(message, Text("ErrorMsj(Clone)/Message"));
+            Assert.Equal(message, Text("ErrorMsj(Clone)/Message'"));
             Assert.False(ServerUser("ana").Stickers[sticker].Pasted);
         }
     }
