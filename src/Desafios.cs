@@ -19,8 +19,7 @@ public class Desafios : MonoBehaviour
     public static FetchDesafio fD = new FetchDesafio();
 
     /// <summary>
-    /// Appended to on every successful ranking load and never cleared here, so repeated loads add
-    /// rows after the earlier ones.
+    /// Refilled on every successful ranking load.
     /// </summary>
     public static List<Dictionary<string, string>> rankUsers = new List<Dictionary<string, string>>();    
 
@@ -84,6 +83,7 @@ public class Desafios : MonoBehaviour
         JSONNode tData = JSONNode.Parse(jsonText);
         JSONArray array = tData.AsArray;
         TopUsers allData = new TopUsers();
+        rankUsers.Clear();
 
         for (int i = 0; i < array.Count; i++) 
         {

@@ -34,6 +34,12 @@ namespace Game.Tests
             Assert.True(Active("OffPremium"));
             Assert.False(Active("CancelSubscription"));
             Assert.Equal(8, ProfilePicture.width);
+
+            // The next user's ranking replaces the rows: three users, no fourth row.
+            Do("call Canvas InterfaceActions.DoLogOut", "set InputUser beto", "set InputPass beto123",
+                "call Managger Loader.SaveUser", "call Managger Loader.GoToLoader", "wait 5",
+                "call Canvas InterfaceActions.DoLoadScene Perfil");
+            Assert.Equal("", Text("Ranking/Rank4/name"));
         }
 
         [Fact]
