@@ -149,12 +149,12 @@ public class EditAnim : MonoBehaviour
                 }
                 else
                 {
-                    // Remembers which option is the "Elige Aqui" placeholder, so the percentage
+                    // Remembers which option is the "Elige aqui" placeholder, so the percentage
                     // only counts a country once it differs from it. The index stays 0 when the
                     // text does not match.
                     for (int j = 0; j < data_pais.options.Count; j++)
                     {
-                        if (data_pais.options[j].text.CompareTo("Elige Aqui") == 0)
+                        if (data_pais.options[j].text.CompareTo("Elige aqui") == 0)
                         {
                             data_indicePaisElegirAqui = j;
                             data_pais.value = j;
@@ -257,8 +257,6 @@ public class EditAnim : MonoBehaviour
             StepList[step].GetComponentInChildren<Dropdown>().RefreshShownValue();
         }
 
-        // Spelled "Elige aqui" in lowercase here, unlike ResetEditData, so this reset only matches
-        // an option with that exact text.
         if (StepList[step].name.CompareTo("Pais") == 0 && !User.alreadyPais)
         {
             Dropdown data_pais=StepList[step].GetComponentInChildren<Dropdown>();
@@ -266,6 +264,7 @@ public class EditAnim : MonoBehaviour
             {
                 if (data_pais.options[j].text.CompareTo("Elige aqui") == 0)
                 {
+                    data_indicePaisElegirAqui = j;
                     data_pais.value = j;
                 }
             }

@@ -125,6 +125,20 @@ namespace Game.Tests
             Assert.Equal("", Text("Profile/email"));
         }
 
+        [Fact]
+        public void PassingTheCountryUnchosenAddsNothingToThePercentage()
+        {
+            ServerUser("beto").Pais = null;
+            OpenProfile("beto", "beto123");
+            Do("click EditButton");
+            for (int i = 0; i < 6; i++) Do("call EditPanel EditAnim.NextStep");
+            var percentage = Text("EditPanel/Percentaje");
+
+            Do("call EditPanel EditAnim.NextStep");
+
+            Assert.Equal(percentage, Text("EditPanel/Percentaje"));
+        }
+
         [Theory]
         [InlineData("carla@example.com", "La dirección de e-mail ingresada ya ha sido registrada anteriormente por un usuario")]
         [InlineData("ana@", "No se pudo editar la informacion")]
