@@ -457,7 +457,7 @@ public class InterfaceActions : MonoBehaviour
 
     /// <summary>
     /// Resends the stored profile fields so the server call can go with the new image; the birth
-    /// date is always sent as a fixed "10-10-2000".
+    /// date goes as day-month-year, as DoEdit sends it.
     /// </summary>
     public void ChangeProfilePick()
     {
@@ -475,7 +475,7 @@ public class InterfaceActions : MonoBehaviour
             if (key == "birthDate")
             {
 
-                toSendDictionary.Add(key, "10-10-2000");
+                toSendDictionary.Add(key, User.data.birthDateTime.ToString("dd-MM-yyyy"));
             }
         }
         User.EditUserImage(toSendDictionary);

@@ -161,6 +161,7 @@ namespace Game.Tests
             var ana = ServerUser("ana");
             Assert.Equal(File.ReadAllBytes(dataPath + "/ProfilePic_01.png"), server.State.Uploads[ana.Image]);
             Assert.Equal(ana.Image, User.userData["image"]);
+            Assert.Equal(new System.DateTime(2000, 3, 15), DateTimeUtils.SinceEpoch((int)ana.BirthDate));
             Assert.Equal(480, ProfilePicture.width);
             Assert.Same(ProfilePicture, GameObject.Find("Canvas/BlackPanelPhoto/Photo").GetComponent<RawImage>().texture);
         }
