@@ -213,8 +213,7 @@ public class Cuestionario : MonoBehaviour {
 
     private IEnumerator GetAudio()
     {
-        // Every audio question loads this same fixed file, whatever its own mediaFile says.
-        WWW www = new WWW(Request.server + "uploads/preguntas/mediaFiles/1461102354_ValraLia_audio-sharon.mp3");
+        WWW www = new WWW(Request.server + Desafios.preguntasList[step].mediaFile);
         myAudio.Stop();
         yield return www;
 

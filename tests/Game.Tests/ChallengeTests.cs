@@ -163,9 +163,12 @@ namespace Game.Tests
         [Fact]
         public void TheChallengerFinishesWithMoreRightAnswersAndWinsTheSticker()
         {
+            Challenge(2).Questions = new[] { 6, 1, 2, 4 };
             OpenDesafios("ana", "ana123");
             Finish();
             Assert.True(Active("Cuestionario"));
+            // The audio question plays its own file (uploads/preguntas/mediaFiles/6.mp3).
+            Assert.Equal("6", GameObject.Find("Cuestionario").GetComponent<AudioSource>().clip.name);
             Answer(true);
 
             Assert.Equal("Ganaste el desafio!!", Text("FinalizarDesafio/Resultado"));
