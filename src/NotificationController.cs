@@ -570,7 +570,7 @@ public class NotificationController : MonoBehaviour {
 				
 				}else{
 				
-					notificationText.text = "Perdiste el desafío con " + name + " por el sticker " + ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengedStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number) + ".";
+					notificationText.text = "Perdiste el desafío con " + name + " por el sticker " + ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengedStickerSelected.id) ? notificationInfo.challenge.challengedStickerSelected.number : notificationInfo.challenge.challengerStickerSelected.number) + ".";
 				
 				}
 				

@@ -30,6 +30,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALostChallengeNamesTheStickerThatWasLost()
+        {
+            server.State.Challenges.First(c => c.Id == 2).Ganador = ServerUser("ana").Id;
+            server.State.Notify(ServerUser("carla"), "notifications.desafioPerdido", "notifications.desafios", 2);
+            LogIn("carla", "carla123");
+
+            Do("call NotificationButton NotificationButtonController.GoToNotifications", "wait 1");
+
+            Assert.Equal("Perdiste el desafío con ana por el sticker 16.", Text("Notification_0/Text"));
+        }
+
+        [Fact]
         public void APushRefreshesTheBadgeAndShowsItsMessage()
         {
             LogIn("ana", "ana123");
