@@ -28,7 +28,7 @@ public class DeviceBackBtn : MonoBehaviour {
                 }
                 else
                 {
-                    SceneManager.LoadScene(sceneList[sceneList.Count - 2]);
+                    LoadPreviousScene();
                 }
             }
         }
@@ -39,9 +39,17 @@ public class DeviceBackBtn : MonoBehaviour {
                 if (Input.GetKey(KeyCode.Escape))
                 {
                     if (sceneList[sceneList.Count - 2] != "LogIn" && sceneList[sceneList.Count - 2] != "Loading")
-                        SceneManager.LoadScene(sceneList[sceneList.Count - 2]);
+                        LoadPreviousScene();
                 }
             }
         }
 	}
+
+    // Going back drops the current scene and loads the one before it, without recording it again.
+    void LoadPreviousScene()
+    {
+        sceneList.RemoveAt(sceneList.Count - 1);
+        tempScene = sceneList[sceneList.Count - 1];
+        SceneManager.LoadScene(tempScene);
+    }
 }

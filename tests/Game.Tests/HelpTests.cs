@@ -137,6 +137,8 @@ namespace Game.Tests
             Assert.Equal("Menu", Scene);
             Do("back");
             Assert.Equal("Menu", Scene);
+            Do("call Canvas InterfaceActions.DoLoadScene Perfil", "call Canvas InterfaceActions.DoLoadScene Achievements", "back", "back");
+            Assert.Equal("Menu", Scene);
 
             // In the album, back leaves an open section for the carousel, then the album.
             Do("call Canvas MenuCurrent.CheckAlbum Mi Album", "call SeccionButton(Clone) SeccionButtonInfo.Press", "back");
