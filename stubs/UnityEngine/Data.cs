@@ -4,6 +4,7 @@
 // and the inspector attributes.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -93,7 +94,17 @@ namespace UnityEngine
         }
 
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage = SystemLanguage.Spanish;
+        /// <summary>The phone's language: the machine's culture (LANG), Spanish when it names none.</summary>
+        public static SystemLanguage systemLanguage = DeviceLanguage();
+
+        static SystemLanguage DeviceLanguage()
+        {
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            if (!culture.IsNeutralCulture && culture.Name.Length > 0) culture = culture.Parent;
+            SystemLanguage language;
+            return Enum.TryParse(culture.EnglishName, out language) ? language : SystemLanguage.Spanish;
+        }
+
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static int targetFrameRate = -1;
         public static bool isEditor { get { return false; } }

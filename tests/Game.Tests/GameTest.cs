@@ -26,6 +26,8 @@ namespace Game.Tests
             keep = Environment.GetEnvironmentVariable("GAME_TEST_LOGS") == "1";
             Debug.Writer = keep ? new StreamWriter(Path.Combine(dataPath, "game.log")) { AutoFlush = true } : TextWriter.Null;
             Application.persistentDataPath = dataPath;
+            // A phone in Spanish, whatever the machine's LANG.
+            Application.systemLanguage = SystemLanguage.Spanish;
             Request.server = server.Url;
             PlayerLoop.Reset();
         }
