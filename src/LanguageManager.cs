@@ -20,15 +20,15 @@ public class LanguageManager : MonoBehaviour
 
     /// <summary>
     /// Reads the stored choice every time and, when nothing is saved, uses the device language;
-    /// languageID stays -1 in that case.
+    /// languageID takes the language returned.
     /// </summary>
     public static SystemLanguage Language
     {
         get
         {
             var lang = PlayerPrefs.GetInt(LanguageKey, -1);
-            languageID = lang;
-            return (SystemLanguage)((lang >= 0) ? lang : (int)Application.systemLanguage);
+            languageID = (lang >= 0) ? lang : (int)Application.systemLanguage;
+            return (SystemLanguage)languageID;
         }
         set
         {

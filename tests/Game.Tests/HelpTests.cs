@@ -107,10 +107,13 @@ namespace Game.Tests
             Assert.False(Active("PreguntasPaquetes"));
         }
 
-        [Fact]
-        public void WithPortugueseSavedTheTextsComeInPortuguese()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WithPortugueseSavedOrOnThePhoneTheTextsComeInPortuguese(bool saved)
         {
-            PlayerPrefs.SetInt("lang", 28);
+            if (saved) PlayerPrefs.SetInt("lang", 28);
+            else Application.systemLanguage = SystemLanguage.Portuguese;
             try
             {
                 LogIn("carla", "carla123");
