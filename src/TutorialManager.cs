@@ -352,7 +352,7 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	void LookForChilds()
 	{
-		// An overlay left open (the back key) never reset index: the newest step is the last one.
+		// Points index at the newest step, the last one in steps.
 		index = steps.Count - 1;
 		stepsChilds.Clear();
 		int count = 0;
@@ -426,7 +426,8 @@ public class TutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sets index back to -1 so the next overlay's count starts at the right place.
+	/// Sets the page position and index back and destroys the overlay; LookForChilds points index
+	/// at the newest step again.
 	/// </summary>
 	public void ResetTutorialSettings()
 	{
