@@ -100,10 +100,13 @@ namespace Game.Tests
             Assert.False(Active("PreguntasPaquetes"));
         }
 
-        [Fact]
-        public void WithPortugueseSavedTheTextsComeInPortuguese()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WithPortugueseSavedOrOnThePhoneTheTextsComeInPortuguese(bool saved)
         {
-            PlayerPrefs.SetInt("lang", 28);
+            if (saved) PlayerPrefs.SetInt("lang", 28);
+            else Application.systemLanguage = SystemLanguage.Portuguese;
             try
             {
                 LogIn("carla", "carla123");
@@ -129,6 +132,8 @@ namespace Game.Tests
             Do("click AyudaButton", "back");
             Assert.Equal("Menu", Scene);
             Do("back");
+            Assert.Equal("Menu", Scene);
+            Do("call Canvas InterfaceActions.DoLoadScene Perfil", "call Canvas InterfaceActions.DoLoadScene Achievements", "back", "back");
             Assert.Equal("Menu", Scene);
 
             // In the album, back leaves an open section for the carousel, then the album.

@@ -34,6 +34,11 @@ namespace Game.Tests
             Assert.True(Active("OffPremium"));
             Assert.False(Active("CancelSubscription"));
             Assert.Equal(8, ProfilePicture.width);
+
+            // The next user's ranking replaces the rows: three users, no fourth row.
+            LogInAgainAs("beto", "beto123");
+            Do("call Canvas InterfaceActions.DoLoadScene Perfil");
+            Assert.Equal("", Text("Ranking/Rank4/name"));
         }
 
         [Fact]
@@ -121,6 +126,20 @@ namespace Game.Tests
             Assert.Equal("", Text("Profile/email"));
         }
 
+        [Fact]
+        public void PassingTheCountryUnchosenAddsNothingToThePercentage()
+        {
+            ServerUser("beto").Pais = null;
+            OpenProfile("beto", "beto123");
+            Do("click EditButton");
+            for (int i = 0; i < 6; i++) Do("call EditPanel EditAnim.NextStep");
+            var percentage = Text("EditPanel/Percentaje");
+
+            Do("call EditPanel EditAnim.NextStep");
+
+            Assert.Equal(percentage, Text("EditPanel/Percentaje"));
+        }
+
         [Theory]
         [InlineData("carla@example.com", "La dirección de e-mail ingresada ya ha sido registrada anteriormente por un usuario")]
         [InlineData("ana@", "No se pudo editar la informacion")]
@@ -143,6 +162,7 @@ namespace Game.Tests
             var ana = ServerUser("ana");
             Assert.Equal(File.ReadAllBytes(dataPath + "/ProfilePic_01.png"), server.State.Uploads[ana.Image]);
             Assert.Equal(ana.Image, User.userData["image"]);
+            Assert.Equal(new System.DateTime(2000, 3, 15), DateTimeUtils.SinceEpoch((int)ana.BirthDate));
             Assert.Equal(480, ProfilePicture.width);
             Assert.Same(ProfilePicture, GameObject.Find("Canvas/BlackPanelPhoto/Photo").GetComponent<RawImage>().texture);
         }
