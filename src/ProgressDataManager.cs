@@ -108,22 +108,26 @@ public class ProgressDataManager : MonoBehaviour {
 	}
 
 	public static Achievement GetUserNextAchievement () {
-		// Steps through achievement types as a ring, wrapping after the last type back to the
-		// first.
-		if (achievementIndex < Enum.GetValues (typeof(AchievementsType)).Length - 1) {
-			achievementIndex ++;
-		} else {
-			achievementIndex = 0;
-		}
+		// Steps through the achievement types the user has as a ring, wrapping after the last type
+		// back to the first.
+		do {
+			if (achievementIndex < Enum.GetValues (typeof(AchievementsType)).Length - 1) {
+				achievementIndex ++;
+			} else {
+				achievementIndex = 0;
+			}
+		} while (instance.userAchievements.Count > 0 && !instance.userAchievements.ContainsKey ((AchievementsType)achievementIndex));
 		return instance.userAchievements [(AchievementsType)achievementIndex];
 	}
 
 	public static Achievement GetUserPreviousAchievement () {
-		if (achievementIndex > 0) {
-			achievementIndex --;
-		} else {
-			achievementIndex = Enum.GetValues (typeof(AchievementsType)).Length - 1;
-		}
+		do {
+			if (achievementIndex > 0) {
+				achievementIndex --;
+			} else {
+				achievementIndex = Enum.GetValues (typeof(AchievementsType)).Length - 1;
+			}
+		} while (instance.userAchievements.Count > 0 && !instance.userAchievements.ContainsKey ((AchievementsType)achievementIndex));
 		return instance.userAchievements [(AchievementsType)achievementIndex];
 	}
 
@@ -267,9 +271,8 @@ public class ProgressDataManager : MonoBehaviour {
 		if (string.IsNullOrEmpty (www.error)) {
 			JSONNode achievementsNode = JSONNode.Parse  (www.text);
 			Dictionary<AchievementsType, Achievement> processNewAchievement = GetAchievementsFromJsonNode (achievementsNode ["logros"]);
-			for (int i = 0; i < achievementsNode["logros"].Count; i++) {
-				// Entries are walked by position, and the position is used as the enum value, so
-				// only the first Count types are checked.
+			for (int i = 0; i < Enum.GetValues (typeof(AchievementsType)).Length; i++) {
+				// Every type is checked against the entries, which are mapped by their key.
 				if (Enum.IsDefined (typeof(AchievementsType), i)) {
 					AchievementsType newAchievementType = (AchievementsType)i;
 
@@ -278,6 +281,7 @@ public class ProgressDataManager : MonoBehaviour {
 							// Replaces an entry only when its value changes and sets changed, so
 							// the screen can tell which achievements moved since the last fetch.
 							if (instance.userAchievements[newAchievementType].value != processNewAchievement[newAchievementType].value) {
+								processNewAchievement [newAchievementType].achievementsObjectives = instance.userAchievements [newAchievementType].achievementsObjectives;
 								instance.userAchievements.Remove (newAchievementType);
 								instance.userAchievements.Add (newAchievementType, processNewAchievement [newAchievementType]);
 								instance.userAchievements [newAchievementType].changed = true;
@@ -295,7 +299,7 @@ public class ProgressDataManager : MonoBehaviour {
 				}
 			}
 
-			achievementIndex = instance.userAchievements.Count - 1;
+			achievementIndex = Enum.GetValues (typeof(AchievementsType)).Length - 1;
 			instance.userPoints = achievementsNode ["puntos"].AsInt;
 			instance.userLevelName = achievementsNode ["nivel"].Value;
 

@@ -313,7 +313,7 @@ namespace GameServer
 
         public JsonArray Achievements(User u)
         {
-            // Order matters: the client maps positions onto its achievement enum.
+            // The client maps each entry onto its achievement enum by its key.
             string[] keys = { "Desafios Ganados", "Trivias Ganadas", "Amigos Invitados", "Dias Consecutivos",
                               "Intercambios Concretados", "Desafios Enviados", "Paquetes abiertos", "Stickers pegados" };
             int[] values = { u.DesafiosGanados, u.TriviasGanadas, u.AmigosInvitados, u.DiasConsecutivos,

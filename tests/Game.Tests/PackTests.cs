@@ -120,6 +120,8 @@ namespace Game.Tests
             var packs = ProgressDataManager.GetUserAchievement(ProgressDataManager.AchievementsType.OPEN_PACKAGES);
             Assert.Equal(7, packs.value);
             Assert.True(packs.changed);
+            // The changed entry keeps the goals loaded at log-in.
+            Assert.Equal(new[] { 5, 20, 50 }, packs.achievementsObjectives);
             Assert.Equal(new[] { 5, 20, 50 }, ProgressDataManager.GetUserAchievement(ProgressDataManager.AchievementsType.TRIVIAS_WON).achievementsObjectives);
 
             Do("call StickerPackageAperture OpenStickerPackController.CloseTheWholeMenu");
