@@ -55,7 +55,10 @@ public class PacksMenuController : MonoBehaviour {
 	}
 
 	private void SetPurchasePackMenu () {
-		UpdateCreditSituation();
+		// With no user data loaded, the credits from Awake stay.
+		if (User.userData.Count != 0) {
+			UpdateCreditSituation();
+		}
 
 		// With fewer credits than one pack, only the buy-credits path is shown.
 		if (userCredits < stickerPackPrice){
