@@ -82,7 +82,8 @@ public class StickerPackSticker : MonoBehaviour {
 	}
 	private void CallbackGetStickerImage(WWW www) {
 		if(string.IsNullOrEmpty(www.error)) { //si no hay error en el llamado
-			stickerImage.sprite = Sprite.Create (www.texture, new Rect(0,0,www.texture.width,www.texture.height),new Vector2(0.5f,0.5f));
+			Texture2D tex = www.texture;
+			stickerImage.sprite = Sprite.Create (tex, new Rect(0,0,tex.width,tex.height),new Vector2(0.5f,0.5f));
 
 			transactionResult = "ok";
 		} else {
