@@ -49,8 +49,10 @@ namespace Player
                 case "push": note = Push(rest); break;
                 case "drag": note = Drag(rest); break;
                 case "back":
+                    Input.keysDown.Add(KeyCode.Escape);
                     Input.keysHeld.Add(KeyCode.Escape);
                     PlayerLoop.RunFrame();
+                    Input.keysDown.Remove(KeyCode.Escape);
                     Input.keysHeld.Remove(KeyCode.Escape);
                     break;
                 case "network":

@@ -19,7 +19,7 @@ public class DeviceBackBtn : MonoBehaviour {
 
         if (tempScene == "Album")
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 if(GameObject.Find("Managger").GetComponent<BackBtnFixAlbum>().specificAlbumSelected)
                 {
@@ -36,7 +36,7 @@ public class DeviceBackBtn : MonoBehaviour {
         {
             if (tempScene != "LogIn" && tempScene != "Menu")
             {
-                if (Input.GetKey(KeyCode.Escape))
+                if (Input.GetKeyDown(KeyCode.Escape))
                 {
                     if (sceneList[sceneList.Count - 2] != "LogIn" && sceneList[sceneList.Count - 2] != "Loading")
                         LoadPreviousScene();

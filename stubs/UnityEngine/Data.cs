@@ -197,7 +197,7 @@ namespace UnityEngine
         public Vector2 position;
     }
 
-    /// <summary>The player sets the pointer, the touches and the keys held in a frame.</summary>
+    /// <summary>The player sets the pointer, the touches and the keys held or pressed in a frame.</summary>
     public static class Input
     {
         public static Vector3 mousePosition;
@@ -205,6 +205,7 @@ namespace UnityEngine
         public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
         public static readonly HashSet<int> mouseButtonsUp = new HashSet<int>();
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static readonly List<Touch> touches = new List<Touch>();
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
@@ -212,6 +213,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return mouseButtonsDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return mouseButtonsUp.Contains(button); }
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }

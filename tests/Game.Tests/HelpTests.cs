@@ -136,6 +136,17 @@ namespace Game.Tests
             Do("call Canvas InterfaceActions.DoLoadScene Perfil", "call Canvas InterfaceActions.DoLoadScene Achievements", "back", "back");
             Assert.Equal("Menu", Scene);
 
+            // Held down for two frames, the key goes back one scene.
+            Do("call Canvas InterfaceActions.DoLoadScene Perfil", "call Canvas InterfaceActions.DoLoadScene Achievements");
+            Input.keysDown.Add(KeyCode.Escape);
+            Input.keysHeld.Add(KeyCode.Escape);
+            PlayerLoop.RunFrame();
+            Input.keysDown.Clear();
+            PlayerLoop.RunFrame();
+            Input.keysHeld.Clear();
+            Assert.Equal("Perfil", Scene);
+            Do("back");
+
             // In the album, back leaves an open section for the carousel, then the album.
             Do("call Canvas MenuCurrent.CheckAlbum Mi Album", "call SeccionButton(Clone) SeccionButtonInfo.Press", "back");
             Assert.Equal("Album", Scene);
