@@ -856,12 +856,12 @@ public class NotificationController : MonoBehaviour {
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.id : notificationInfo.challenge.challengedStickerSelected.id);
+					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
 					notificationText.text = name + " ganhei o adesivo " + count1 + " porque você não responder ao desafio no tempo!";
 				
 				}else{
 					
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.id : notificationInfo.challenge.challengedStickerSelected.id);
+					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
 					notificationText.text = name + " te ganó el sticker " + count1 + " porque no respondiste el desafío a tiempo!";
 				
 				}
@@ -878,13 +878,13 @@ public class NotificationController : MonoBehaviour {
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.id : notificationInfo.challenge.challengedStickerSelected.id);
+					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
 
 					notificationText.text = "¡" + name + " ganhei o adesivo " + count1 + " porque você não responder ao desafio no tempo!";
 				
 				}else{
 					
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.id : notificationInfo.challenge.challengedStickerSelected.id);
+					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
 					notificationText.text = "¡" + name + " te ganó el sticker " + count1 + " porque no respondiste el desafío a tiempo!";
 				}
 				
@@ -898,11 +898,11 @@ public class NotificationController : MonoBehaviour {
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					count1 = notificationInfo.challenge.challengerStickerSelected.id;
+					count1 = notificationInfo.challenge.challengerStickerSelected.number;
 					notificationText.text = "¡" + notificationInfo.challenge.challenged.username + " Ele não respondeu em tempo, ¡você ganhou o adesivo " + count1 + "!";
 				
 				}else{
-					count1 = notificationInfo.challenge.challengerStickerSelected.id;
+					count1 = notificationInfo.challenge.challengerStickerSelected.number;
 					notificationText.text = "¡" + notificationInfo.challenge.challenged.username + " no respondió a tiempo, ¡ganaste el sticker " + count1 + "!";
 				}
 				

@@ -41,6 +41,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AChallengeNotAnsweredInTimeNamesTheStickerByItsNumberOnBothSides()
+        {
+            // beto challenged ana for sticker 8 (id 88); she did not answer in time, so he won it.
+            server.State.Challenges.First(c => c.Id == 1).Ganador = ServerUser("beto").Id;
+            server.State.Notify(ServerUser("ana"), "notifications.desafioVencidoNoRespondisteElDesafioEnTiempo", "notifications.desafios", 1);
+            server.State.Notify(ServerUser("beto"), "notifications.desafioVencidoDesafiadoNoRespondioEnTiempo", "notifications.desafios", 1);
+            LogIn("ana", "ana123");
+
+            Do("call NotificationButton NotificationButtonController.GoToNotifications", "wait 1");
+            Assert.Equal("¡beto te ganó el sticker 8 porque no respondiste el desafío a tiempo!", Text("Notification_0/Text"));
+
+            LogInAgainAs("beto", "beto123", "Managger");
+            Do("call NotificationButton NotificationButtonController.GoToNotifications", "wait 1");
+            Assert.Equal("¡ana no respondió a tiempo, ¡ganaste el sticker 8!", Text("Notification_0/Text"));
+        }
+
+        [Fact]
         public void APushRefreshesTheBadgeShowsItsMessageAndKeepsTheCachedNotifications()
         {
             LogIn("ana", "ana123");
