@@ -585,9 +585,9 @@ public class NotificationManager : MonoBehaviour {
             bool aAUnaIgual = false;
             Dictionary<int, NotificationData[]> newDictionary = new Dictionary<int, NotificationData[]>();
             NotificationData[] newNotificationPage = new NotificationData[itemsPerPage];
-            // Stops after cachePagesAmount entries, once the cached pages run out, or at the first
-            // null cached slot. Page 1 must already be cached.
-            for (int i = 1; (i <= cachePagesAmount) && (currentPage <= Instance.notificationPages.Count) && (Instance.notificationPages[currentPage][currentNotificationIndex]) != null; i++)
+            // Stops after cachePagesAmount pages of entries, once the cached pages run out, or at
+            // the first null cached slot. Page 1 must already be cached.
+            for (int i = 1; (i <= cachePagesAmount * itemsPerPage) && (currentPage <= Instance.notificationPages.Count) && (Instance.notificationPages[currentPage][currentNotificationIndex]) != null; i++)
             {
                 if (newNotificationIndex == 0)
                     newNotificationPage = new NotificationData[itemsPerPage];
@@ -633,7 +633,8 @@ public class NotificationManager : MonoBehaviour {
                 }
                 else
                 {
-                    newDictionary.Add(newPageIndex, newNotificationPage);
+                    // Set, not added: a null slot above may have stored this page already.
+                    newDictionary[newPageIndex] = newNotificationPage;
                     newNotificationIndex = 0;
                     newPageIndex++;
                 }
