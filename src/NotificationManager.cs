@@ -122,9 +122,9 @@ public class NotificationManager : MonoBehaviour {
         GetNotificationPage(1);
         // count stays -1 until the page 1 callback has stored the totals.
         yield return new WaitWhile(() => count == -1);
-        // lastNotificationPageRequested grows with every request and is never reset here, so
-        // repeated loads keep raising it.
-        lastNotificationPageRequested++;
+        // Each load starts the count of requested pages again from page 1, so a repeated load
+        // does not raise it past the pages GetNotification reads ahead.
+        lastNotificationPageRequested = 1;
 
         // Further pages are requested only when the total exceeds one page. They are requested
         // without waiting, and their replies may arrive in any order.
