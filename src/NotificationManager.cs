@@ -177,7 +177,7 @@ public class NotificationManager : MonoBehaviour {
         // The page fetched in advance is cachePagesAmount pages ahead of the one read. It is
         // skipped when it is already cached, lies behind the request counter, or starts at or
         // beyond count.
-        bool notLastPage = !IsLastNotification(pageNotificationToRequest * itemsPerPage);
+        bool notLastPage = !IsLastNotification((pageNotificationToRequest - 1) * itemsPerPage);
         Debug.Log(pageNotificationToRequest * itemsPerPage);
         if (pageNotificationToRequest >= lastNotificationPageRequested && notLastPage && !Instance.notificationPages.ContainsKey(pageNotificationToRequest))
         {
