@@ -26,8 +26,7 @@ public class LanguageText : ScriptableObject
     }
 
     /// <summary>
-    /// The loop finds nothing to act on, so every call appends an entry, even for a language
-    /// already present.
+    /// A language already present gets its entry's text changed; any other is appended.
     /// </summary>
     public void Set(SystemLanguage language, string text)
     {
@@ -38,6 +37,9 @@ public class LanguageText : ScriptableObject
                 continue;
 
             var same = entry.text.Equals(text);
+            if (!same)
+                entry.text = text;
+            return;
         }
 
         entries.Add(new LanguageTextEntry(language, text));
