@@ -26,7 +26,7 @@ public class UpdateManager : MonoBehaviour {
 		//Se crea el componente que se mantiene durante todo el juego
 		var _object = NotificationManager.Instance.gameObject;
 		// Attaches to the NotificationManager's object, so both share one persistent GameObject.
-		instance = _object.GetComponent<UpdateManager>() ?? _object.AddComponent<UpdateManager>();
+		instance = _object.GetComponent<UpdateManager>() != null ? _object.GetComponent<UpdateManager>() : _object.AddComponent<UpdateManager>();
 		instance.tag = "DontDestroyTag";
 		DontDestroyOnLoad(instance);
 		messages = new List<string> ();
