@@ -35,7 +35,11 @@ public class VideoImageMgr : MonoBehaviour
             }
             if (img)
             {
-                // A new Sprite is built on each frame that the texture exists.
+                // A new Sprite is built on each frame that the texture exists; the one before goes.
+                if (spr)
+                {
+                    Destroy(spr);
+                }
                 spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), pivot);
                 img.overrideSprite = spr;
                 if (preserveAspectRatio)
