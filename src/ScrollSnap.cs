@@ -74,6 +74,11 @@
                 minButtonsNum = i;
             }
         }
+        // Once let go, the panel eases to the nearest button.
+        if(!dragging)
+        {
+            LearpToBttn(-bttns[minButtonsNum].anchoredPosition.x);
+        }
     }
     void LearpToBttn(float position)
     {
