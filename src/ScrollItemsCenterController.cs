@@ -125,8 +125,8 @@ public class ScrollItemsCenterController : MonoBehaviour
 		if (lerp) 
 		{
 			// With force 0.2 and distance 100, the panel moves 20 units this frame. The result is
-			// truncated to int, so once a step is under one unit the panel stops moving.
-			x = (int)Mathf.Lerp (panel.anchoredPosition.x, panel.anchoredPosition.x - distance, force);
+			// kept whole, so a step under one unit still moves the panel until the distance reads 0.
+			x = Mathf.Lerp (panel.anchoredPosition.x, panel.anchoredPosition.x - distance, force);
 		} 
 		else 
 		{
