@@ -132,7 +132,8 @@ public class verticalSnap2 : MonoBehaviour
                 minButtonsNumWidth = j;
             }
         }
-        // An empty chosen cell falls back to its left neighbour in the same row.
+        // An empty chosen cell falls back to the nearest filled cell on its left in the same row;
+        // left of the first column comes the last, as the grid wraps.
         if (bttnsMatrix[minButtonsNumHeight, minButtonsNumWidth] != null)
         {
             // Negating the button position brings that button to the panel origin.
@@ -140,7 +141,12 @@ public class verticalSnap2 : MonoBehaviour
         }
         else
         {
-            LearpToBttn2D(-bttnsMatrix[minButtonsNumHeight, minButtonsNumWidth - 1].anchoredPosition.x, -(bttnsMatrix[minButtonsNumHeight, minButtonsNumWidth - 1].anchoredPosition.y));
+            int left = minButtonsNumWidth;
+            do
+            {
+                left = (left + MatrixColumns - 1) % MatrixColumns;
+            } while (bttnsMatrix[minButtonsNumHeight, left] == null && left != minButtonsNumWidth);
+            LearpToBttn2D(-bttnsMatrix[minButtonsNumHeight, left].anchoredPosition.x, -(bttnsMatrix[minButtonsNumHeight, left].anchoredPosition.y));
 
         }
     }
