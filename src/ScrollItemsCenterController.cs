@@ -125,7 +125,7 @@ public class ScrollItemsCenterController : MonoBehaviour
 		if (lerp) 
 		{
 			// With force 0.2 and distance 100, the panel moves 20 units this frame. The result is
-			// kept whole, so a step under one unit still moves the panel until the distance reads 0.
+			// not truncated, so a step under one unit still moves the panel until the distance reads 0.
 			x = Mathf.Lerp (panel.anchoredPosition.x, panel.anchoredPosition.x - distance, force);
 		} 
 		else 
