@@ -122,9 +122,9 @@ public class NotificationManager : MonoBehaviour {
         GetNotificationPage(1);
         // count stays -1 until the page 1 callback has stored the totals.
         yield return new WaitWhile(() => count == -1);
-        // lastNotificationPageRequested grows with every request and is never reset here, so
-        // repeated loads keep raising it.
-        lastNotificationPageRequested++;
+        // Each load starts the count of requested pages again from page 1, so a repeated load
+        // does not raise it past the pages GetNotification reads ahead.
+        lastNotificationPageRequested = 1;
 
         // Further pages are requested only when the total exceeds one page. They are requested
         // without waiting, and their replies may arrive in any order.
@@ -177,7 +177,7 @@ public class NotificationManager : MonoBehaviour {
         // The page fetched in advance is cachePagesAmount pages ahead of the one read. It is
         // skipped when it is already cached, lies behind the request counter, or starts at or
         // beyond count.
-        bool notLastPage = !IsLastNotification(pageNotificationToRequest * itemsPerPage);
+        bool notLastPage = !IsLastNotification((pageNotificationToRequest - 1) * itemsPerPage);
         Debug.Log(pageNotificationToRequest * itemsPerPage);
         if (pageNotificationToRequest >= lastNotificationPageRequested && notLastPage && !Instance.notificationPages.ContainsKey(pageNotificationToRequest))
         {
@@ -585,9 +585,9 @@ public class NotificationManager : MonoBehaviour {
             bool aAUnaIgual = false;
             Dictionary<int, NotificationData[]> newDictionary = new Dictionary<int, NotificationData[]>();
             NotificationData[] newNotificationPage = new NotificationData[itemsPerPage];
-            // Stops after cachePagesAmount entries, once the cached pages run out, or at the first
-            // null cached slot. Page 1 must already be cached.
-            for (int i = 1; (i <= cachePagesAmount) && (currentPage <= Instance.notificationPages.Count) && (Instance.notificationPages[currentPage][currentNotificationIndex]) != null; i++)
+            // Stops after cachePagesAmount pages of entries, once the cached pages run out, or at
+            // the first null cached slot. Page 1 must already be cached.
+            for (int i = 1; (i <= cachePagesAmount * itemsPerPage) && (currentPage <= Instance.notificationPages.Count) && (Instance.notificationPages[currentPage][currentNotificationIndex]) != null; i++)
             {
                 if (newNotificationIndex == 0)
                     newNotificationPage = new NotificationData[itemsPerPage];
@@ -633,7 +633,8 @@ public class NotificationManager : MonoBehaviour {
                 }
                 else
                 {
-                    newDictionary.Add(newPageIndex, newNotificationPage);
+                    // Set, not added: a null slot above may have stored this page already.
+                    newDictionary[newPageIndex] = newNotificationPage;
                     newNotificationIndex = 0;
                     newPageIndex++;
                 }
