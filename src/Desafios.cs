@@ -57,8 +57,8 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error)) 
         {
-            // An unauthorized reply still sends LoadRank, so the loading screen moves on, with
-            // rankUsers left as it was.
+            // An unauthorized or failed reply still sends LoadRank, so the loading screen moves on,
+            // with rankUsers left as it was.
             if (www.text.Contains("error.userunauthorized")) {
                 GameObject.Find("LoadingManagger").GetComponent<LoadingScreen>().SendMessage("LoadRank");
             }
@@ -70,7 +70,7 @@ public class Desafios : MonoBehaviour
         } 
         else 
         {
-            
+            GameObject.Find("LoadingManagger").GetComponent<LoadingScreen>().SendMessage("LoadRank");
         }
     }
 
