@@ -105,6 +105,8 @@ public class Desafios : MonoBehaviour
 
     public static void DesafiosEnviados(bool reset)
     {
+        // Emptied first, so the new response fills every index.
+        enviadoDictionary.Clear();
         // Always asks for page 1. reset is passed through to Request unchanged.
         Request.DoOnServer("api/v1/desafios/allDEnviados/1", reset, CallbackDesafiosEnviados);
         // Every path of the callback calls Loader.DestroyLoader, so each InstanceLoader here is
@@ -139,10 +141,8 @@ public class Desafios : MonoBehaviour
                         allData.data[i].ganadorId = allData.data[i].desafiadoId;
                     }
 
-                    // Keys are positions in this response, not challenge ids. Because ContainsKey
-                    // skips existing keys, an entry left from an earlier fill at the same index is
-                    // kept, not overwritten. EnviarDesafio and AllRecibidos empty the dictionary
-                    // through CleanDisctionarys, but DesafiosEnviados does not.
+                    // Keys are positions in this response, not challenge ids. ContainsKey skips
+                    // an index already filled by another response to an overlapping request.
                     if (!enviadoDictionary.ContainsKey(i)) 
                     {
                         enviadoDictionary.Add(i, allData.data[i]);
