@@ -28,12 +28,25 @@ namespace Player
                 manager.myPhilters.Add(b.Child(filters, name, typeof(Button)).GetComponent<Button>());
             manager.filtroTodos = manager.myPhilters[0];
 
-            // The rows are named by their order ("0", "1", ...), each holding its card.
+            // The rows are named by their order ("0", "1", ...), each holding its card, 140 apart
+            // (100 high, offset 40); a drag scrolls them up and down, and a row that passes a
+            // limit is recycled to the other end.
             manager.lista = b.Child(canvas, "Lista");
             manager.scrollR = b.Child(manager.lista, "Scroll", typeof(ScrollRect)).GetComponent<ScrollRect>();
             var rows = b.Child(manager.scrollR.gameObject, "Rows");
             manager.rowContainer = (RectTransform)rows.transform;
-            for (int i = 0; i < 4; i++) DesafioCardRow(b, rows, i);
+            manager.scrollR.content = manager.rowContainer;
+            manager.scrollR.horizontal = false;
+            manager.offset = 40;
+            manager.topLimit = b.Child(manager.scrollR.gameObject, "TopLimit");
+            manager.topLimit.transform.localPosition = new Vector3(0, 150);
+            manager.BottomLimit = b.Child(manager.scrollR.gameObject, "BottomLimit");
+            manager.BottomLimit.transform.localPosition = new Vector3(0, -50 - 140 * 4);
+            for (int i = 0; i < 4; i++)
+            {
+                DesafioCardRow(b, rows, i);
+                rows.transform.GetChild(i).localPosition = new Vector3(0, -50 - 140 * i);
+            }
             manager.noLista = b.Hidden(b.Child(canvas, "NoLista"));
             manager.noCardsMsjText = Label(b, manager.noLista, "NoCardsMsj");
             manager.goodMsj = b.Hidden(b.Child(canvas, "DesafioEnviado"));

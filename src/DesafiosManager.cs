@@ -531,9 +531,9 @@ public class DesafiosManager : MonoBehaviour {
 
 		foreach (Transform t in new Transform[]{ rect.transform.GetChild (0) }) {
 			var holderID = t.GetComponent<StickerHolder>().holderID;
-			// Recycling stops once the holder index reaches recibidosList.Count. This check uses
-			// the received list even while sent challenges are shown.
-			if (t.GetComponent<StickerHolder>().holderID < recibidosList.Count) {//viene de la API
+			// Recycling stops once the holder index is past the list shown, the one whose entries
+			// the holders were given.
+			if (t.GetComponent<StickerHolder>().GetNewHolderDesafioData () != null) {//viene de la API
 				DesafiosData dA = rect.transform.GetChild (0).GetComponent<StickerHolder> ().GetNewHolderDesafioData ();
 				rect.transform.GetChild (0).GetComponent<DesafioCard> ().SetInfo (dA);
 			} else {//no hay mas cartas
