@@ -324,6 +324,9 @@ public class DesafiosManager : MonoBehaviour {
 
 	public void SendInfoForEnviados(List<DesafiosData> dED){
 
+		// The scroll limit and the bottom clamp start again for the list now shown.
+		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
+		applyBottomDragLimit = false;
 		// With an empty list only the "no list" panel is shown. The cards keep the data they had
 		// before.
 		if (dED.Count > 0) {
@@ -454,6 +457,8 @@ public class DesafiosManager : MonoBehaviour {
 
 	public void SendInfoForRecibidos(List<DesafiosData> dAR){
 
+		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (dAR.Count - 1);
+		applyBottomDragLimit = false;
 		if (dAR.Count > 0) {
 			noLista.SetActive (false);
 			lista.SetActive (true);

@@ -251,6 +251,9 @@ public class IntercambiosManager : MonoBehaviour {
 	}
 
 	public void SendInfoForEnviados(List<IntercambiosData> dED){
+		// The scroll limit and the bottom clamp start again for the list now shown.
+		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
+		applyBottomDragLimit = false;
 		if(dED.Count > 0){
 			noLista.SetActive(false);
 			lista.SetActive(true);
@@ -341,6 +344,8 @@ public class IntercambiosManager : MonoBehaviour {
 	}
 
 	public void SendInfoForRecibidos(List<IntercambiosData> iRD){
+		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (iRD.Count - 1);
+		applyBottomDragLimit = false;
 		if(iRD.Count > 0){
 			noLista.SetActive(false);
 			lista.SetActive(true);
