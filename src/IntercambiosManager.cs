@@ -426,10 +426,11 @@ public class IntercambiosManager : MonoBehaviour {
 		rect.transform.SetSiblingIndex(rowContainer.transform.childCount - 1);
 		foreach(Transform t in new Transform[]{rect.transform.GetChild(0)}){
 			int n = t.GetComponent<StickerHolder>().holderID;
-			// The end of the data is checked against recibidosList even when showing sent trades.
-			if (t.GetComponent<StickerHolder> ().holderID < recibidosList.Count){
-				DesafiosData dD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderDesafioData ();
-				rect.transform.GetChild(0).GetComponent<DesafioCard> ().SetInfo(dD);
+			// The end of the data is the end of the list shown, the one whose entries the holders
+			// were given.
+			if (t.GetComponent<StickerHolder> ().GetNewHolderIntercambioData () != null){
+				IntercambiosData iD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderIntercambioData ();
+				rect.transform.GetChild(0).GetComponent<IntercambioCard> ().SetInfo(iD);
 			}else{
 				applyBottomDragLimit = true;
 				print("No More Stickers...");
@@ -443,8 +444,8 @@ public class IntercambiosManager : MonoBehaviour {
 		StickerHolder sH = rect.transform.GetChild (0).GetComponent<StickerHolder> ();
 		// Moves the id back by one pool, the reverse of BringToBottom.
 		sH.ModifyHolderID (-cards.Count);
-		DesafiosData dD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderDesafioData ();
-		rect.transform.GetChild(0).GetComponent<DesafioCard> ().SetInfo(dD);
+		IntercambiosData iD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderIntercambioData ();
+		rect.transform.GetChild(0).GetComponent<IntercambioCard> ().SetInfo(iD);
 		rect.anchoredPosition = rowContainer.transform.GetChild
 		(0).GetComponent<RectTransform> ().anchoredPosition + new Vector2 (0, rect.rect.height + offset);
 		rect.transform.SetSiblingIndex(0);
