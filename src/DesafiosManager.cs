@@ -740,10 +740,12 @@ public class DesafiosManager : MonoBehaviour {
 					SceneManager.LoadScene ("Album");
 				} else {
 					Debug.LogError (www2.error);
+					Loader.DestroyLoader();
 				}
 			});
 		} else {
 			Debug.LogError (www.error + www.text);
+			Loader.DestroyLoader();
 		}
 	}
 

@@ -579,11 +579,13 @@ public class IntercambiosManager : MonoBehaviour {
 						SceneManager.LoadScene("Album");
 					}else{
 						Debug.LogError(www2.error);
+						Loader.DestroyLoader();
 					}
 				}
 			);
 		}else{
 			Debug.LogError(www.error + www.text);
+			Loader.DestroyLoader();
 		}
 	}
 
