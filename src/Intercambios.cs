@@ -54,8 +54,7 @@ public class Intercambios : MonoBehaviour
 
               for (int i = 0; i < iData.data.Length; i++)
                 {
-                    // Guarded unlike the received list, so an overlapping second response does not
-                    // throw on a repeated key.
+                    // Guarded, so an overlapping second response does not throw on a repeated key.
                     if(!enviadoDictionary.ContainsKey(i))
                         enviadoDictionary.Add(i, iData.data[i]);
                 }
@@ -100,9 +99,9 @@ public class Intercambios : MonoBehaviour
                 for (int i = 0; i < iData.data.Length; i++)
                 {
             
-                    // Unguarded Add: a second response arriving before the next clear throws on
-                    // the first repeated index.
-                    recibidosDictionary.Add(i, iData.data[i]);
+                    // Set by index, so a second response arriving before the next clear replaces
+                    // the first one's entries instead of throwing on a repeated key.
+                    recibidosDictionary[i] = iData.data[i];
 
                     // Status may come as a name or the code "3", so all forms count as expired.
                     if(iData.data[i].status.Contains("EXPIRED") || iData.data[i].status.Contains("VENCIDO") || iData.data[i].status == "3")
