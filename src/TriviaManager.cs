@@ -442,10 +442,10 @@ public class TriviaManager : MonoBehaviour
             };
 
             Texture2D tex = null;
-            // Waits for the download; after a failure tex stays null and the next line throws.
+            // Waits for the download; after a failure tex stays null and the slot gets no image.
             yield return StartCoroutine (GetImage(slot.image, (value) => tex = value));
 
-            Sprite spr = Sprite.Create( tex, new Rect( 0, 0, tex.width, tex.height ), new Vector2(0, 0) );
+            Sprite spr = tex == null ? null : Sprite.Create( tex, new Rect( 0, 0, tex.width, tex.height ), new Vector2(0, 0) );
             mySlot.image = spr;
             ruleta.slots[count++] = mySlot;
         }
