@@ -30,6 +30,8 @@ public class Cuestionario : MonoBehaviour {
 
     void OnEnable()
     {
+        // A quiz left before its end starts again with the full time and a single countdown.
+        ResetTimer();
         step = 0;
         myAudio = GetComponent<AudioSource>();
         FirstAnswers();
