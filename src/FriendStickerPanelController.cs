@@ -117,11 +117,11 @@ public class FriendStickerPanelController : MonoBehaviour
 					stickers[0] = stickers[1];
 					stickers[1] = f;
 
-					stickers[j] = friendsStickers[lastStickerIdLoaded];
+					stickers[0] = friendsStickers[lastStickerIdLoaded];
 				}
 				else
 				{
-					lastStickerIdLoaded--;
+					lastStickerIdLoaded = lastStickerIdLoaded > 0 ? lastStickerIdLoaded - 1 : friendsStickers.Length - 1;
 
 					stickers[j] = friendsStickers[lastStickerIdLoaded];
 				}
