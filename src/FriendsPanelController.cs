@@ -81,7 +81,10 @@ public class FriendsPanelController : MonoBehaviour
 	public void PrepareStickers(FriendSticker[] sStickers)
 	{
 		friendsStickers = sStickers;
-		StartCoroutine (DoQueue ());
+		// A chain still running for the previous stickers stops, and the new one starts at 0.
+		StopCoroutine ("DoQueue");
+		index = 0;
+		StartCoroutine ("DoQueue");
 	}
 
 	/// <summary>
