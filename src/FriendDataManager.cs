@@ -336,7 +336,7 @@ public class FriendDataManager : MonoBehaviour
 		if (desafio) {
 			Request.DoOnServer ("api/v1/figuritas/figuritas_para_desafiar/" + id, true, CallbackGetFriendStickersDesafios);	
 		} else {
-			Request.DoOnServer("api/v1/intercambios/figuritas_usuario_faltantes/" + id, true, CallbackGetFriendStickersIntercambios);
+			Request.DoOnServer("api/v1/intercambios/figuritas_usuario_faltantes/" + id, true, www => CallbackGetFriendStickersIntercambios(www, id));
 		}
 		Loader.InstanceLoader();
 	}
@@ -406,7 +406,7 @@ public class FriendDataManager : MonoBehaviour
 			else
 			{
 				Debug.Log("Falle por una escepcion que espero no sea critica\nel error fue:\n" + error["exception"]["errorCode"].Value);
-				instance.friendStickers.Add(error["user_id"].AsInt, new FriendSticker[0]);
+				instance.friendStickers[error["user_id"].AsInt] = new FriendSticker[0];
 			}
 		}
 		else 
@@ -418,7 +418,11 @@ public class FriendDataManager : MonoBehaviour
 		Loader.DestroyLoader();
 	}
 
-	static void CallbackGetFriendStickersIntercambios(WWW www)
+	/// <summary>
+	/// The swap response is an array with no owner field, so the stickers are cached under the
+	/// friend id that was asked for.
+	/// </summary>
+	static void CallbackGetFriendStickersIntercambios(WWW www, int friendId)
 	{
 		if (string.IsNullOrEmpty(www.error))
 		{
@@ -443,24 +447,24 @@ public class FriendDataManager : MonoBehaviour
 
 			if(queStickers.Count != 0)
 			{
-				if(!instance.friendStickers.ContainsKey(stickers["user_id"].AsInt))
+				if(!instance.friendStickers.ContainsKey(friendId))
 				{
-					instance.friendStickers.Add(stickers["user_id"].AsInt, queStickers.ToArray());
+					instance.friendStickers.Add(friendId, queStickers.ToArray());
 				}
 				else
 				{
-					instance.friendStickers[stickers["user_id"].AsInt] = queStickers.ToArray();
+					instance.friendStickers[friendId] = queStickers.ToArray();
 				}	
 			}
 			else
 			{
-				if(!instance.friendStickers.ContainsKey(stickers["user_id"].AsInt))
+				if(!instance.friendStickers.ContainsKey(friendId))
 				{
-					instance.friendStickers.Add(stickers["user_id"].AsInt, new FriendSticker[0]);
+					instance.friendStickers.Add(friendId, new FriendSticker[0]);
 				}
 				else
 				{
-					instance.friendStickers[stickers["user_id"].AsInt] = new FriendSticker[0];
+					instance.friendStickers[friendId] = new FriendSticker[0];
 				}	
 			}
 		}
@@ -475,7 +479,7 @@ public class FriendDataManager : MonoBehaviour
 			else
 			{
 				Debug.Log("Falle por una escepcion que espero no sea critica\nel error fue:\n" + error["exception"]["errorCode"].Value);
-				instance.friendStickers.Add(error["user_id"].AsInt, new FriendSticker[0]);
+				instance.friendStickers[error["user_id"].AsInt] = new FriendSticker[0];
 			}
 		}
 		else 
