@@ -89,6 +89,50 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASentListLongerThanTheCardsScrollsOnToItsLastChallenges()
+        {
+            // Five more sent by ana, each a day older than the one before: six in the sent list, four cards.
+            for (int i = 0; i < 5; i++)
+                server.State.Challenges.Add(new GameServer.Challenge { Id = 10 + i, Desafiante = 1, Desafiado = 2, FiguritaDesafiado = 81 + i,
+                    StatusDescription = GameServer.GameState.StatusText(0), Questions = new int[0], Created = Challenge(2).Created.AddDays(-1 - i) });
+            OpenDesafios("ana", "ana123");
+            Do("call Canvas DesafiosManager.FirstFill enviados", "drag Card3 Card0");
+
+            // The two rows scrolled off the top come back at the bottom with the fifth and sixth.
+            Assert.Equal("#4", Text("Card0/Number"));
+            Assert.Equal("#5", Text("Card1/Number"));
+        }
+
+        [Fact]
+        public void TheSentListFetchedAgainWhenTheSceneOpensShowsTheNewStatus()
+        {
+            // beto (no challenge notifications, so no reload on entering) sees his challenge to ana pending.
+            LogIn("beto", "beto123");
+            Do("load Desafios", "call Canvas DesafiosManager.FirstFill enviados");
+            Assert.Equal("PENDIENTE", Text("Card0/Status"));
+
+            // ana rejects it; the list is asked for afresh and the scene opens again on the sent tab.
+            Challenge(1).Status = 9;
+            Challenge(1).StatusDescription = GameServer.GameState.StatusText(9);
+            PlayerPrefs.SetString("SERVICE", "enviados");
+            Do("call Canvas DesafiosManager.DoReset true", "load Desafios");
+            Assert.Equal("RECHAZADO", Text("Card0/Status"));
+        }
+
+        [Fact]
+        public void AStickerWhoseDataFailsToLoadLeavesTheListUsable()
+        {
+            OpenDesafios("ana", "ana123");
+            // The card's sticker is gone from the server: fetching it fails.
+            int id = int.Parse(GameObject.Find("Card0").GetComponent<DesafioCard>().figuritaID);
+            server.State.Stickers.RemoveAll(s => s.Id == id);
+            Do("call Canvas DesafiosManager.SendAlbumInfo Card0");
+
+            Assert.Equal("Desafios", Scene);
+            Assert.False(Active("Loading(Clone)"));
+        }
+
+        [Fact]
         public void AMissingStickerIsChallengedFromAFriendWhoHoldsIt()
         {
             LogIn("ana", "ana123");

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Player;
 using UnityEngine;
@@ -52,6 +54,37 @@ namespace Game.Tests
             Do("load Intercambios");
             Assert.Equal("#20", Text("Card0/Number"));
             Assert.Equal("VACIO", PlayerPrefs.GetString("SERVICE"));
+        }
+
+        [Fact]
+        public void TwoPushesAtOnceReloadTheReceivedTradesWithoutError()
+        {
+            LogIn("ana", "ana123");
+            Do("load Intercambios");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            // Two pushes arrive in the same frame: both reloads are asked for before either reply.
+            for (int i = 0; i < 2; i++)
+                OneSignal.DeliverPush("Intercambio", "Te han enviado un intercambio", new Dictionary<string, object>());
+            Do("wait 1");
+
+            Assert.DoesNotContain("ArgumentException", log.ToString());
+            Assert.Equal("#14", Text("Card0/Number"));
+            Assert.False(Active("Loading(Clone)"));
+        }
+
+        [Fact]
+        public void AStickerWhoseDataFailsToLoadLeavesTheListUsable()
+        {
+            LogIn("ana", "ana123");
+            Do("load Intercambios");
+            // The card's sticker is gone from the server: fetching it fails.
+            int id = int.Parse(GameObject.Find("Card0").GetComponent<IntercambioCard>().figuritaID);
+            server.State.Stickers.RemoveAll(s => s.Id == id);
+            Do("call Canvas IntercambiosManager.SendAlbumInfo Card0");
+
+            Assert.Equal("Intercambios", Scene);
+            Assert.False(Active("Loading(Clone)"));
         }
 
         [Fact]

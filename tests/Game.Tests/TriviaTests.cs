@@ -81,6 +81,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonRoundWhoseRouletteImagesFailStillShowsTheEndPanel()
+        {
+            OpenTrivia();
+            for (int i = 0; i < 4; i++)
+            {
+                // Before the last answer the server starts failing its images (500).
+                if (i == 3) server.State.Uploads = null;
+                Do("call Canvas_Trivias CurrentTrivia.SetOpcion " + Question(i).Correct);
+            }
+
+            Assert.Equal("Ganada", Text("FinTrivia/Ganada/Text"));
+            Assert.False(Active("Loading(Clone)"));
+        }
+
+        [Fact]
         public void ALostRoundShowsTheLostPanelAndGivesNothing()
         {
             OpenTrivia();
