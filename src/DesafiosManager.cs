@@ -324,6 +324,9 @@ public class DesafiosManager : MonoBehaviour {
 
 	public void SendInfoForEnviados(List<DesafiosData> dED){
 
+		// The scroll limit and the bottom clamp start again for the list now shown.
+		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
+		applyBottomDragLimit = false;
 		// With an empty list only the "no list" panel is shown. The cards keep the data they had
 		// before.
 		if (dED.Count > 0) {
@@ -454,6 +457,8 @@ public class DesafiosManager : MonoBehaviour {
 
 	public void SendInfoForRecibidos(List<DesafiosData> dAR){
 
+		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (dAR.Count - 1);
+		applyBottomDragLimit = false;
 		if (dAR.Count > 0) {
 			noLista.SetActive (false);
 			lista.SetActive (true);
@@ -531,9 +536,9 @@ public class DesafiosManager : MonoBehaviour {
 
 		foreach (Transform t in new Transform[]{ rect.transform.GetChild (0) }) {
 			var holderID = t.GetComponent<StickerHolder>().holderID;
-			// Recycling stops once the holder index reaches recibidosList.Count. This check uses
-			// the received list even while sent challenges are shown.
-			if (t.GetComponent<StickerHolder>().holderID < recibidosList.Count) {//viene de la API
+			// Recycling stops once the holder index is past the list shown, the one whose entries
+			// the holders were given.
+			if (t.GetComponent<StickerHolder>().GetNewHolderDesafioData () != null) {//viene de la API
 				DesafiosData dA = rect.transform.GetChild (0).GetComponent<StickerHolder> ().GetNewHolderDesafioData ();
 				rect.transform.GetChild (0).GetComponent<DesafioCard> ().SetInfo (dA);
 			} else {//no hay mas cartas
@@ -735,10 +740,12 @@ public class DesafiosManager : MonoBehaviour {
 					SceneManager.LoadScene ("Album");
 				} else {
 					Debug.LogError (www2.error);
+					Loader.DestroyLoader();
 				}
 			});
 		} else {
 			Debug.LogError (www.error + www.text);
+			Loader.DestroyLoader();
 		}
 	}
 

@@ -251,6 +251,9 @@ public class IntercambiosManager : MonoBehaviour {
 	}
 
 	public void SendInfoForEnviados(List<IntercambiosData> dED){
+		// The scroll limit and the bottom clamp start again for the list now shown.
+		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
+		applyBottomDragLimit = false;
 		if(dED.Count > 0){
 			noLista.SetActive(false);
 			lista.SetActive(true);
@@ -341,6 +344,8 @@ public class IntercambiosManager : MonoBehaviour {
 	}
 
 	public void SendInfoForRecibidos(List<IntercambiosData> iRD){
+		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (iRD.Count - 1);
+		applyBottomDragLimit = false;
 		if(iRD.Count > 0){
 			noLista.SetActive(false);
 			lista.SetActive(true);
@@ -421,10 +426,11 @@ public class IntercambiosManager : MonoBehaviour {
 		rect.transform.SetSiblingIndex(rowContainer.transform.childCount - 1);
 		foreach(Transform t in new Transform[]{rect.transform.GetChild(0)}){
 			int n = t.GetComponent<StickerHolder>().holderID;
-			// The end of the data is checked against recibidosList even when showing sent trades.
-			if (t.GetComponent<StickerHolder> ().holderID < recibidosList.Count){
-				DesafiosData dD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderDesafioData ();
-				rect.transform.GetChild(0).GetComponent<DesafioCard> ().SetInfo(dD);
+			// The end of the data is the end of the list shown, the one whose entries the holders
+			// were given.
+			if (t.GetComponent<StickerHolder> ().GetNewHolderIntercambioData () != null){
+				IntercambiosData iD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderIntercambioData ();
+				rect.transform.GetChild(0).GetComponent<IntercambioCard> ().SetInfo(iD);
 			}else{
 				applyBottomDragLimit = true;
 				print("No More Stickers...");
@@ -438,8 +444,8 @@ public class IntercambiosManager : MonoBehaviour {
 		StickerHolder sH = rect.transform.GetChild (0).GetComponent<StickerHolder> ();
 		// Moves the id back by one pool, the reverse of BringToBottom.
 		sH.ModifyHolderID (-cards.Count);
-		DesafiosData dD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderDesafioData ();
-		rect.transform.GetChild(0).GetComponent<DesafioCard> ().SetInfo(dD);
+		IntercambiosData iD = rect.transform.GetChild(0).GetComponent<StickerHolder> ().GetNewHolderIntercambioData ();
+		rect.transform.GetChild(0).GetComponent<IntercambioCard> ().SetInfo(iD);
 		rect.anchoredPosition = rowContainer.transform.GetChild
 		(0).GetComponent<RectTransform> ().anchoredPosition + new Vector2 (0, rect.rect.height + offset);
 		rect.transform.SetSiblingIndex(0);
@@ -573,11 +579,13 @@ public class IntercambiosManager : MonoBehaviour {
 						SceneManager.LoadScene("Album");
 					}else{
 						Debug.LogError(www2.error);
+						Loader.DestroyLoader();
 					}
 				}
 			);
 		}else{
 			Debug.LogError(www.error + www.text);
+			Loader.DestroyLoader();
 		}
 	}
 
