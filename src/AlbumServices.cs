@@ -11,8 +11,9 @@ using SimpleJSON;
 public class AlbumServices : MonoBehaviour
 {
     /// <summary>
-    /// Set only by CallbackPaginaFetch, and PagineFetches waits on it before moving to the next
-    /// page. Because it is static, every page fetch in the app shares this one flag.
+    /// Cleared by PagineFetches before each page request and set by CallbackPaginaFetch, and
+    /// PagineFetches waits on it before moving to the next page. Because it is static, every page
+    /// fetch in the app shares this one flag.
     /// </summary>
     private static bool gotPage;
     public static string lastSectionID;
@@ -336,8 +337,10 @@ public class AlbumServices : MonoBehaviour
         {
             // The page id arrives as a string. int.Parse throws FormatException on a non-numeric
             // id, and that ends the coroutine.
+            gotPage = false;
             PaginaFetch(int.Parse(sectionCurrent.current.pages[i].id));
-            // Waits until a CallbackPaginaFetch has set gotPage before the next page is requested.
+            // Waits until this page's CallbackPaginaFetch has set gotPage before the next page is
+            // requested.
             yield return new WaitUntil(() => gotPage);
         }
     }
