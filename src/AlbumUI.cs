@@ -222,12 +222,13 @@ public class AlbumUI : MonoBehaviour
     {
         SectionID = id;
         Misfiguritas.Clear();
+        currentPagina = 0;
         AlbumServices.GetSeccionAndOthers(SectionID);
     }
 
     /// <summary>
-    /// Unlike GetPages, this also resets the page counter, so Done fires again after paginaCount
-    /// pages arrive.
+    /// Like GetPages, this resets the page counter, so Done fires again after paginaCount pages
+    /// arrive; it reloads the current section.
     /// </summary>
     public void ReloadPages()
     {

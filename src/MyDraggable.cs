@@ -71,10 +71,10 @@ public class MyDraggable : MonoBehaviour {
 					// Only a slot with the same id accepts the sticker.
 					if(stHolBox.GetNewHolderStickerData().id==stickerID){ //comparamos los Ids de los dibujos
 						IsDragging = false;
-						// An already-stuck slot leaves the sticker where it was released; Drop is
-						// not called.
+						// An already-stuck slot sends the sticker back to the bar.
 						if(stHolBox.GetNewHolderStickerData().pegada==true){
 							print("FAIL ");
+							Drop();
 						}
 						else{
 							hit.transform.Find("StickerImage").GetComponent<RawImage>().texture = transform.Find("StickerImage").GetComponent<RawImage>().texture;

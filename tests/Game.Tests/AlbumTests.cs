@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +93,24 @@ namespace Game.Tests
 
             Do("load Album", "call SeccionButton(Clone) SeccionButtonInfo.Press");
             Assert.True(GameObject.Find("Sticker7").GetComponent<StickerHolder>().pasted);
+        }
+
+        [Fact]
+        public void AnotherSectionOpensWithItsStickersAndAStickerDroppedOnAPastedSlotGoesBackToTheBar()
+        {
+            OpenAlbum();
+            Do("call SeccionButton(Clone) SeccionButtonInfo.Press");
+            Assert.Equal("#19", Text("Pegar3/StickerNumber"));
+
+            // #19 is pasted from another phone: Escenarios shows it pasted while the bar still offers it.
+            ServerUser("ana").Stickers[99].Pasted = true;
+            Do("call Canvas AlbumUI.GetPages 3");
+            Assert.Equal("Escenarios", Text("Canvas/AlbumName"));
+            Assert.Equal("#19", Text("Sticker0/StickerNumber"));
+            var sticker = GameObject.Find("Pegar3").GetComponent<RectTransform>();
+            var place = sticker.anchoredPosition;
+            Do("drag Pegar3 Sticker0");
+            Assert.Equal(place, sticker.anchoredPosition);
         }
 
         [Theory]
