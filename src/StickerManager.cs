@@ -2161,11 +2161,11 @@ public class StickerManager : MonoBehaviour
                     {
                         ErrorMsj("Desculpe, esta figurinha está sendo trocado");
                     }
-                    else if (www.error.Contains("lockedByDesafios"))
+                    else if (www.error != null && www.error.Contains("lockedByDesafios"))
                     {
                         ErrorMsj("Desculpe, esta figurinha está sendo desafiada");
                     }
-                    else if (www.error.Contains("lockedByIntercambios"))
+                    else if (www.error != null && www.error.Contains("lockedByIntercambios"))
                     {
                         ErrorMsj("Desculpe, esta figurinha está sendo trocado");
                     }
@@ -2180,11 +2180,11 @@ public class StickerManager : MonoBehaviour
                     {
                         ErrorMsj("Lo siento, ese sticker esta siendo intercambiado");
                     }
-                    else if (www.error.Contains("lockedByDesafios"))
+                    else if (www.error != null && www.error.Contains("lockedByDesafios"))
                     {
                         ErrorMsj("Lo siento, ese sticker esta siendo desafiado");
                     }
-                    else if (www.error.Contains("lockedByIntercambios"))
+                    else if (www.error != null && www.error.Contains("lockedByIntercambios"))
                     {
                         ErrorMsj("Lo siento, ese sticker esta siendo intercambiado");
 

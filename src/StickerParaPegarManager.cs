@@ -156,6 +156,8 @@ public class StickerParaPegarManager : MonoBehaviour
 			gameObject.transform.localScale = Vector3.one;
 			gameObject.GetComponent<StickerHolder>().holderID = num;
 			gameObject.GetComponent<Button>().enabled = false;
+			// Holders that AdjustScrollRect turned off for a shorter list come back for this one.
+			gameObject.SetActive(true);
 			num++;
 		}
 	}

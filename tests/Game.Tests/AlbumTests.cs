@@ -113,6 +113,27 @@ namespace Game.Tests
             Assert.Equal(place, sticker.anchoredPosition);
         }
 
+        [Fact]
+        public void APasteRefusedForAStickerPastedElsewhereReloadsTheBarWithWhatCameMeanwhile()
+        {
+            OpenAlbum();
+            Do("call SeccionButton(Clone) SeccionButtonInfo.Press");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            // From another phone: #8 pasted and a pack with #6, #9 and #10.
+            var ana = ServerUser("ana");
+            ana.Stickers[88].Pasted = true;
+            foreach (int id in new[] { 86, 89, 90 }) ana.Own(id).Count++;
+
+            Do("drag Pegar1 Sticker7");
+
+            Assert.False(Active("Loading(Clone)"));
+            Assert.False(Active("ErrorMsj(Clone)"));
+            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.Equal("#6", Text("Pegar1/StickerNumber"));
+            Assert.Equal("#19", Text("Pegar5/StickerNumber"));
+        }
+
         [Theory]
         [InlineData(1, "Pegar0", "Sticker4", 85, "Lo siento, ese sticker esta siendo desafiado")]
         [InlineData(2, "Pegar0", "Sticker1", 94, "Lo siento, ese sticker esta siendo intercambiado")]
