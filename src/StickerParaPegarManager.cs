@@ -348,9 +348,7 @@ public class StickerParaPegarManager : MonoBehaviour
 				AdjustScrollRect ();
 			}
 
-			// This loop runs stickerCount + 1 times, so it reads one index past the last parsed
-			// element.
-			for (int i = 0; i < stickerCount + 1; i++) {
+			for (int i = 0; i < stickerCount; i++) {
 				StickerData stickerData = new StickerData ();
 				stickerData.id = jsonNode[i]["id"].AsInt;
 				stickerData.number = jsonNode[i]["numero"].AsInt;
@@ -426,9 +424,8 @@ public class StickerParaPegarManager : MonoBehaviour
 			}
 		}
 
-		// Ids are scanned from 0 up to but not including the highest id. The sticker whose id
-		// equals lastStickerDataIdLoaded is never visited here.
-		for (int i = 0; i < lastStickerDataIdLoaded; i++) {
+		// Ids are scanned from 0 up to and including the highest id, lastStickerDataIdLoaded.
+		for (int i = 0; i <= lastStickerDataIdLoaded; i++) {
 			StickerData stickerData;
 
 			if (stickersData.TryGetValue (i, out stickerData)) {
@@ -602,6 +599,7 @@ public class StickerParaPegarManager : MonoBehaviour
 				}
 			} else {
 				Debug.LogError (www.error);
+				Loader.DestroyLoader ();
 			}
 		});
 	}

@@ -134,6 +134,27 @@ namespace Game.Tests
             Assert.Equal("#19", Text("Pegar5/StickerNumber"));
         }
 
+        [Fact]
+        public void TheBarHoldsEachStickerToPasteOnceAndATapWhoseSectionFailsLeavesNoLoader()
+        {
+            LogIn("ana", "ana123");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            Do("load My Stickers");
+            Assert.Equal("#19", Text("Pegar3/StickerNumber"));
+
+            // #19 is the highest id to paste and its section is the one opened.
+            Do("call StickersParaPegar StickerParaPegarManager.SendAlbumInfo Pegar3");
+            Assert.Equal("Escenarios", Text("Canvas/AlbumName"));
+            Assert.Equal("#19", Text("Pegar0/StickerNumber"));
+            Assert.DoesNotContain("[Error]", log.ToString());
+
+            server.State.Sections.RemoveAll(x => x.Id == 1);
+            Do("call StickersParaPegar StickerParaPegarManager.SendAlbumInfo Pegar1");
+            Assert.Equal("Escenarios", Text("Canvas/AlbumName"));
+            Assert.False(Active("Loading(Clone)"));
+        }
+
         [Theory]
         [InlineData(1, "Pegar0", "Sticker4", 85, "Lo siento, ese sticker esta siendo desafiado")]
         [InlineData(2, "Pegar0", "Sticker1", 94, "Lo siento, ese sticker esta siendo intercambiado")]
