@@ -2123,7 +2123,7 @@ public class StickerManager : MonoBehaviour
 				if (AlbumUI.Instance == null)
 				{
 					// if not in album, ex. MY STICKERS scene
-					AlbumServices.GetInfoBySection (pastedStickerHolderGO.GetComponent<StickerHolder> ().dic [pastedStickerHolderID].seccionId.ToString ());
+					AlbumServices.GetInfoBySection (draggableStickerStickerData.seccionId.ToString ());
 				}
 				else
 				{
@@ -2144,7 +2144,7 @@ public class StickerManager : MonoBehaviour
 
                 Request.DoOnServer ("api/v1/figuritas/fetchFiguritaData/" + draggableStickerStickerData.id, true, CallbackFetchStickerData);
 
-                IdsRecienPegados.Add(pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].id);
+                IdsRecienPegados.Add(draggableStickerStickerData.id);
 			} 
             else
             {
@@ -2249,29 +2249,33 @@ public class StickerManager : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			var data = JSON.Parse(www.text);
-            pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].userLikes = new List<string>();
+			// A special holder keeps its stickers' data in subHoldersDic, as in CallbackPegarFigurita.
+			StickerHolder pastedHolder = pastedStickerHolderGO.GetComponent<StickerHolder>();
+			StickerData pastedData = pastedHolder.specialHolder ? pastedHolder.subHoldersDic[pastedStickerHolderID][subHolderID]
+				: pastedHolder.dic[pastedStickerHolderID];
+            pastedData.userLikes = new List<string>();
 
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].id = data["id"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].number = data["number"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].imagen = data["image"].Value;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].likes = data["likes"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].commentsAmount = data["comments"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].favorite = data["favorite"].AsBool;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].pegada = data["pegada"].AsBool;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].pageId = data["paginaId"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].seccionId = data["seccionId"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].recienPegada = true;
+			pastedData.id = data["id"].AsInt;
+			pastedData.number = data["number"].AsInt;
+			pastedData.imagen = data["image"].Value;
+			pastedData.likes = data["likes"].AsInt;
+			pastedData.commentsAmount = data["comments"].AsInt;
+			pastedData.favorite = data["favorite"].AsBool;
+			pastedData.pegada = data["pegada"].AsBool;
+			pastedData.pageId = data["paginaId"].AsInt;
+			pastedData.seccionId = data["seccionId"].AsInt;
+			pastedData.recienPegada = true;
 
 			for (int i = 0; i < data["userLikes"].Count; i++)
 			{
-                pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].userLikes.Add(data["userLikes"][i].Value);
+                pastedData.userLikes.Add(data["userLikes"][i].Value);
 
                 if (data["userLikes"][i].Value==User.data.username)
                 {
                 }
                 
             }
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].count = data["count"].AsInt;
+			pastedData.count = data["count"].AsInt;
 		}
 		else
 		{
