@@ -81,8 +81,8 @@ public class CStickerManager : MonoBehaviour {
     }
     
     /// <summary>
-    /// Yields operationDone, which no code shown here sets for a pack opening, so the value comes
-    /// from an earlier operation; the opened stickers go to results.
+    /// Yields operationDone, which CallbackAbrirPaquete sets from the pack request's outcome; the
+    /// opened stickers go to results.
     /// </summary>
     public static IEnumerator OpenPackage(Action<bool> callback)
     {
@@ -340,9 +340,11 @@ public class CStickerManager : MonoBehaviour {
                 }
                 results.Add(new CSticker(tmpDataStc));
             }
+            operationDone = true;
         }
         else
         {
+            operationDone = false;
             Debug.LogError(www.error);
          }
 

@@ -862,6 +862,7 @@ public class StickerManager : MonoBehaviour
 	//Coroutines ============================================================
 	public static IEnumerator GetMyStickersBySeccion(int seccionId, Action<List<CSticker>> callback)
 	{
+		isResultReady = false;
 		MisFiguritasBySeccion(seccionId, false);
 		yield return new WaitUntil(() => isResultReady);
 		callback(results);
@@ -869,6 +870,7 @@ public class StickerManager : MonoBehaviour
 
 	public static IEnumerator GetUserStickersToChallenge(int userId, Action<List<CSticker>> callback)
 	{
+		isResultReady = false;
 		FiguritasParaDesafiar(userId);
 		yield return new WaitUntil(() => isResultReady);
 		callback(results);
@@ -876,6 +878,7 @@ public class StickerManager : MonoBehaviour
 
 	public static IEnumerator OpenPackage(Action<bool> callback)
 	{
+		isResultReady = false;
 		AbrirPaquete();
 		yield return new WaitUntil(() => isResultReady);
 		callback(operationDone);
@@ -883,6 +886,7 @@ public class StickerManager : MonoBehaviour
 
 	public static IEnumerator InviteFriend(string email, Action<bool> callback)
 	{
+		isResultReady = false;
 		Invitar(email);
 		yield return new WaitUntil(() => isResultReady);
 		callback(operationDone);
@@ -1968,10 +1972,12 @@ public class StickerManager : MonoBehaviour
 				results.Add (new CSticker (newSticker));
 			}
 
+			StickerManager.operationDone = true;
 			ProgressDataManager.CheckForAchievementsUpdate();
 		}
 		else
 		{
+			StickerManager.operationDone = false;
 			Debug.LogError(www.error);
 		}
 		StickerManager.results = results;
