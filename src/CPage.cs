@@ -55,7 +55,7 @@ public class CPage : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode albumsJSON = JSON.Parse(www.text);
-			PageInfo iPageInfoo = new PageInfo();
+			PageInfo iPageInfoo = pageData;
 			// The response nests the page fields under "pagina" and the sticker list under
 			// "figuritas".
 			iPageInfoo.id = albumsJSON["pagina"]["id"].AsInt;

@@ -178,7 +178,8 @@ public class Sticker {
 
     public void LoadStickerImage()
     {
-        canvasGO.SetActive(true);
+        // The id-only and data-only constructors give no canvas; the image is still fetched.
+        if (canvasGO) canvasGO.SetActive(true);
         Request.DoOnServerWithCache(stickerData.imagen, CallbackGetStickerImage, 96);
     }
 
@@ -254,7 +255,7 @@ public class Sticker {
                 stickerTexture = www.texture;
                 ShowSticker(canvasGO);
             }
-            else {
+            else if (canvasGO) {
                 canvasGO.SetActive(false);
             }
         }

@@ -10,7 +10,7 @@ public class StickerController : MonoBehaviour {
 	public Sticker stickerInfo;
 
 	/// <summary>
-	/// Never assigned in this class, so the position methods require it to be set before use.
+	/// Taken in Awake; the position methods move the slot through it.
 	/// </summary>
 	RectTransform myRectTransform;
 
@@ -22,6 +22,10 @@ public class StickerController : MonoBehaviour {
     Texture tmpBorder;
 
 	bool debugFlag = true;
+
+	void Awake(){
+		myRectTransform = GetComponent<RectTransform>();
+	}
 
 	// Set up de los stickers
 	public void SetStickerData(Sticker sd){
