@@ -52,26 +52,24 @@ public class StickerDownloader : MonoBehaviour {
                     stickerData.likes = figuritas[i]["likes"].AsInt;
                     stickerData.albumId = figuritas[i]["albumId"].AsInt;
                     stickerData.bloqueada = figuritas[i]["bloqueada"].AsBool;
-                    stickerData.name_br = figuritas[i]["name_br"].ToString();
-                    stickerData.name_es = figuritas[i]["name_es"].ToString();
+                    stickerData.name_br = figuritas[i]["name_br"].Value;
+                    stickerData.name_es = figuritas[i]["name_es"].Value;
                     stickerData.pageId = figuritas[i]["pagina"].AsInt;
                     stickerData.pegada = figuritas[i]["pegada"].AsBool;
                     stickerData.seccionId = figuritas[i]["seccionId"].AsInt;
 
-                    // Loops over the userLikes count of the whole response, indexing it with i,
-                    // not j.
-                    for (int j = 0; j < figuritas["userLikes"].Count; j++)
+                    stickerData.userLikes = new List<string>();
+                    for (int j = 0; j < figuritas[i]["userLikes"].Count; j++)
                     {
-                        stickerData.userLikes.Add(figuritas["userLikes"][i].Value);
+                        stickerData.userLikes.Add(figuritas[i]["userLikes"][j].Value);
                     }
 
                     stickerData.imagen = figuritas[i]["image"].Value;
                     urls.Add(stickerData.imagen);
-                    // The check uses the sticker id but the entry is added under the loop index i,
-                    // so the keys are positions in the response.
+                    // Entries are keyed by sticker id, so a sticker already held is not added again.
                     if (!stickersDataDownloaded.ContainsKey(figuritas[i]["id"].AsInt))
                     {
-                        stickersDataDownloaded.Add(i, stickerData);
+                        stickersDataDownloaded.Add(stickerData.id, stickerData);
                     }
                 }
 
@@ -89,15 +87,15 @@ public class StickerDownloader : MonoBehaviour {
     IEnumerator DownloadImage(){
 
         // One request at a time; each finished download starts the next coroutine, and index is
-        // the same position key that is used in stickersDataDownloaded.
+        // the position in urls.
         WWW www = new WWW(urls[index]);
         yield return www;
         Texture2D tex = www.texture;
         www.LoadImageIntoTexture(tex);
         tex.filterMode = FilterMode.Trilinear;
-        // Throws if a response entry without an id was skipped, because the urls and dictionary
-        // keys then go out of step.
-        stickersDataDownloaded[index].texture = tex;
+        // The texture goes to every sticker whose image is this url.
+        foreach (StickerData stickerData in stickersDataDownloaded.Values)
+            if (stickerData.imagen == urls[index]) stickerData.texture = tex;
         Debug.Log("DOWNLOAD: " + index);
         www.Dispose();
         www = null;
