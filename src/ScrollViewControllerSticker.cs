@@ -48,33 +48,35 @@ public class ScrollViewControllerSticker : MonoBehaviour {
 			// Only the current top slot is checked first, so nothing is recycled until the first
 			// slot in order has crossed the upper boundary.
 			if(upperBoundary.position.y < objectsControllersArray[firstNotificationArrayPosition].getNotificationPositionGlobal().y){
-				for(int i = 0; i < objectsControllersArray.Length; i++){
+				// Slots are visited in display order, from the top one down.
+				for(int k = 0, i = firstNotificationArrayPosition; k < objectsControllersArray.Length; k++, i = (i + 1) % objectsControllersArray.Length){
 					if(upperBoundary.position.y < objectsControllersArray[i].getNotificationPositionGlobal().y){
 						RopositionNotificationContainer();
 						RepositionTheRestOfTheObjects(i);
 						UpdateBoardersStatus(i);
 						LoadObjectWithNewData(dragDirection, objectsControllersArray[i]);
+						// Content was moved down by one spacing for this slot, so the stored previous
+						// position is adjusted to match; otherwise the next frame would read the
+						// shift as a drag in the opposite direction.
+						previousYPosition -= distanceBetweenNotifications;
 					}
 				}
-				// Content was moved down by one spacing, so the stored previous position is
-				// adjusted to match; otherwise the next frame would read the shift as a drag in
-				// the opposite direction.
-				previousYPosition -= distanceBetweenNotifications;
 			}
 		}
 		//check for when the container is taken to the down
 		if ((dragDirection == -1) && (lastStickerLoaded > objectsControllersArray.Length)){
 			if(lowerBoundary.position.y  > objectsControllersArray[lastNotificationArrayPosition].getNotificationPositionGlobal().y){
-				for(int i = objectsControllersArray.Length-1; i > -1 ; i--){
+				// Slots are visited in display order, from the bottom one up.
+				for(int k = 0, i = lastNotificationArrayPosition; k < objectsControllersArray.Length; k++, i = (i + objectsControllersArray.Length - 1) % objectsControllersArray.Length){
 					if(lowerBoundary.position.y > objectsControllersArray[i].getNotificationPositionGlobal().y){
                         RopositionNotificationContainer();
 						RepositionTheRestOfTheObjects(i);
 						UpdateBoardersStatus(i);
 						LoadObjectWithNewData(dragDirection, objectsControllersArray[i]);
+						// Mirrors the upward case: keeps previousYPosition in step with the content shift.
+						previousYPosition += distanceBetweenNotifications;
 					}
 				}
-                // Mirrors the upward case: keeps previousYPosition in step with the content shift.
-                previousYPosition += distanceBetweenNotifications;
 			}
 
 		}
