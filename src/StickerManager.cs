@@ -862,6 +862,7 @@ public class StickerManager : MonoBehaviour
 	//Coroutines ============================================================
 	public static IEnumerator GetMyStickersBySeccion(int seccionId, Action<List<CSticker>> callback)
 	{
+		isResultReady = false;
 		MisFiguritasBySeccion(seccionId, false);
 		yield return new WaitUntil(() => isResultReady);
 		callback(results);
@@ -869,6 +870,7 @@ public class StickerManager : MonoBehaviour
 
 	public static IEnumerator GetUserStickersToChallenge(int userId, Action<List<CSticker>> callback)
 	{
+		isResultReady = false;
 		FiguritasParaDesafiar(userId);
 		yield return new WaitUntil(() => isResultReady);
 		callback(results);
@@ -876,6 +878,7 @@ public class StickerManager : MonoBehaviour
 
 	public static IEnumerator OpenPackage(Action<bool> callback)
 	{
+		isResultReady = false;
 		AbrirPaquete();
 		yield return new WaitUntil(() => isResultReady);
 		callback(operationDone);
@@ -883,6 +886,7 @@ public class StickerManager : MonoBehaviour
 
 	public static IEnumerator InviteFriend(string email, Action<bool> callback)
 	{
+		isResultReady = false;
 		Invitar(email);
 		yield return new WaitUntil(() => isResultReady);
 		callback(operationDone);
@@ -1968,10 +1972,12 @@ public class StickerManager : MonoBehaviour
 				results.Add (new CSticker (newSticker));
 			}
 
+			StickerManager.operationDone = true;
 			ProgressDataManager.CheckForAchievementsUpdate();
 		}
 		else
 		{
+			StickerManager.operationDone = false;
 			Debug.LogError(www.error);
 		}
 		StickerManager.results = results;
@@ -2123,7 +2129,7 @@ public class StickerManager : MonoBehaviour
 				if (AlbumUI.Instance == null)
 				{
 					// if not in album, ex. MY STICKERS scene
-					AlbumServices.GetInfoBySection (pastedStickerHolderGO.GetComponent<StickerHolder> ().dic [pastedStickerHolderID].seccionId.ToString ());
+					AlbumServices.GetInfoBySection (draggableStickerStickerData.seccionId.ToString ());
 				}
 				else
 				{
@@ -2144,7 +2150,7 @@ public class StickerManager : MonoBehaviour
 
                 Request.DoOnServer ("api/v1/figuritas/fetchFiguritaData/" + draggableStickerStickerData.id, true, CallbackFetchStickerData);
 
-                IdsRecienPegados.Add(pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].id);
+                IdsRecienPegados.Add(draggableStickerStickerData.id);
 			} 
             else
             {
@@ -2161,11 +2167,11 @@ public class StickerManager : MonoBehaviour
                     {
                         ErrorMsj("Desculpe, esta figurinha está sendo trocado");
                     }
-                    else if (www.error.Contains("lockedByDesafios"))
+                    else if (www.error != null && www.error.Contains("lockedByDesafios"))
                     {
                         ErrorMsj("Desculpe, esta figurinha está sendo desafiada");
                     }
-                    else if (www.error.Contains("lockedByIntercambios"))
+                    else if (www.error != null && www.error.Contains("lockedByIntercambios"))
                     {
                         ErrorMsj("Desculpe, esta figurinha está sendo trocado");
                     }
@@ -2180,11 +2186,11 @@ public class StickerManager : MonoBehaviour
                     {
                         ErrorMsj("Lo siento, ese sticker esta siendo intercambiado");
                     }
-                    else if (www.error.Contains("lockedByDesafios"))
+                    else if (www.error != null && www.error.Contains("lockedByDesafios"))
                     {
                         ErrorMsj("Lo siento, ese sticker esta siendo desafiado");
                     }
-                    else if (www.error.Contains("lockedByIntercambios"))
+                    else if (www.error != null && www.error.Contains("lockedByIntercambios"))
                     {
                         ErrorMsj("Lo siento, ese sticker esta siendo intercambiado");
 
@@ -2249,29 +2255,33 @@ public class StickerManager : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			var data = JSON.Parse(www.text);
-            pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].userLikes = new List<string>();
+			// A special holder keeps its stickers' data in subHoldersDic, as in CallbackPegarFigurita.
+			StickerHolder pastedHolder = pastedStickerHolderGO.GetComponent<StickerHolder>();
+			StickerData pastedData = pastedHolder.specialHolder ? pastedHolder.subHoldersDic[pastedStickerHolderID][subHolderID]
+				: pastedHolder.dic[pastedStickerHolderID];
+            pastedData.userLikes = new List<string>();
 
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].id = data["id"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].number = data["number"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].imagen = data["image"].Value;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].likes = data["likes"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].commentsAmount = data["comments"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].favorite = data["favorite"].AsBool;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].pegada = data["pegada"].AsBool;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].pageId = data["paginaId"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].seccionId = data["seccionId"].AsInt;
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].recienPegada = true;
+			pastedData.id = data["id"].AsInt;
+			pastedData.number = data["number"].AsInt;
+			pastedData.imagen = data["image"].Value;
+			pastedData.likes = data["likes"].AsInt;
+			pastedData.commentsAmount = data["comments"].AsInt;
+			pastedData.favorite = data["favorite"].AsBool;
+			pastedData.pegada = data["pegada"].AsBool;
+			pastedData.pageId = data["paginaId"].AsInt;
+			pastedData.seccionId = data["seccionId"].AsInt;
+			pastedData.recienPegada = true;
 
 			for (int i = 0; i < data["userLikes"].Count; i++)
 			{
-                pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].userLikes.Add(data["userLikes"][i].Value);
+                pastedData.userLikes.Add(data["userLikes"][i].Value);
 
                 if (data["userLikes"][i].Value==User.data.username)
                 {
                 }
                 
             }
-			pastedStickerHolderGO.GetComponent<StickerHolder>().dic[pastedStickerHolderID].count = data["count"].AsInt;
+			pastedData.count = data["count"].AsInt;
 		}
 		else
 		{

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +93,66 @@ namespace Game.Tests
 
             Do("load Album", "call SeccionButton(Clone) SeccionButtonInfo.Press");
             Assert.True(GameObject.Find("Sticker7").GetComponent<StickerHolder>().pasted);
+        }
+
+        [Fact]
+        public void AnotherSectionOpensWithItsStickersAndAStickerDroppedOnAPastedSlotGoesBackToTheBar()
+        {
+            OpenAlbum();
+            Do("call SeccionButton(Clone) SeccionButtonInfo.Press");
+            Assert.Equal("#19", Text("Pegar3/StickerNumber"));
+
+            // #19 is pasted from another phone: Escenarios shows it pasted while the bar still offers it.
+            ServerUser("ana").Stickers[99].Pasted = true;
+            Do("call Canvas AlbumUI.GetPages 3");
+            Assert.Equal("Escenarios", Text("Canvas/AlbumName"));
+            Assert.Equal("#19", Text("Sticker0/StickerNumber"));
+            var sticker = GameObject.Find("Pegar3").GetComponent<RectTransform>();
+            var place = sticker.anchoredPosition;
+            Do("drag Pegar3 Sticker0");
+            Assert.Equal(place, sticker.anchoredPosition);
+        }
+
+        [Fact]
+        public void APasteRefusedForAStickerPastedElsewhereReloadsTheBarWithWhatCameMeanwhile()
+        {
+            OpenAlbum();
+            Do("call SeccionButton(Clone) SeccionButtonInfo.Press");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            // From another phone: #8 pasted and a pack with #6, #9 and #10.
+            var ana = ServerUser("ana");
+            ana.Stickers[88].Pasted = true;
+            foreach (int id in new[] { 86, 89, 90 }) ana.Own(id).Count++;
+
+            Do("drag Pegar1 Sticker7");
+
+            Assert.False(Active("Loading(Clone)"));
+            Assert.False(Active("ErrorMsj(Clone)"));
+            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.Equal("#6", Text("Pegar1/StickerNumber"));
+            Assert.Equal("#19", Text("Pegar5/StickerNumber"));
+        }
+
+        [Fact]
+        public void TheBarHoldsEachStickerToPasteOnceAndATapWhoseSectionFailsLeavesNoLoader()
+        {
+            LogIn("ana", "ana123");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            Do("load My Stickers");
+            Assert.Equal("#19", Text("Pegar3/StickerNumber"));
+
+            // #19 is the highest id to paste and its section is the one opened.
+            Do("call StickersParaPegar StickerParaPegarManager.SendAlbumInfo Pegar3");
+            Assert.Equal("Escenarios", Text("Canvas/AlbumName"));
+            Assert.Equal("#19", Text("Pegar0/StickerNumber"));
+            Assert.DoesNotContain("[Error]", log.ToString());
+
+            server.State.Sections.RemoveAll(x => x.Id == 1);
+            Do("call StickersParaPegar StickerParaPegarManager.SendAlbumInfo Pegar1");
+            Assert.Equal("Escenarios", Text("Canvas/AlbumName"));
+            Assert.False(Active("Loading(Clone)"));
         }
 
         [Theory]
