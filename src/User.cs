@@ -415,7 +415,7 @@ public class User : MonoBehaviour
 		userData.username = username;
 
 		string json = JsonUtility.ToJson(userData);
-		byte[] jsonByte = System.Text.Encoding.ASCII.GetBytes (json);
+		byte[] jsonByte = System.Text.Encoding.UTF8.GetBytes (json);
 
 		Request.SetHeader("Content-Type", "application/json");
 		Request.DoOnServer(serviceUrl + "registersMinimum", true, jsonByte, CallbackRegister);
@@ -525,7 +525,7 @@ public class User : MonoBehaviour
 		userJson.country = country;
 
 		string json = JsonUtility.ToJson(userJson);
-		byte[] jsonByte = System.Text.Encoding.ASCII.GetBytes (json);
+		byte[] jsonByte = System.Text.Encoding.UTF8.GetBytes (json);
 
 		Request.SetHeader("Content-Type", "application/json");
 		Request.DoOnServer(serviceUrl + "editMinimum", true, jsonByte, CallbackEditUserServiceMinimum);
@@ -667,7 +667,7 @@ public class User : MonoBehaviour
 		}
 
 		string json = JsonUtility.ToJson(userJson);
-		byte[] jsonByte = System.Text.Encoding.ASCII.GetBytes (json);
+		byte[] jsonByte = System.Text.Encoding.UTF8.GetBytes (json);
 
 		Request.SetHeader("Content-Type", "application/json");
 		Request.DoOnServer(serviceUrl + "edits", true, jsonByte, CallbackEditUserService);

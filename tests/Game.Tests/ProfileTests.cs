@@ -105,6 +105,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AccentsAndEnyeInTheNameAreSavedAndShownAsTyped()
+        {
+            OpenProfile("ana", "ana123");
+            Do("click EditButton", "set InputNombre José", "set InputApellido Muñoz", "call Canvas InterfaceActions.DoEdit");
+
+            Assert.Equal("Muñoz", ServerUser("ana").LastName);
+            Assert.Equal("José", Text("Profile/firstName"));
+        }
+
+        [Fact]
         public void AFirstEmailEarnsItsCreditsAndIsShown()
         {
             ServerUser("beto").Email = null;

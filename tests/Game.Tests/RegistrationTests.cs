@@ -70,6 +70,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANameAndAPasswordWithAnEnyeAreSavedAsTypedAndLogIn()
+        {
+            Register("peña");
+            Do("call Managger InterfaceActions.DoCurrent", "click AbrirPaquete", "click Continuar",
+                "set InputPassReg piñata", "call Managger Loader.SavePassReg InputPassReg", "call Managger InterfaceActions.EditMinimum",
+                "call LogInMng LogInMng.OmitirField", "call LogInMng LogInMng.DoPremiumMng false", "call Managger Loader.GoToLoader", "wait 5");
+
+            Assert.Equal("piñata", ServerUser("peña").Password);
+            Assert.Equal("Menu", Scene);
+        }
+
+        [Fact]
         public void ATakenNameShowsTheErrorAndAFreeOneIsAccepted()
         {
             Register("ana");
