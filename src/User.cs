@@ -675,7 +675,7 @@ public class User : MonoBehaviour
 
 	private static void CallbackEditUserService(WWW www)
 	{
-		if (string.IsNullOrEmpty(www.error) || !www.text.Contains("forminvalid"))
+		if (string.IsNullOrEmpty(www.error) || www.text.Contains("Integrity constraint violation: 1062 Duplicate entry"))
 		{
 			UserEditableData userJson = new UserEditableData(); 
 			string json = JsonUtility.ToJson(new EditUserRequestData (userJson));

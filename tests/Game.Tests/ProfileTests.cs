@@ -163,6 +163,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEditTheServerCannotTakeShowsTheError()
+        {
+            OpenProfile("ana", "ana123");
+            Do("click EditButton", "set InputNombre Anita");
+            server.Stop();
+            Do("call Canvas InterfaceActions.DoEdit");
+
+            Assert.Equal("No se pudo editar la informacion", Text("ErrorMsj(Clone)/Message"));
+        }
+
+        [Fact]
         public void APhotoFromTheCameraBecomesTheUsersImage()
         {
             OpenProfile("ana", "ana123");
