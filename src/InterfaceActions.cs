@@ -632,6 +632,10 @@ public class InterfaceActions : MonoBehaviour
 
     private void imageLoadedCallback(Stream stream,  bool succeeded)
     {
+      // A cancelled or failed dialog gives no stream: the picture stays as it is.
+      if (!succeeded || stream == null)
+          return;
+
       // Reads the whole stream in one go, which requires a seekable stream with a known Length.
       var bytes = new byte[stream.Length];
         stream.Read(bytes, 0, bytes.Length);

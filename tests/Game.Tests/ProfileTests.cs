@@ -195,6 +195,13 @@ namespace Game.Tests
             var bytes = new Texture2D(2, 3).EncodeToPNG();
             File.WriteAllBytes(picture, bytes);
             OpenProfile("ana", "ana123");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            // Cancelled first: the picture stays and nothing throws.
+            Do("answer cancel", "call Canvas InterfaceActions.OpenGallery");
+            Assert.Equal("uploads/users/1.png", ServerUser("ana").Image);
+            Assert.DoesNotContain("[Exception]", log.ToString());
+
             Do("answer " + picture, "call Canvas InterfaceActions.OpenGallery");
 
             Assert.Equal(bytes, server.State.Uploads[ServerUser("ana").Image]);
