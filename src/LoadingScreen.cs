@@ -49,7 +49,8 @@ public class LoadingScreen : MonoBehaviour
 
 
         // The picture is downloaded again only when the server's image name differs from the
-        // cached one; either way the chain goes on to RankingDesafios.
+        // cached one (a failed download forgets the name); either way the chain goes on to
+        // RankingDesafios.
         if ((PlayerPrefs.GetString("profilePicName") != User.userData["image"]))
         {
             StartCoroutine("SaveProfilePic");
@@ -70,7 +71,16 @@ public class LoadingScreen : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         string dest = Application.persistentDataPath + "/ProfilePic_01.png";
-        File.WriteAllBytes(dest, www.bytes);
+        if (string.IsNullOrEmpty(www.error))
+        {
+            File.WriteAllBytes(dest, www.bytes);
+        }
+        else
+        {
+            // The old picture stays, and the name is forgotten so the next log in tries again.
+            PlayerPrefs.DeleteKey("profilePicName");
+            PlayerPrefs.Save();
+        }
         Desafios.RankingDesafios();
     }
 

@@ -52,6 +52,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AProfilePictureThatFailsToDownloadKeepsTheOldOneAndIsTriedAgain()
+        {
+            LogIn("ana", "ana123");
+            var picture = System.IO.File.ReadAllBytes(dataPath + "/ProfilePic_01.png");
+            // The server names a picture it does not serve.
+            ServerUser("ana").Image = "fotos/ana.png";
+            LogInAgainAs("ana", "ana123");
+
+            Assert.Equal("Menu", Scene);
+            Assert.Equal(picture, System.IO.File.ReadAllBytes(dataPath + "/ProfilePic_01.png"));
+            Assert.NotEqual("fotos/ana.png", PlayerPrefs.GetString("profilePicName"));
+        }
+
+        [Fact]
         public void TheBuyBarOpensTheShopAndKeepsTheCountdownAcrossScenes()
         {
             LogIn("ana", "ana123");
