@@ -265,21 +265,21 @@ public class UserDataUIFill : MonoBehaviour
 					}
 					else if (User.data.gender == "F")
 					{
-						url = "file:///Resources/avatar_usuario_f";
+						url = "avatar_usuario_f";
 
-						StartCoroutine (SetImage(url, profilePick));
+						profilePick.GetComponent<Image>().sprite = SpriteCreator.Create (Resources.Load<Texture2D> (url));
 					} 
 					else if (User.data.gender == "M")
 					{
-						url = "file:///Resources/avatar_usuario_m";
+						url = "avatar_usuario_m";
 
-						StartCoroutine (SetImage(url, profilePick));
+						profilePick.GetComponent<Image>().sprite = SpriteCreator.Create (Resources.Load<Texture2D> (url));
 					} 
 					else
 					{
-						url = "file:///Resources/avatar_usuario_m";
+						url = "avatar_usuario_m";
 	
-						StartCoroutine (SetImage(url, profilePick));
+						profilePick.GetComponent<Image>().sprite = SpriteCreator.Create (Resources.Load<Texture2D> (url));
 					} 
 				}
 			}

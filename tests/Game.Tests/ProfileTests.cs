@@ -42,6 +42,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AUserWithNoPictureSeesTheDefaultAvatar()
+        {
+            ServerUser("beto").Image = null;
+            OpenProfile("beto", "beto123");
+
+            Assert.Equal("avatar_usuario_m", ProfilePicture.name);
+        }
+
+        [Fact]
         public void PremiumMarkedByTheBuyBarShowsInTheProfile()
         {
             LogIn("ana", "ana123");
