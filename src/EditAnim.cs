@@ -52,7 +52,7 @@ public class EditAnim : MonoBehaviour
 
     /// <summary>
     /// Every time the wizard is enabled, the fields are filled again from User and it starts over
-    /// at step 0 (step is set to -1, then NextStep).
+    /// at step 0 with its Next button shown (step is set to -1, then NextStep).
     /// </summary>
     void OnEnable()
     {
@@ -64,6 +64,7 @@ public class EditAnim : MonoBehaviour
         }
 
         sendBtn.SetActive(false);
+        siguienteBtn.SetActive(true);
         step = -1;
         NextStep();
     }

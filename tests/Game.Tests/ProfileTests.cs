@@ -146,6 +146,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWizardOpenedAgainAfterItsLastPageCanGoOn()
+        {
+            OpenProfile("ana", "ana123");
+            Do("click EditButton");
+            for (int i = 0; i < 10; i++) Do("call EditPanel EditAnim.NextStep");
+            Assert.False(Active("siguienteBtn"));
+
+            // The wizard's close button (its OnClick in the scene) hides the panel.
+            GameObject.Find("EditPanel").SetActive(false);
+            Do("click EditButton");
+            Assert.True(Active("siguienteBtn"));
+        }
+
+        [Fact]
         public void PassingTheCountryUnchosenAddsNothingToThePercentage()
         {
             ServerUser("beto").Pais = null;
