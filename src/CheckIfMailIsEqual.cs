@@ -18,9 +18,9 @@ public class CheckIfMailIsEqual : MonoBehaviour {
 
     public void CheckIfMailIsCorrect(GameObject mailError)
     {
-        // This only checks that the text contains "@" and ".com". It throws if FistEmail has not
-        // run yet, because firstMail is still null.
-        if (firstMail.Contains("@") && firstMail.Contains(".com"))
+        // This only checks that the text contains "@" and a "." after it. It throws if FistEmail
+        // has not run yet, because firstMail is still null.
+        if (firstMail.Contains("@") && firstMail.Substring(firstMail.IndexOf("@")).Contains("."))
         {
          
             return;

@@ -96,6 +96,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData("nuevo@example.com", true, "", null)]
+        [InlineData("nuevo@example.org", true, "", null)]
         [InlineData("nuevo@mail", false, "El mail no es valido", "formato de mail inválido")]
         [InlineData("ana@example.com", false, "", "el mail ya se encuentra en uso")]
         public void TheMailStepLetsOnlyAFreeAddressGoOn(string mail, bool next, string localError, string serverError)
