@@ -158,13 +158,16 @@ public class PhoneDataFormController : MonoBehaviour
             phoneNumberInputField.characterLimit = result2;
         }
 
-        // Clearing the fields on every country change keeps a number typed for one country from
-        // being checked against another country's lengths.
+        // Clearing the fields and their checks on every country change keeps a number typed for
+        // one country from being checked against another country's lengths.
         areaCodeInputField.text = string.Empty;
         buyController.purchaseFormData.codeArea = string.Empty;
         phoneNumberInputField.text = string.Empty;
         phoneNumberInputFieldNoAreaCode.text = string.Empty;
         buyController.purchaseFormData.phoneNumber = string.Empty;
+        isCodeValid = false;
+        isPhoneValid = false;
+        buttonConfirm.GetComponent<Button>().interactable = IsPhoneAndCodeNumberLengthValid();
 
         // Called last so the carrier list is built from the country caption set above.
         PhoneCompanySelectorSetup();
@@ -277,8 +280,8 @@ public class PhoneDataFormController : MonoBehaviour
             buttonSuscribe.gameObject.SetActive(true);
         }
 
-        // The validity flags are not reset here, so their values from an earlier visit decide the
-        // initial button state.
+        // SetCountry, run above, has cleared the fields and their validity flags, so confirm starts
+        // disabled.
         buttonConfirm.GetComponent<Button>().interactable = IsPhoneAndCodeNumberLengthValid();
     }
 

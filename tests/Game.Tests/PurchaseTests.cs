@@ -42,6 +42,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterACountryWithNoAreaCodeTheNextCountryStillAsksForItsCode()
+        {
+            LogIn("ana", "ana123");
+            Do("call BuyBar BuyBarController.OpenCreditsShop", "call PurchaseCoinsMenu PurchaseCoinsMenuController.BuyCreditsByPhone",
+                "set PhoneDataForm/Country 1", "set PhoneDataForm/PhoneNoAreaCode 1198765432");
+            var confirm = UnityEngine.GameObject.Find("Canvas/BuyBar/BuyController/PhoneDataForm/Confirm").GetComponent<UnityEngine.UI.Button>();
+            Assert.True(confirm.interactable);
+
+            Do("set PhoneDataForm/Country 0");
+            Assert.False(confirm.interactable);
+            Do("set PhoneDataForm/Phone 45678901");
+            Assert.False(confirm.interactable);
+            Do("set PhoneDataForm/AreaCode 11");
+            Assert.True(confirm.interactable);
+        }
+
+        [Fact]
         public void StoreCreditsShowTheCentrePackAndAreDeclinedUnpaid()
         {
             LogIn("ana", "ana123");
