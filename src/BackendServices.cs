@@ -51,7 +51,7 @@ public class UserData
     {
         get
         { // Transform integer to seconds
-            if (birthdate != string.Empty)
+            if (!String.IsNullOrEmpty(birthdate) && !birthdate.Equals("null"))
             {
                 return DateTimeUtils.SinceEpoch(int.Parse(birthdate));
             }
