@@ -11,7 +11,8 @@ public class BlackPanelPhoto : MonoBehaviour
 
     void SetImage()
     {
-        if (GetComponent<RawImage>() != perfilImg)
+        // Polls until the profile image has its picture, then copies it once.
+        if (perfilImg.sprite != null)
         {
             GetComponent<RawImage>().texture = perfilImg.mainTexture;
             CancelInvoke("SetImage");
