@@ -25,7 +25,7 @@ public class CameraPhoto : MonoBehaviour
 
     WebCamDevice[] devices;
 
-    private void Start()
+    private IEnumerator Start()
     {
         devices = WebCamTexture.devices;
 
@@ -33,8 +33,9 @@ public class CameraPhoto : MonoBehaviour
         webCamTexture = new WebCamTexture();
         rawimage.material.mainTexture = webCamTexture;
         webCamTexture.Play();
-        // The width and height are read straight after Play(), so the ratio reflects whatever size
-        // the texture reports at that moment.
+        // Until the camera delivers its first frame the texture reports a 16x16 placeholder, so the
+        // width and height are read only once it is larger.
+        yield return new WaitUntil(() => webCamTexture.width > 16);
         float currentAspectRatio = (float)webCamTexture.width / (float)webCamTexture.height;
         Vector2 v = rawImageTransform.sizeDelta;
         // Keeps the height and sets the width from the feed's ratio, so a 640x480 feed on a
