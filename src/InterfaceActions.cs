@@ -536,6 +536,7 @@ public class InterfaceActions : MonoBehaviour
     /// </summary>
     private void OnDaySelected(string s)
     {
+        lock (DoOnMainThread.ExecuteOnMainThread)
         DoOnMainThread.ExecuteOnMainThread.Enqueue(() =>
         {
 
@@ -547,6 +548,7 @@ public class InterfaceActions : MonoBehaviour
 
     private void OnMonthSelected(string s)
     {
+        lock (DoOnMainThread.ExecuteOnMainThread)
         DoOnMainThread.ExecuteOnMainThread.Enqueue(() =>
         {
 
@@ -558,6 +560,7 @@ public class InterfaceActions : MonoBehaviour
 
     private void OnYearSelected(string s)
     {
+        lock (DoOnMainThread.ExecuteOnMainThread)
         DoOnMainThread.ExecuteOnMainThread.Enqueue(() =>
         {
 
