@@ -616,7 +616,9 @@ public class InterfaceActions : MonoBehaviour
             AndroidJavaObject dialog = new AndroidJavaObject("android.app.DatePickerDialog", activity, new DateCallback(), selectedDate.Year, selectedDate.Month - 1, selectedDate.Day);
             dialog.Call("show");
             negrada = false;
-            InvokeRepeating("ReciveDate", 0f, 0.35f);
+            // This runs on Android's UI thread: the polling is started from Unity's main thread.
+            lock (DoOnMainThread.ExecuteOnMainThread)
+            DoOnMainThread.ExecuteOnMainThread.Enqueue(() => InvokeRepeating("ReciveDate", 0f, 0.35f));
 
         }));
     }
