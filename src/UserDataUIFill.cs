@@ -129,7 +129,7 @@ public class UserDataUIFill : MonoBehaviour
 							if (value == "inicial") 
 							{
 								images[j].sprite = SpriteCreator.Create (Resources.Load<Texture2D> ("inicial"));
-								if (username == usernameRank)
+								if (username == usernameRank && userRank != null)
 								{
 									userRank.text = "inicial";
 								}
@@ -137,7 +137,7 @@ public class UserDataUIFill : MonoBehaviour
 							if (value == "bronce") 
 							{
 								images[j].sprite = SpriteCreator.Create (Resources.Load<Texture2D> ("bronce"));
-								if (username == usernameRank)
+								if (username == usernameRank && userRank != null)
 								{
 									userRank.text = "bronce";
 								}
@@ -145,7 +145,7 @@ public class UserDataUIFill : MonoBehaviour
 							else if (value == "plata") 
 							{
 								images[j].sprite = SpriteCreator.Create (Resources.Load<Texture2D> ("plata"));
-								if (username == usernameRank)
+								if (username == usernameRank && userRank != null)
 								{
 									userRank.text = "plata";
 								}
@@ -153,7 +153,7 @@ public class UserDataUIFill : MonoBehaviour
 							else if (value == "oro") 
 							{
 								images[j].sprite = SpriteCreator.Create (Resources.Load<Texture2D> ("oro"));
-								if (username == usernameRank)
+								if (username == usernameRank && userRank != null)
 								{
 									userRank.text = "oro";
 								}
@@ -161,7 +161,7 @@ public class UserDataUIFill : MonoBehaviour
 							else if (value == "luna") 
 							{
 								images[j].sprite = SpriteCreator.Create (Resources.Load<Texture2D> ("luna"));
-								if (username == usernameRank)
+								if (username == usernameRank && userRank != null)
 								{
 									userRank.text = "luna";
 								}
