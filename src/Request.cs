@@ -120,7 +120,10 @@ public class Request : MonoBehaviour
         string uriPath = filePath;
         bool web = false;
         WWW www;
-        bool cached = File.Exists(filePath);
+        // A reply is served from the file only for a request without post data (the key is the
+        // url alone) and while the file is younger than cacheHours.
+        bool cached = postData == null && File.Exists(filePath)
+            && DateTime.UtcNow.Subtract(File.GetLastWriteTimeUtc(filePath)).TotalHours <= cacheHours;
         if (cached)
         {
             string fullPath;
