@@ -356,7 +356,8 @@ public class Request : MonoBehaviour
 
     public static void clearCacheFile(string url)
     {
-        string filePath = Application.persistentDataPath;
+        // The folder where GetInfoCachedWWW keeps the replies.
+        string filePath = Application.persistentDataPath + "/Info";
         filePath = filePath + "/" + GetHashMD5(url);
         bool cached = File.Exists(filePath);
         if (cached)
