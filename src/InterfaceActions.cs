@@ -536,6 +536,7 @@ public class InterfaceActions : MonoBehaviour
     /// </summary>
     private void OnDaySelected(string s)
     {
+        lock (DoOnMainThread.ExecuteOnMainThread)
         DoOnMainThread.ExecuteOnMainThread.Enqueue(() =>
         {
 
@@ -547,6 +548,7 @@ public class InterfaceActions : MonoBehaviour
 
     private void OnMonthSelected(string s)
     {
+        lock (DoOnMainThread.ExecuteOnMainThread)
         DoOnMainThread.ExecuteOnMainThread.Enqueue(() =>
         {
 
@@ -558,6 +560,7 @@ public class InterfaceActions : MonoBehaviour
 
     private void OnYearSelected(string s)
     {
+        lock (DoOnMainThread.ExecuteOnMainThread)
         DoOnMainThread.ExecuteOnMainThread.Enqueue(() =>
         {
 
@@ -613,7 +616,9 @@ public class InterfaceActions : MonoBehaviour
             AndroidJavaObject dialog = new AndroidJavaObject("android.app.DatePickerDialog", activity, new DateCallback(), selectedDate.Year, selectedDate.Month - 1, selectedDate.Day);
             dialog.Call("show");
             negrada = false;
-            InvokeRepeating("ReciveDate", 0f, 0.35f);
+            // This runs on Android's UI thread: the polling is started from Unity's main thread.
+            lock (DoOnMainThread.ExecuteOnMainThread)
+            DoOnMainThread.ExecuteOnMainThread.Enqueue(() => InvokeRepeating("ReciveDate", 0f, 0.35f));
 
         }));
     }
@@ -632,6 +637,10 @@ public class InterfaceActions : MonoBehaviour
 
     private void imageLoadedCallback(Stream stream,  bool succeeded)
     {
+      // A cancelled or failed dialog gives no stream: the picture stays as it is.
+      if (!succeeded || stream == null)
+          return;
+
       // Reads the whole stream in one go, which requires a seekable stream with a known Length.
       var bytes = new byte[stream.Length];
         stream.Read(bytes, 0, bytes.Length);

@@ -54,7 +54,7 @@ public class Request : MonoBehaviour
     public static void DoOnServer(string url, bool reset, object json, Action<WWW> callback = null)
     {
         var raw = JsonUtility.ToJson(json);
-        instance.StartCoroutine(DoCoroutine(server + url, reset, null, callback));
+        instance.StartCoroutine(DoCoroutine(server + url, reset, Encoding.UTF8.GetBytes(raw), callback));
     }
 
     static IEnumerator DoCoroutine(string url, bool reset, byte[] data, Action<WWW> callback = null)
@@ -120,7 +120,10 @@ public class Request : MonoBehaviour
         string uriPath = filePath;
         bool web = false;
         WWW www;
-        bool cached = File.Exists(filePath);
+        // A reply is served from the file only for a request without post data (the key is the
+        // url alone) and while the file is younger than cacheHours.
+        bool cached = postData == null && File.Exists(filePath)
+            && DateTime.UtcNow.Subtract(File.GetLastWriteTimeUtc(filePath)).TotalHours <= cacheHours;
         if (cached)
         {
             string fullPath;
@@ -353,7 +356,8 @@ public class Request : MonoBehaviour
 
     public static void clearCacheFile(string url)
     {
-        string filePath = Application.persistentDataPath;
+        // The folder where GetInfoCachedWWW keeps the replies.
+        string filePath = Application.persistentDataPath + "/Info";
         filePath = filePath + "/" + GetHashMD5(url);
         bool cached = File.Exists(filePath);
         if (cached)

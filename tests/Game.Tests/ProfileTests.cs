@@ -42,6 +42,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AUserWithNoPictureSeesTheDefaultAvatar()
+        {
+            ServerUser("beto").Image = null;
+            OpenProfile("beto", "beto123");
+
+            Assert.Equal("avatar_usuario_m", ProfilePicture.name);
+        }
+
+        [Fact]
         public void PremiumMarkedByTheBuyBarShowsInTheProfile()
         {
             LogIn("ana", "ana123");
@@ -105,6 +114,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AccentsAndEnyeInTheNameAreSavedAndShownAsTyped()
+        {
+            OpenProfile("ana", "ana123");
+            Do("click EditButton", "set InputNombre José", "set InputApellido Muñoz", "call Canvas InterfaceActions.DoEdit");
+
+            Assert.Equal("Muñoz", ServerUser("ana").LastName);
+            Assert.Equal("José", Text("Profile/firstName"));
+        }
+
+        [Fact]
         public void AFirstEmailEarnsItsCreditsAndIsShown()
         {
             ServerUser("beto").Email = null;
@@ -124,6 +143,20 @@ namespace Game.Tests
 
             Assert.Equal("notRealEmailForUser2@gmail.com", ServerUser("beto").Email);
             Assert.Equal("", Text("Profile/email"));
+        }
+
+        [Fact]
+        public void TheWizardOpenedAgainAfterItsLastPageCanGoOn()
+        {
+            OpenProfile("ana", "ana123");
+            Do("click EditButton");
+            for (int i = 0; i < 10; i++) Do("call EditPanel EditAnim.NextStep");
+            Assert.False(Active("siguienteBtn"));
+
+            // The wizard's close button (its OnClick in the scene) hides the panel.
+            GameObject.Find("EditPanel").SetActive(false);
+            Do("click EditButton");
+            Assert.True(Active("siguienteBtn"));
         }
 
         [Fact]
@@ -153,6 +186,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEditTheServerCannotTakeShowsTheError()
+        {
+            OpenProfile("ana", "ana123");
+            Do("click EditButton", "set InputNombre Anita");
+            server.Stop();
+            Do("call Canvas InterfaceActions.DoEdit");
+
+            Assert.Equal("No se pudo editar la informacion", Text("ErrorMsj(Clone)/Message"));
+        }
+
+        [Fact]
         public void APhotoFromTheCameraBecomesTheUsersImage()
         {
             OpenProfile("ana", "ana123");
@@ -174,6 +218,13 @@ namespace Game.Tests
             var bytes = new Texture2D(2, 3).EncodeToPNG();
             File.WriteAllBytes(picture, bytes);
             OpenProfile("ana", "ana123");
+            var log = new StringWriter();
+            Debug.Writer = log;
+            // Cancelled first: the picture stays and nothing throws.
+            Do("answer cancel", "call Canvas InterfaceActions.OpenGallery");
+            Assert.Equal("uploads/users/1.png", ServerUser("ana").Image);
+            Assert.DoesNotContain("[Exception]", log.ToString());
+
             Do("answer " + picture, "call Canvas InterfaceActions.OpenGallery");
 
             Assert.Equal(bytes, server.State.Uploads[ServerUser("ana").Image]);

@@ -70,6 +70,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANameAndAPasswordWithAnEnyeAreSavedAsTypedAndLogIn()
+        {
+            Register("peña");
+            Do("call Managger InterfaceActions.DoCurrent", "click AbrirPaquete", "click Continuar",
+                "set InputPassReg piñata", "call Managger Loader.SavePassReg InputPassReg", "call Managger InterfaceActions.EditMinimum",
+                "call LogInMng LogInMng.OmitirField", "call LogInMng LogInMng.DoPremiumMng false", "call Managger Loader.GoToLoader", "wait 5");
+
+            Assert.Equal("piñata", ServerUser("peña").Password);
+            Assert.Equal("Menu", Scene);
+        }
+
+        [Fact]
         public void ATakenNameShowsTheErrorAndAFreeOneIsAccepted()
         {
             Register("ana");
@@ -84,6 +96,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData("nuevo@example.com", true, "", null)]
+        [InlineData("nuevo@example.org", true, "", null)]
         [InlineData("nuevo@mail", false, "El mail no es valido", "formato de mail inválido")]
         [InlineData("ana@example.com", false, "", "el mail ya se encuentra en uso")]
         public void TheMailStepLetsOnlyAFreeAddressGoOn(string mail, bool next, string localError, string serverError)
