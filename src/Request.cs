@@ -54,7 +54,7 @@ public class Request : MonoBehaviour
     public static void DoOnServer(string url, bool reset, object json, Action<WWW> callback = null)
     {
         var raw = JsonUtility.ToJson(json);
-        instance.StartCoroutine(DoCoroutine(server + url, reset, Encoding.UTF8.GetBytes(raw), callback));
+        instance.StartCoroutine(DoCoroutine(server + url, reset, null, callback));
     }
 
     static IEnumerator DoCoroutine(string url, bool reset, byte[] data, Action<WWW> callback = null)
