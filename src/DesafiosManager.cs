@@ -315,16 +315,14 @@ public class DesafiosManager : MonoBehaviour {
 
 		}//FOREACH CIERRE
 
-		// Scroll limit for the last card: (card height + offset) × (count − 1). Example: height
-		// 200, offset 10, 5 challenges gives 840. With an empty dictionary the factor is −1, so
-		// the limit goes negative.
-		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (enviadoDictionary.Count - 1);
 		SendInfoForEnviados (enviadosList);
 	}
 
 	public void SendInfoForEnviados(List<DesafiosData> dED){
 
-		// The scroll limit and the bottom clamp start again for the list now shown.
+		// The scroll limit and the bottom clamp start again for the list now shown. The limit for
+		// the last card is (card height + offset) × (count − 1): height 200, offset 10 and 5
+		// challenges give 840; an empty list makes it negative.
 		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
 		applyBottomDragLimit = false;
 		// With an empty list only the "no list" panel is shown. The cards keep the data they had
@@ -447,9 +445,6 @@ public class DesafiosManager : MonoBehaviour {
 
 		}//FOREACH CIERRE
 
-		// Same limit as for sent challenges, but counted from recibidosList, which has one entry
-		// per dictionary entry. Example: height 200, offset 10, 3 received gives 420.
-		bottomLimitVal = (cards [0].GetComponent<RectTransform>().rect.height + offset) * (recibidosList.Count - 1);
 		SendInfoForRecibidos(recibidosList);
 	}
 

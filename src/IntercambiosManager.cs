@@ -240,9 +240,6 @@ public class IntercambiosManager : MonoBehaviour {
 			}
 			enviadosList.Add (tempIC);
 		}
-		// Scroll limit is one row pitch (card height plus offset) per entry beyond the first; e.g.
-		// height 100, offset 10, 5 trades gives 440. With an empty dictionary it goes negative.
-		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (enviadoDictionary.Count - 1);
 		SendInfoForEnviados(enviadosList);
 	}
 
@@ -251,7 +248,9 @@ public class IntercambiosManager : MonoBehaviour {
 	}
 
 	public void SendInfoForEnviados(List<IntercambiosData> dED){
-		// The scroll limit and the bottom clamp start again for the list now shown.
+		// The scroll limit and the bottom clamp start again for the list now shown. The limit is one
+		// row pitch (card height plus offset) per entry beyond the first: height 100, offset 10 and
+		// 5 trades give 440; an empty list makes it negative.
 		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
 		applyBottomDragLimit = false;
 		if(dED.Count > 0){
@@ -332,9 +331,6 @@ public class IntercambiosManager : MonoBehaviour {
 			}
 			recibidosList.Add (tempIC);
 		}
-		// Same limit as for sent trades, but counted from the received list. It is computed before
-		// the filter below swaps in a shorter list, so the limit keeps the full list's length.
-		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (recibidosList.Count - 1);
 		// A filter set by SetNewFilterAfterExchange is applied here and then overwritten by the
 		// unfiltered fill on the next line, so the cards end up holding the full received list.
 		if(myFilter != string.Empty){
