@@ -83,10 +83,10 @@ public class NotificationController : MonoBehaviour {
 	/// </summary>
 	public void SetupNotification(){
 
-		int count1;
+		int stickerNumber;
 
-		int count2;
-		string count2String;
+		int annulledStickerNumber;
+		string opponentName;
 
 		// The "new" badge shows only for unread notifications.
 		newNotificationIcon.gameObject.SetActive (!this.notificationInfo.read);
@@ -448,9 +448,9 @@ public class NotificationController : MonoBehaviour {
 					// This is the number of the sticker that was won. The challenged side's
 					// sticker is used when its id equals stickerEarnId; otherwise the challenger's
 					// sticker is used.
-					count1 = (notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengedStickerSelected.id ) ? notificationInfo.challenge.challengedStickerSelected.number : notificationInfo.challenge.challengerStickerSelected.number;
+					stickerNumber = (notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengedStickerSelected.id ) ? notificationInfo.challenge.challengedStickerSelected.number : notificationInfo.challenge.challengerStickerSelected.number;
 
-					notificationText.text = "!Você ganhou o desafio " + name + "!, ¡a adesivo " + count1+ " ele é seu!";
+					notificationText.text = "!Você ganhou o desafio " + name + "!, ¡a adesivo " + stickerNumber+ " ele é seu!";
 					ActionButtonText.text = "Colar adesivo";
 				
 				}else{
@@ -632,12 +632,12 @@ public class NotificationController : MonoBehaviour {
 
 				// This case reads trade, not challenge, so trade must be populated. If
 				// petitionerStickerSelected is null, the requested sticker's number is used.
-				count1 = notificationInfo.trade.petitionerStickerSelected != null ? notificationInfo.trade.petitionerStickerSelected.number : notificationInfo.trade.requestedStickerSelected.number;
+				stickerNumber = notificationInfo.trade.petitionerStickerSelected != null ? notificationInfo.trade.petitionerStickerSelected.number : notificationInfo.trade.requestedStickerSelected.number;
 				
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
-					notificationText.text = "Os desafios restantes para sua adesivo " + count1 +", Eles foram cancelados desde que você usou outro desafio";
+					notificationText.text = "Os desafios restantes para sua adesivo " + stickerNumber +", Eles foram cancelados desde que você usou outro desafio";
 				}else{
-					notificationText.text = "El desafíos pendiente por el sticker  " + count1 + ", fue anulado ya que se utilizó en otro desafío";
+					notificationText.text = "El desafíos pendiente por el sticker  " + stickerNumber + ", fue anulado ya que se utilizó en otro desafío";
 				}
 
 				notificationImage.sprite = notificationImages [(int)ImagesIndexInWords.CHALLENGES];
@@ -650,16 +650,16 @@ public class NotificationController : MonoBehaviour {
 
 				// This prefers the requested sticker and falls back to the petitioner's, the
 				// reverse order of the case above.
-				count2 = notificationInfo.trade.requestedStickerSelected != null ? notificationInfo.trade.requestedStickerSelected.number : notificationInfo.trade.petitionerStickerSelected.number;
-				count2String = notificationInfo.trade.petitioner.username;
+				annulledStickerNumber = notificationInfo.trade.requestedStickerSelected != null ? notificationInfo.trade.requestedStickerSelected.number : notificationInfo.trade.petitionerStickerSelected.number;
+				opponentName = notificationInfo.trade.petitioner.username;
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					notificationText.text = "O desafio a " + count2String + " por a adesivo " + count2 + " Ela foi cancelada porque ele usou a pequena figura em outro desafio";
+					notificationText.text = "O desafio a " + opponentName + " por a adesivo " + annulledStickerNumber + " Ela foi cancelada porque ele usou a pequena figura em outro desafio";
 				
 				}else{
 				
-					notificationText.text = "El desafío con " + count2String + " por la figurita " + count2 + " fue anulado, ya que usó la figurita en otro desafío";
+					notificationText.text = "El desafío con " + opponentName + " por la figurita " + annulledStickerNumber + " fue anulado, ya que usó la figurita en otro desafío";
 				
 				}
 
@@ -692,18 +692,18 @@ public class NotificationController : MonoBehaviour {
 			case "notifications.desafioVencidoDesafiadoAbandono":
 
 				// Names the participant who did not win, the one who abandoned the challenge.
-				string name1 = (notificationInfo.challenge.winnerId != notificationInfo.challenge.challenger.id) ? notificationInfo.challenge.challenger.username : notificationInfo.challenge.challenged.username;
+				string leaverName = (notificationInfo.challenge.winnerId != notificationInfo.challenge.challenger.id) ? notificationInfo.challenge.challenger.username : notificationInfo.challenge.challenged.username;
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
 					// The sticker won is whichever selected sticker does not have stickerEarnId's
 					// value compared against the challenger's id.
-					notificationText.text = name1 + " Ele abandonou o desafio. ¡A adesivo " + ((notificationInfo.challenge.stickerEarnId != notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number) + " ele é seu!";
+					notificationText.text = leaverName + " Ele abandonou o desafio. ¡A adesivo " + ((notificationInfo.challenge.stickerEarnId != notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number) + " ele é seu!";
 					ActionButtonText.text = "Colar Adesivo";
 				
 				}else{
 					
-					notificationText.text = name1 + " abandonó el desafío. ¡El sticker " + ((notificationInfo.challenge.stickerEarnId != notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number) + " ya es tuyo!";
+					notificationText.text = leaverName + " abandonó el desafío. ¡El sticker " + ((notificationInfo.challenge.stickerEarnId != notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number) + " ya es tuyo!";
 					ActionButtonText.text = "Pegar Figurita";
 				}
 				
@@ -723,15 +723,15 @@ public class NotificationController : MonoBehaviour {
 
 			case "notifications.desafioVencidoDesafiadoNoAcepto":
 
-				count1 = notificationInfo.challenge.challengerStickerSelected.number;
+				stickerNumber = notificationInfo.challenge.challengerStickerSelected.number;
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					notificationText.text = "¡Que pena! " + notificationInfo.challenge.challenged.username + " seu desafio rejeitado pela adesivo " + count1 + ".";
+					notificationText.text = "¡Que pena! " + notificationInfo.challenge.challenged.username + " seu desafio rejeitado pela adesivo " + stickerNumber + ".";
 				
 				}else{
 					
-					notificationText.text = "¡Que lastima! " + notificationInfo.challenge.challenged.username +" rechazó tu desafío por el sticker " + count1 + ".";
+					notificationText.text = "¡Que lastima! " + notificationInfo.challenge.challenged.username +" rechazó tu desafío por el sticker " + stickerNumber + ".";
 				}
 				
 				notificationImage.sprite = notificationImages [(int)ImagesIndexInWords.CHALLENGES];
@@ -837,11 +837,11 @@ public class NotificationController : MonoBehaviour {
 			case "notifications.desafioVencidoNoAceptasteElDesafio":
 				
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
-					count1 = notificationInfo.challenge.challengerStickerSelected.number;
-					notificationText.text = "O desafio foi derrotado porque não aceito. " + notificationInfo.challenge.challenger.username + " Ele ganhou o adesivo " + count1 + ".";
+					stickerNumber = notificationInfo.challenge.challengerStickerSelected.number;
+					notificationText.text = "O desafio foi derrotado porque não aceito. " + notificationInfo.challenge.challenger.username + " Ele ganhou o adesivo " + stickerNumber + ".";
 				}else{
-					count1 = notificationInfo.challenge.challengerStickerSelected.number;
-					notificationText.text = "Se venció el desafío porque no lo aceptaste. " + notificationInfo.challenge.challenger.username +" ganó tu sticker " + count1 + ".";
+					stickerNumber = notificationInfo.challenge.challengerStickerSelected.number;
+					notificationText.text = "Se venció el desafío porque no lo aceptaste. " + notificationInfo.challenge.challenger.username +" ganó tu sticker " + stickerNumber + ".";
 				}
 				notificationImage.sprite = notificationImages [(int)ImagesIndexInWords.CHALLENGES];
 
@@ -856,13 +856,13 @@ public class NotificationController : MonoBehaviour {
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
-					notificationText.text = name + " ganhei o adesivo " + count1 + " porque você não responder ao desafio no tempo!";
+					stickerNumber = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
+					notificationText.text = name + " ganhei o adesivo " + stickerNumber + " porque você não responder ao desafio no tempo!";
 				
 				}else{
 					
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
-					notificationText.text = name + " te ganó el sticker " + count1 + " porque no respondiste el desafío a tiempo!";
+					stickerNumber = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
+					notificationText.text = name + " te ganó el sticker " + stickerNumber + " porque no respondiste el desafío a tiempo!";
 				
 				}
 				
@@ -878,14 +878,14 @@ public class NotificationController : MonoBehaviour {
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
+					stickerNumber = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
 
-					notificationText.text = "¡" + name + " ganhei o adesivo " + count1 + " porque você não responder ao desafio no tempo!";
+					notificationText.text = "¡" + name + " ganhei o adesivo " + stickerNumber + " porque você não responder ao desafio no tempo!";
 				
 				}else{
 					
-					count1 = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
-					notificationText.text = "¡" + name + " te ganó el sticker " + count1 + " porque no respondiste el desafío a tiempo!";
+					stickerNumber = ((notificationInfo.challenge.stickerEarnId == notificationInfo.challenge.challengerStickerSelected.id) ? notificationInfo.challenge.challengerStickerSelected.number : notificationInfo.challenge.challengedStickerSelected.number);
+					notificationText.text = "¡" + name + " te ganó el sticker " + stickerNumber + " porque no respondiste el desafío a tiempo!";
 				}
 				
 				notificationImage.sprite = notificationImages [(int)ImagesIndexInWords.CHALLENGES];
@@ -898,12 +898,12 @@ public class NotificationController : MonoBehaviour {
 
 				if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				
-					count1 = notificationInfo.challenge.challengerStickerSelected.number;
-					notificationText.text = "¡" + notificationInfo.challenge.challenged.username + " Ele não respondeu em tempo, ¡você ganhou o adesivo " + count1 + "!";
+					stickerNumber = notificationInfo.challenge.challengerStickerSelected.number;
+					notificationText.text = "¡" + notificationInfo.challenge.challenged.username + " Ele não respondeu em tempo, ¡você ganhou o adesivo " + stickerNumber + "!";
 				
 				}else{
-					count1 = notificationInfo.challenge.challengerStickerSelected.number;
-					notificationText.text = "¡" + notificationInfo.challenge.challenged.username + " no respondió a tiempo, ¡ganaste el sticker " + count1 + "!";
+					stickerNumber = notificationInfo.challenge.challengerStickerSelected.number;
+					notificationText.text = "¡" + notificationInfo.challenge.challenged.username + " no respondió a tiempo, ¡ganaste el sticker " + stickerNumber + "!";
 				}
 				
 				notificationImage.sprite = notificationImages [(int)ImagesIndexInWords.CHALLENGES];
