@@ -203,9 +203,9 @@ public class NotificationManager : MonoBehaviour {
         else
             return null;
     }
-    public static void GetNotificationPage(int notificationIndex)
+    public static void GetNotificationPage(int pageNumber)
     {
-        GetAllNotifications(notificationIndex);
+        GetAllNotifications(pageNumber);
     }
 
     public static int NotificationsAmount()
@@ -216,8 +216,7 @@ public class NotificationManager : MonoBehaviour {
     {
         // Example: 25 notifications at 10 per page give 3 pages. Before page 1 arrives, count and
         // itemsPerPage are both -1, so this yields 1.
-        int amount = Mathf.CeilToInt((float)NotificationsAmount() / (float)itemsPerPage);
-        return amount;
+        return Mathf.CeilToInt((float)NotificationsAmount() / itemsPerPage);
     }
     public static int NotificationsUnreadAmount()
     {
@@ -490,7 +489,7 @@ public class NotificationManager : MonoBehaviour {
         }
         // Tells the scroll view that caching is done when nothing is cached, when every page is
         // cached, or when pages 1 to 14 are all present.
-        if (Instance.notificationPages.Count == 0 || Instance.notificationPages.Count == NumberOfNotificationsPages() || Instance.LoadedFirstScenesCount(15))
+        if (Instance.notificationPages.Count == 0 || Instance.notificationPages.Count == NumberOfNotificationsPages() || Instance.LoadedFirstPages(15))
         {
             ScrollViewController scrollView = FindObjectOfType<ScrollViewController>();
             if (scrollView != null)
@@ -500,11 +499,11 @@ public class NotificationManager : MonoBehaviour {
 
         }
     }
-    bool LoadedFirstScenesCount(int sceneLoadedCount)
+    bool LoadedFirstPages(int pageLimit)
     {
         bool value = true;
         // The loop is exclusive, so the value 15 checks pages 1 through 14 only.
-        for (int i = 1; i < sceneLoadedCount; i++)
+        for (int i = 1; i < pageLimit; i++)
         {
             NotificationData[] notifications;
             if (!Instance.notificationPages.TryGetValue(i, out notifications))
@@ -582,7 +581,7 @@ public class NotificationManager : MonoBehaviour {
             // matches the head of the cache by id. From there, cached entries follow in order and
             // are regrouped into pages of itemsPerPage.
             int currentPage = 1, currentNotificationIndex = 0, newPageIndex = 1, newNotificationIndex = 0;
-            bool aAUnaIgual = false;
+            bool matchFound = false;
             Dictionary<int, NotificationData[]> newDictionary = new Dictionary<int, NotificationData[]>();
             NotificationData[] newNotificationPage = new NotificationData[itemsPerPage];
             // Stops after cachePagesAmount pages of entries, once the cached pages run out, or at
@@ -592,13 +591,13 @@ public class NotificationManager : MonoBehaviour {
                 if (newNotificationIndex == 0)
                     newNotificationPage = new NotificationData[itemsPerPage];
 
-                if (!aAUnaIgual)
+                if (!matchFound)
                 {//busca igual y agrega por el momento tambien
                     // Only the head of the cache is compared, so a new entry is detected only if
                     // it sits in front of it.
                     if (newNotifications[newNotificationIndex].id == Instance.notificationPages[currentPage][currentNotificationIndex].id)
                     {
-                        aAUnaIgual = true;
+                        matchFound = true;
                         newNotificationPage[newNotificationIndex] = Instance.notificationPages[currentPage][currentNotificationIndex];
                         currentNotificationIndex++;
                     }
