@@ -31,17 +31,17 @@ public class SwipeForTutorials : MonoBehaviour {
             {
                 endPos = Input.mousePosition;
                 distance = Vector2.Distance(initPos, endPos);
-                float newDistance = endPos.x - initPos.x;
+                float horizontalDistance = endPos.x - initPos.x;
                 // Any release more than 10 pixels from the press counts as a swipe.
                 if (distance > 10f)
                 {
                     // Swiping right goes back a page, and swiping left goes forward.
-                    if (newDistance > 0)
+                    if (horizontalDistance > 0)
                     {
                         SwitchPages(false);
                     }
                     else
-                    if (newDistance < 0)
+                    if (horizontalDistance < 0)
                     {
                         SwitchPages(true);
                     }
@@ -50,15 +50,15 @@ public class SwipeForTutorials : MonoBehaviour {
         }
     }
 
-    private void SwitchPages(bool side)
+    private void SwitchPages(bool forward)
     {
-        TutorialInterfaceController tIC = GetComponentInChildren<TutorialInterfaceController>();
-        if (side)
+        TutorialInterfaceController tutorialInterface = GetComponentInChildren<TutorialInterfaceController>();
+        if (forward)
         {
-            tIC.TutorialControls(1);
+            tutorialInterface.TutorialControls(1);
         }
         else {
-            tIC.TutorialControls(-1);
+            tutorialInterface.TutorialControls(-1);
         }
         distance = 0;
     }

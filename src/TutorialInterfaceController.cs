@@ -3,12 +3,12 @@ using UnityEngine.SceneManagement;
 
 public class TutorialInterfaceController : MonoBehaviour {
     
-    TutorialManager tM;
+    TutorialManager tutorialManager;
     public GameObject cashPrefab;
 
 	// Use this for initialization
 	void Start () {
-        tM = GameObject.Find("TutorialManager").GetComponent<TutorialManager>();
+        tutorialManager = GameObject.Find("TutorialManager").GetComponent<TutorialManager>();
     }
 
     /// <summary>
@@ -16,12 +16,12 @@ public class TutorialInterfaceController : MonoBehaviour {
     /// </summary>
     public void TutorialControls(int direction)
     {
-        tM.DoStep(direction);
+        tutorialManager.DoStep(direction);
     }
 
     public void TutorialResetDefoults()
     {
-        tM.ResetTutorialSettings();
+        tutorialManager.ResetTutorialSettings();
     }
 
     public void CashAnimation()

@@ -13,7 +13,7 @@ public class TutorialManager : MonoBehaviour
 	private string mySceneName;
 	private string lastSceneName;
 	private GameObject go;
-	private bool canDo = false;
+	private bool flagsReady = false;
 	public int myPos = 0;
 	public List<GameObject> steps = new List<GameObject>();
 	public List<GameObject> stepsChilds= new List<GameObject>();
@@ -22,7 +22,7 @@ public class TutorialManager : MonoBehaviour
 	void Start()
 	{
 	    DontDestroyOnLoad(this);
-		// Update does nothing until this coroutine sets canDo, so no overlay can appear before the
+		// Update does nothing until this coroutine sets flagsReady, so no overlay can appear before the
 		// flags are loaded or reset to defaults.
 		StartCoroutine(CheckForJson());
 	}
@@ -33,7 +33,7 @@ public class TutorialManager : MonoBehaviour
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
 		{
-			// This coroutine reads the same file a second time. canDo is set on the next line
+			// This coroutine reads the same file a second time. flagsReady is set on the next line
 			// before that read finishes, so Update may briefly see the PlayerPrefs values left
 			// from an earlier user.
 			StartCoroutine(LoadFromJson());
@@ -47,7 +47,7 @@ public class TutorialManager : MonoBehaviour
 		}
 
 		// Update only checks flags from this point on.
-		canDo = true;
+		flagsReady = true;
 	}
 
 	private void SaveToJson(TutorialData tD)
@@ -59,16 +59,16 @@ public class TutorialManager : MonoBehaviour
 
 	private IEnumerator LoadFromJson()
 	{
-		WWW url = new WWW("file://" + Application.persistentDataPath + "/TutorialData-" + User.data.id + ".json");
-		yield return url;
+		WWW www = new WWW("file://" + Application.persistentDataPath + "/TutorialData-" + User.data.id + ".json");
+		yield return www;
         
         TutorialData tD = new TutorialData();
         
         // On a read error the prefs stay as they are, but GetPlayerPref still overwrites the file
         // with them.
-        if (string.IsNullOrEmpty(url.error))
+        if (string.IsNullOrEmpty(www.error))
         {
-            tD = JsonUtility.FromJson<TutorialData>(url.text);
+            tD = JsonUtility.FromJson<TutorialData>(www.text);
             SetDataFromJson(tD);
         }
 		GetPlayerPref();
@@ -167,7 +167,7 @@ public class TutorialManager : MonoBehaviour
 	void Update()
 	{
 		CheckForScene();
-		if (lastSceneName != mySceneName && canDo)
+		if (lastSceneName != mySceneName && flagsReady)
 		{
 			string tutorialHome = PlayerPrefs.GetString("TutorialHome");
 			string tutorialDesafios = PlayerPrefs.GetString("TutorialDesafios");
