@@ -12,15 +12,15 @@ public class LanguageCheck : MonoBehaviour
 
   public void DoCheck ()
   {
-    LanguageUILabel lgObj = GetComponentInChildren<LanguageUILabel> ();
+    LanguageUILabel languageLabel = GetComponentInChildren<LanguageUILabel> ();
     Text itemText = GetComponentInChildren<Text> ();
 
-    for (int i = 0; i < lgObj.textArray.Count; i++) {
+    for (int i = 0; i < languageLabel.textArray.Count; i++) {
       // Only each label's first entry is matched, by substring. If several labels match, the last
       // one wins.
-      if (lgObj.textArray[ i ].entries[0].text.Contains (itemText.text)) {
-        itemText.text = lgObj.textArray[ i ].text;
-        selectedTxt = lgObj.textArray[ i ].text;
+      if (languageLabel.textArray[ i ].entries[0].text.Contains (itemText.text)) {
+        itemText.text = languageLabel.textArray[ i ].text;
+        selectedTxt = languageLabel.textArray[ i ].text;
       }
     }
   }

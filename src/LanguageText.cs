@@ -36,8 +36,7 @@ public class LanguageText : ScriptableObject
             if (entry.language != language)
                 continue;
 
-            var same = entry.text.Equals(text);
-            if (!same)
+            if (!entry.text.Equals(text))
                 entry.text = text;
             return;
         }

@@ -25,6 +25,6 @@ public class LoadToHelp : MonoBehaviour
 
   void DoLoad ()
   {
-    SceneManager.LoadScene ("Ayuda");
+    SceneManager.LoadScene (HelpController.HelpScreenName);
   }
 }

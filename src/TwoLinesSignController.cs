@@ -11,15 +11,15 @@ public class TwoLinesSignController : MonoBehaviour {
 	[SerializeField]
 	private Text SubText;
 
-	public void SetMainText(string mT){
-		MainText.text = mT;
+	public void SetMainText(string mainText){
+		MainText.text = mainText;
 	}
-	public void SetSubText(string sT){
-		SubText.text = sT;
+	public void SetSubText(string subText){
+		SubText.text = subText;
 	}
 
-	public void SetAllTexts(string mT, string sT){
-		MainText.text = mT;
-		SubText.text = sT;
+	public void SetAllTexts(string mainText, string subText){
+		MainText.text = mainText;
+		SubText.text = subText;
 	}
 }

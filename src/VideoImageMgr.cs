@@ -13,7 +13,7 @@ public class VideoImageMgr : MonoBehaviour
     private Sprite spr;
     private Vector2 pivot = new Vector2(0.5f, 0.5f);
     private Texture2D tex;
-    private float aR;
+    private float aspectRatio;
     private Vector3 modScale;
 
     void Start()
@@ -30,8 +30,8 @@ public class VideoImageMgr : MonoBehaviour
             if (preserveAspectRatio)
             {
                 // Only x is scaled, so a 1920x1080 frame gives a scale of 1.78 by 1.
-                aR = ((float)tex.width) / ((float)tex.height);
-                modScale = new Vector3(aR, 1.0f, 1.0f);
+                aspectRatio = ((float)tex.width) / tex.height;
+                modScale = new Vector3(aspectRatio, 1.0f, 1.0f);
             }
             if (img)
             {
