@@ -90,7 +90,7 @@ public class ScrollItemsFadeController : MonoBehaviour
 		    // falls to minFadeValue at distance 200 or more.
 		    float fadeValue = 1 - (dist / (carouselWidth + fadeDistanceAdjustment));
 			fadeValue = Mathf.Clamp (fadeValue, minFadeValue, 1f);
-			fadeValue = (float) Math.Round ((double)fadeValue, 2);
+			fadeValue = (float) Math.Round (fadeValue, 2);
 			itemsImage [i].ChangeAlphaFromImage (fadeValue);
         }
 	}
@@ -104,7 +104,7 @@ public class ScrollItemsFadeController : MonoBehaviour
 			// The screen-limit width is the reference width times the canvas scale factor, taken
 			// from the first Canvas found.
 			var screenLimiter = GameObject.FindObjectOfType<Canvas> ().GetComponent<UnityEngine.UI.CanvasScaler> ();
-			carouselWidth = (float)screenLimiter.referenceResolution.x * screenLimiter.scaleFactor;
+			carouselWidth = screenLimiter.referenceResolution.x * screenLimiter.scaleFactor;
 		} 
 		else 
 		{

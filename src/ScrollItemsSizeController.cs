@@ -92,7 +92,7 @@ public class ScrollItemsSizeController : MonoBehaviour
 				// and distance 50 the result is 0.75, then clamped to the min/max range.
 				float sizePorcentage = maxResizePorcentage - (dist / (carouselWidth - resizeDistanceAdjustment));
 				sizePorcentage = Mathf.Clamp (sizePorcentage, minResizePorcentage, maxResizePorcentage);
-				sizePorcentage = (float)Math.Round ((double)sizePorcentage, 4);
+				sizePorcentage = (float)Math.Round (sizePorcentage, 4);
 				itemsImage [i].ChangeSizeFromImage (sizePorcentage);
 			}
 		}
@@ -105,7 +105,7 @@ public class ScrollItemsSizeController : MonoBehaviour
 		if (useScreenLimit) 
 		{
 			var screenLimiter = GameObject.FindObjectOfType<Canvas> ().GetComponent<UnityEngine.UI.CanvasScaler> ();
-			carouselWidth = (float)screenLimiter.referenceResolution.x * screenLimiter.scaleFactor;
+			carouselWidth = screenLimiter.referenceResolution.x * screenLimiter.scaleFactor;
 		} 
 		else 
 		{
