@@ -77,8 +77,8 @@ public class ScrollItemsDepthController : MonoBehaviour
 
         // Comparison is on absolute distance; on a tie the earlier index wins because the test is
         // strictly greater.
-        int bestScore = -1;
-        int bestScoreIndex = -1;
+        int closestDistance = -1;
+        int closestIndex = -1;
 
         int itemDist;
 
@@ -87,21 +87,21 @@ public class ScrollItemsDepthController : MonoBehaviour
             itemDist = GetItemDistanceToCenter(i);
             if (i != 0)
             {
-                if (Mathf.Abs(bestScore) > Mathf.Abs(itemDist))
+                if (Mathf.Abs(closestDistance) > Mathf.Abs(itemDist))
                 {
-                    bestScore = itemDist;
-                    bestScoreIndex = i;
+                    closestDistance = itemDist;
+                    closestIndex = i;
                 }
             }
             else
             {
-                bestScore = itemDist;
-                bestScoreIndex = i;
+                closestDistance = itemDist;
+                closestIndex = i;
             }
         }
 
         // Returns -1 when items is empty, and SetItemDepthAsLast would then index out of range.
-        return bestScoreIndex;
+        return closestIndex;
     }
 
     //Este operador pone un item por encima de todos los demas y por lo tanto se lo renderiza por encima
