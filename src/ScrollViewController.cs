@@ -117,14 +117,14 @@ public class ScrollViewController : MonoBehaviour {
 	}
 
 	void addObjectsInContainer (int amount) {
-		GameObject container;
+		GameObject notificationObject;
 		int positionAdjust;
 
 		objectsControllersArray = new NotificationController[amount];
 
 		for (int i = 0; i < objectsControllersArray.Length; i++) {
-			container = (GameObject)Instantiate (prefabObject, scrollContainer, false);
-			container.name = "Notification_" + i;
+			notificationObject = Instantiate (prefabObject, scrollContainer, false);
+			notificationObject.name = "Notification_" + i;
 
 			if (i == 0) {
 				// Same precedence as the resize step: the modulo applies to baseObjectVerticalSize
@@ -136,7 +136,7 @@ public class ScrollViewController : MonoBehaviour {
 				positionAdjust = (int)objectsControllersArray [i - 1].getNotificationYPositionLocal () - baseObjectVerticalSize;
 			}
 
-			objectsControllersArray [i] = container.GetComponent<NotificationController> ();
+			objectsControllersArray [i] = notificationObject.GetComponent<NotificationController> ();
 			objectsControllersArray [i].SetNewLocalPositionY (positionAdjust);
 
 			objectsInContainer++;
@@ -144,11 +144,11 @@ public class ScrollViewController : MonoBehaviour {
 	}
 
 	void SetupContainerWithObjectsAmount (int amount) {
-		ScrollRect scrollComposer = ((Transform)gameObject.transform).GetComponent<ScrollRect> ();
+		ScrollRect scrollRect = gameObject.GetComponent<ScrollRect> ();
 
 		// With fewer than 5 rows the list is not scrollable and the edge bounce is turned off.
 		if (amount < 5) {
-			scrollComposer.vertical = false;
+			scrollRect.vertical = false;
 			setBouncingOn = false;
 		}
 
