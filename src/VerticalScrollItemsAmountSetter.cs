@@ -15,17 +15,17 @@ public class VerticalScrollItemsAmountSetter : MonoBehaviour
     private List<System.Action> callbackWhenSettedUp;
 
     private int baseObjectVerticalSize;
-    private RectTransform[] objectsControllersArray;
+    private RectTransform[] itemTransforms;
 
 
-    public void SetCallbackWhenItemsSet(System.Action callbackWithIndex)
+    public void SetCallbackWhenItemsSet(System.Action callback)
     {
         if (callbackWhenSettedUp == null)
         {
             callbackWhenSettedUp = new List<System.Action>();
         }
 
-        callbackWhenSettedUp.Add(callbackWithIndex);
+        callbackWhenSettedUp.Add(callback);
 
     }
 
@@ -51,14 +51,14 @@ public class VerticalScrollItemsAmountSetter : MonoBehaviour
 
     private void addObjectsInContainer(int amount)
     {
-        objectsControllersArray = new RectTransform[amount];
+        itemTransforms = new RectTransform[amount];
 
-        GameObject tempObject;
+        GameObject item;
         int yPosition;
 
         for (int i = 0; i < amount; i++)
         {
-            tempObject = Instantiate(itemPrefab, panel, false);
+            item = Instantiate(itemPrefab, panel, false);
 
             if (i == 0)
             {
@@ -68,12 +68,12 @@ public class VerticalScrollItemsAmountSetter : MonoBehaviour
             }
             else
             {
-                yPosition = (int)objectsControllersArray[i - 1].localPosition.y - baseObjectVerticalSize;
+                yPosition = (int)itemTransforms[i - 1].localPosition.y - baseObjectVerticalSize;
             }
 
-            objectsControllersArray[i] = tempObject.GetComponent<RectTransform>();
+            itemTransforms[i] = item.GetComponent<RectTransform>();
 
-            objectsControllersArray[i].localPosition = new Vector2(0f, yPosition);
+            itemTransforms[i].localPosition = new Vector2(0f, yPosition);
         }
 
     }
