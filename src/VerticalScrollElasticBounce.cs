@@ -31,7 +31,7 @@ public class VerticalScrollElasticBounce : MonoBehaviour
     private int lowerItemIndex =0;
 
     private VerticalScrollSnap verticalScrollSnap;
-    private VerticalScrollItemsAmountSetter VSIAS;
+    private VerticalScrollItemsAmountSetter itemsAmountSetter;
 
     /// <summary>
     /// Starting counter for the list position; moving items down lowers it and moving them up
@@ -262,20 +262,20 @@ public class VerticalScrollElasticBounce : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        VSIAS = gameObject.GetComponent<VerticalScrollItemsAmountSetter>();
+        itemsAmountSetter = gameObject.GetComponent<VerticalScrollItemsAmountSetter>();
 
-        if (VSIAS == null)
+        if (itemsAmountSetter == null)
         {
             AutoSetup();
         }
         else
-            VSIAS.SetCallbackWhenItemsSet(RequestedInitialization);
+            itemsAmountSetter.SetCallbackWhenItemsSet(RequestedInitialization);
 
     }
 
     void Start()
     {
-        if(VSIAS == null)
+        if(itemsAmountSetter == null)
         {
             Initialize();
         }

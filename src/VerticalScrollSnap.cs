@@ -34,7 +34,7 @@ public class VerticalScrollSnap:MonoBehaviour {
 
     private List<System.Action<int, int>> callbackOnSnap;
 
-    private VerticalScrollItemsAmountSetter VSIAS;
+    private VerticalScrollItemsAmountSetter itemsAmountSetter;
 
 
     public void SetCallbackWhenSnap(System.Action<int,int> callbackWithIndex)
@@ -147,7 +147,7 @@ public class VerticalScrollSnap:MonoBehaviour {
     /// </summary>
     private void GetBorderLength()
     {
-        float Scale = FindObjectOfType<CanvasScaler>().scaleFactor;
+        float scale = FindObjectOfType<CanvasScaler>().scaleFactor;
         float referenceResolutionHeight = FindObjectOfType<CanvasScaler>().referenceResolution.y;
 
         for (int i = 0; i < items.Length; i++)
@@ -165,7 +165,7 @@ public class VerticalScrollSnap:MonoBehaviour {
 
         border = border + (int)(items[0].sizeDelta.y);
         // Integer arithmetic truncates; multiplying before dividing keeps precision.
-        border = (int)((referenceResolutionHeight * Scale)) * border / (int)referenceResolutionHeight;
+        border = (int)((referenceResolutionHeight * scale)) * border / (int)referenceResolutionHeight;
         border = border / 2;
         
     }
@@ -245,20 +245,20 @@ public class VerticalScrollSnap:MonoBehaviour {
 
     void Awake()
     {
-        VSIAS = gameObject.GetComponent<VerticalScrollItemsAmountSetter>();
+        itemsAmountSetter = gameObject.GetComponent<VerticalScrollItemsAmountSetter>();
 
-        if (VSIAS == null)
+        if (itemsAmountSetter == null)
         {
             AutoSetup();
 
         }else
-            VSIAS.SetCallbackWhenItemsSet(RequestedInitialization);
+            itemsAmountSetter.SetCallbackWhenItemsSet(RequestedInitialization);
 
     }
 
     void Start()
     {
-        if (VSIAS == null)
+        if (itemsAmountSetter == null)
         {
            Initialize();
         }
