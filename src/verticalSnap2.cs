@@ -95,30 +95,30 @@ public class verticalSnap2 : MonoBehaviour
                 }
             }
         }
-        float tempMin = borderWidth;
-        float tempMinH = borderHeight;
+        float minHeightDistance = borderWidth;
+        float minWidthDistance = borderHeight;
         ///Y
         for (int i = 0; i < MatrixRows; i++)
         {
             float tempCompare = Mathf.Abs(distRepositionHeight[i]);
-            if (tempCompare <= tempMin)
+            if (tempCompare <= minHeightDistance)
             {
-                tempMin = tempCompare;
+                minHeightDistance = tempCompare;
             }
         }
         for (int i = 0; i < MatrixColumns; i++)
         {
             float tempCompare = Mathf.Abs(distRepositionWidth[i]);
-            if (tempCompare <= tempMinH)
+            if (tempCompare <= minWidthDistance)
             {
-                tempMinH = tempCompare;
+                minWidthDistance = tempCompare;
             }
         }
         // On ties the last matching index wins. If nothing matches, the previous frame's choice is
         // kept.
         for (int j = 0; j < MatrixRows; j++)
         {
-            if (tempMin == Mathf.Abs(distRepositionHeight[j]))
+            if (minHeightDistance == Mathf.Abs(distRepositionHeight[j]))
             {
                 minButtonsNumHeight = j;
             }
@@ -127,7 +127,7 @@ public class verticalSnap2 : MonoBehaviour
         //busca el minimo
         for (int j = 0; j < MatrixColumns; j++)
         {
-            if (tempMinH == Mathf.Abs(distRepositionWidth[j]))
+            if (minWidthDistance == Mathf.Abs(distRepositionWidth[j]))
             {
                 minButtonsNumWidth = j;
             }
