@@ -14,7 +14,7 @@ public class Request : MonoBehaviour
 {
     public static string server = "http://203.0.113.10/";
 
-    public static string response = ("error.AppTimeout");
+    public static string response = "error.AppTimeout";
     public static string apiKey;
 
     static bool exit = false;
@@ -110,14 +110,13 @@ public class Request : MonoBehaviour
     {
         if (!Directory.Exists(Application.persistentDataPath + "/Info"))
         {
-            DirectoryInfo di = Directory.CreateDirectory(Application.persistentDataPath + "/Info");
+            Directory.CreateDirectory(Application.persistentDataPath + "/Info");
         }
 
         string filePath = Application.persistentDataPath + "/Info";
         index++;
         filePath = filePath + "/" + GetHashMD5(url);
 
-        string uriPath = filePath;
         bool web = false;
         WWW www;
         // A reply is served from the file only for a request without post data (the key is the
@@ -129,11 +128,11 @@ public class Request : MonoBehaviour
             string fullPath;
             if (Application.isEditor)
             {
-                fullPath = "file:///" + uriPath;
+                fullPath = "file:///" + filePath;
             }
             else
             {
-                fullPath = "file://" + uriPath;
+                fullPath = "file://" + filePath;
             }
             www = new WWW(fullPath);
 
@@ -245,7 +244,7 @@ public class Request : MonoBehaviour
 
         if (!Directory.Exists(Application.persistentDataPath + "/Stickers"))
         {
-            DirectoryInfo di = Directory.CreateDirectory(Application.persistentDataPath + "/Stickers");
+            Directory.CreateDirectory(Application.persistentDataPath + "/Stickers");
         }
         string filePath = Application.persistentDataPath + "/Stickers";
         if (url.Contains("gray"))
@@ -257,7 +256,6 @@ public class Request : MonoBehaviour
             filePath = filePath + "/" + GetHashMD5(url);
         }
 
-        string uriPath = filePath;
         bool web = false;
         WWW www;
         bool cached = false;
@@ -282,12 +280,12 @@ public class Request : MonoBehaviour
             string fullPath;
             if (Application.isEditor)
             {
-                fullPath = "file:///" + uriPath;
+                fullPath = "file:///" + filePath;
 
             }
             else
             {
-                fullPath = "file://" + uriPath;
+                fullPath = "file://" + filePath;
             }
             www = new WWW(fullPath);
         }
