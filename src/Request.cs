@@ -377,10 +377,10 @@ public class Request : MonoBehaviour
 
     static void ErrorMsj(string error)
     {
-        var _errorMsj = Instantiate(Resources.Load("ErrorMsj"), GameObject.Find("Canvas").transform) as GameObject;
-        _errorMsj.GetComponentInChildren<Text>().text = error;
-        _errorMsj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-        _errorMsj.GetComponent<RectTransform>().localScale = Vector3.one;
+        var errorPopup = Instantiate(Resources.Load("ErrorMsj"), GameObject.Find("Canvas").transform) as GameObject;
+        errorPopup.GetComponentInChildren<Text>().text = error;
+        errorPopup.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+        errorPopup.GetComponent<RectTransform>().localScale = Vector3.one;
     }
 
 }
