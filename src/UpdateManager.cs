@@ -24,9 +24,9 @@ public class UpdateManager : MonoBehaviour {
 	static void Create () {
 		
 		//Se crea el componente que se mantiene durante todo el juego
-		var _object = NotificationManager.Instance.gameObject;
+		var managerObject = NotificationManager.Instance.gameObject;
 		// Attaches to the NotificationManager's object, so both share one persistent GameObject.
-		instance = _object.GetComponent<UpdateManager>() != null ? _object.GetComponent<UpdateManager>() : _object.AddComponent<UpdateManager>();
+		instance = managerObject.GetComponent<UpdateManager>() != null ? managerObject.GetComponent<UpdateManager>() : managerObject.AddComponent<UpdateManager>();
 		instance.tag = "DontDestroyTag";
 		DontDestroyOnLoad(instance);
 		messages = new List<string> ();
