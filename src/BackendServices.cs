@@ -89,7 +89,7 @@ public class UserData
                 goodFields++;
 
 
-            return (Mathf.RoundToInt((goodFields / (float)10) * 100));
+            return (Mathf.RoundToInt((goodFields / 10f) * 100));
         }
     }
 }
