@@ -102,7 +102,7 @@ public class Cuestionario : MonoBehaviour {
 
     public void FirstAnswers()
     {
-        if (LanguageManager.languageID == 28)
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             pregunta.text = Desafios.preguntasList[step].pregunta_br;
             respuesta1.text = Desafios.preguntasList[step].opciones[0].enunciado_br;
@@ -163,7 +163,7 @@ public class Cuestionario : MonoBehaviour {
         // Calls after the fourth question change nothing on screen.
         if (step < 4)
         {
-			if (LanguageManager.languageID == 28)
+			if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				pregunta.text = Desafios.preguntasList[step].pregunta_br;
 				respuesta1.text = Desafios.preguntasList[step].opciones[0].enunciado_br;

@@ -57,7 +57,7 @@ public class CurrentTrivia : MonoBehaviour
     private void SetPregunta(int pPreguntaID)
     {
         // Language 28 uses the _br texts; every other language uses the _es texts.
-        if (LanguageManager.languageID == 28)
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             preguntaUIText.text = currentTrivia.preguntas[pPreguntaID].pregunta_br;
         }
@@ -70,7 +70,7 @@ public class CurrentTrivia : MonoBehaviour
         for (int i = 0; i < botones.Count; i++)
         {
 
-            if (LanguageManager.languageID == 28)
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             {
                 botones[i].GetComponentInChildren<Text>().text = currentTrivia.preguntas[pPreguntaID].opciones[i].enunciado_br;
             }

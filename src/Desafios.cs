@@ -226,7 +226,7 @@ public class Desafios : MonoBehaviour
 
                     // languageID 28 selects the Portuguese text. Every other language gets
                     // Spanish.
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo ainda não está jogando Soy Luna Sticker Game. Junte-se aos amigos e convide-os para jogar!";
                     }
@@ -237,7 +237,7 @@ public class Desafios : MonoBehaviour
                     
                 }else if (error.CompareTo("figuritas.userHasNotFigurita") == 0)
                 {
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo não tem o figurinha que você está procurando. Tente com outro amigo.";
                     }
@@ -248,7 +248,7 @@ public class Desafios : MonoBehaviour
                    
                 }else if(error.CompareTo("invite.alreadyInvited") == 0)
                 {
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo já foi convidado para se juntar ao Soy Luna Sticker Game.";
                     }
@@ -259,7 +259,7 @@ public class Desafios : MonoBehaviour
                     
                 }else if (error.CompareTo("desafios.desafiadoNoTieneFiguritas") == 0)
                 {
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo não possui figurinhas.";
                     }
@@ -273,7 +273,7 @@ public class Desafios : MonoBehaviour
                 {
                     // The Portuguese text for this code matches the one for
                     // desafiadoNoTieneFiguritas, while the Spanish text is specific.
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo não possui figurinhas.";
                     }
@@ -286,7 +286,7 @@ public class Desafios : MonoBehaviour
                 else
                 {
 
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "O email que você digitou está incorreto, verifique-o e tente novamente.";
                     }
@@ -298,7 +298,7 @@ public class Desafios : MonoBehaviour
                 }
             }else {
 
-                if (LanguageManager.languageID == 28)
+                if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                 {
                     errorResponse = "O email que você digitou está incorreto, verifique-o e tente novamente.";
                 }

@@ -100,7 +100,7 @@ public class TriviaManager : MonoBehaviour
 
         // Language 28 gets Portuguese text and every other language gets Spanish; the count
         // appears in yellow between white parts.
-        if (LanguageManager.languageID == 28)
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             availableTriviaText.text = string.Empty;
             availableTriviaText.text += "<color=#FFFFFFFF>";

@@ -63,7 +63,7 @@ public class TriviaService {
         {
             Debug.LogError(www.error + www.text);
 
-            if( LanguageManager.languageID == 28)
+            if( LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             {
                 TriviaManager.GetInstance.UpdateTriviaAvailableMessage("Você não pode iniciar um jogo de trivia agora");
             }
