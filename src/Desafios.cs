@@ -118,8 +118,7 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error)) 
         {
-            string _data = www.text;
-            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(_data);
+            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(www.text);
 
             recividosCurrentPageNumber = allData.currentPageNumber;
             recividosTotalCount = allData.totalCount;
@@ -177,11 +176,10 @@ public class Desafios : MonoBehaviour
     {
         if(string.IsNullOrEmpty(www.error) && !www.text.Contains("error.unhandled"))
         {
-            bool status = true;
-            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(status);
+            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(true);
 
             // Envia evento de google Analitics
-            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Generado_Desafios", "Cuando se envia un desafio desde la seccion desafios", (long)(0));
+            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Generado_Desafios", "Cuando se envia un desafio desde la seccion desafios", 0);
 
             // Envia el status para logros
             ProgressDataManager.CheckForAchievementsUpdate();
@@ -190,7 +188,7 @@ public class Desafios : MonoBehaviour
             SetError(www);
             // Every failure is logged under the out-of-challenges event, whatever the real error
             // was.
-            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Notienesmasdesafios", "Cuando un usuario free ya utilizo todos sus desafios", (long)(0));
+            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Notienesmasdesafios", "Cuando un usuario free ya utilizo todos sus desafios", 0);
         }
 
         Loader.DestroyLoader();
@@ -213,8 +211,7 @@ public class Desafios : MonoBehaviour
         string errorResponse = string.Empty;
         if (string.IsNullOrEmpty(www.error))
         {
-            bool status = true;
-            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(status);
+            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(true);
         } else
         {
             // Only a 412 reply carries a parseable exception.errorCode. Any other transport error
@@ -331,8 +328,7 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            string _data = www.text;
-            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(_data);
+            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(www.text);
 
             recividosCurrentPageNumber = allData.currentPageNumber;
             recividosTotalCount = allData.totalCount;
@@ -368,7 +364,7 @@ public class Desafios : MonoBehaviour
                     // Analytics
                     if (allData.data[i].status.Contains("VENCIDO") || allData.data[i].status == "10" || allData.data[i].status == "11" || allData.data[i].status == "12" || allData.data[i].status == "13" )
                     {
-                        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Vencido", "Cuando pasa el tiempo de respuesta de desafio", (long)(0));
+                        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Vencido", "Cuando pasa el tiempo de respuesta de desafio", 0);
                     }
 
                 }
@@ -391,7 +387,7 @@ public class Desafios : MonoBehaviour
         Request.DoOnServer("api/v1/desafios/rechazar/" + desafioID, true, CallbackRechasarDesafio);
 
         // Envia el evento de google analytics por rechazar desafio
-        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Rechazado", string.Empty, (long)(0));
+        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Rechazado", string.Empty, 0);
 
         Loader.InstanceLoader();
     }
@@ -523,10 +519,9 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            string text = www.text;
             // fD is replaced only on success. On failure SetInfoWhenRespond is not called and the
             // previous fD remains.
-            fD = JsonUtility.FromJson<FetchDesafio>(text);
+            fD = JsonUtility.FromJson<FetchDesafio>(www.text);
             GameObject.Find("Canvas").GetComponent<DesafiosManager>().SendMessage("SetInfoWhenRespond");
         }
         else
@@ -552,8 +547,7 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            string text = www.text;
-            FinalizarDesafio _fd = JsonUtility.FromJson<FinalizarDesafio>(text);
+            FinalizarDesafio _fd = JsonUtility.FromJson<FinalizarDesafio>(www.text);
             // Needs FinalizarDesafioMng.instance to exist when the reply arrives.
             FinalizarDesafioMng.instance.SetInfo(_fd);
         }
