@@ -253,10 +253,9 @@ public class DesafiosManager : MonoBehaviour {
 			dD.perdido = entry.Value.perdido;
 			dD.ganado = entry.Value.ganado;
 			dD.status = entry.Value.status;
-			string sdBef = entry.Value.statusDescription;
 			// Underscores become spaces. The status "11" check below compares against this spaced
 			// form.
-			dD.statusDescription = sdBef.Replace ("_", " ");
+			dD.statusDescription = entry.Value.statusDescription.Replace ("_", " ");
 			switch(dD.status){
 			case "0":
 				pendientesList.Add (dD);
@@ -380,8 +379,7 @@ public class DesafiosManager : MonoBehaviour {
 			dD.perdido = entry.Value.perdido;
 			dD.ganado = entry.Value.ganado;
 			dD.status = entry.Value.status;
-			string sdBef = entry.Value.statusDescription;
-			dD.statusDescription = sdBef.Replace ("_", " ");
+			dD.statusDescription = entry.Value.statusDescription.Replace ("_", " ");
 
 			switch(dD.status){
 			case "0":
@@ -530,7 +528,6 @@ public class DesafiosManager : MonoBehaviour {
 		rect.transform.SetSiblingIndex (rowContainer.transform.childCount - 1);
 
 		foreach (Transform t in new Transform[]{ rect.transform.GetChild (0) }) {
-			var holderID = t.GetComponent<StickerHolder>().holderID;
 			// Recycling stops once the holder index is past the list shown, the one whose entries
 			// the holders were given.
 			if (t.GetComponent<StickerHolder>().GetNewHolderDesafioData () != null) {//viene de la API
@@ -690,8 +687,6 @@ public class DesafiosManager : MonoBehaviour {
 	private string myFiguID;
 	private void FetchFiguDataCallback(WWW www){
 		if (string.IsNullOrEmpty (www.error)) {
-			string json = www.text;
-
 			StickerData sD = new StickerData ();
 			sD.userLikes = new List<string> ();
 
