@@ -85,7 +85,6 @@ public RawImage desafianteBordeFigu;
 
 	void FetchFiguDataCallback (WWW www) {
 		if(string.IsNullOrEmpty(www.error)){
-			var fetchData = www.text;
 			var dataObj = JSONNode.Parse(www.text);
 			int probability = dataObj["probability"].AsInt;
 			int id = dataObj["id"].AsInt;
@@ -160,7 +159,7 @@ public RawImage desafianteBordeFigu;
 		if(sDM.probabilityFiguDesasfiante == null || sDM.probabilityFiguDesasfiante == string.Empty){
 			introEnfrentamientoMng.FetchFiguInfo(figuID);
 		}else{
-			switch (sDM.probabilityFiguDesasfiante.ToString()) {
+			switch (sDM.probabilityFiguDesasfiante) {
 	                case "0" :
 	                desafianteBordeFigu.texture = Resources.Load("B_luna") as Texture;
 	                break;
