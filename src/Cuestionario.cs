@@ -57,9 +57,9 @@ public class Cuestionario : MonoBehaviour {
 
         time--;
         // The seconds are shown as m:ss; for example, 75 seconds shows as 1:15.
-        var num = time % 60;
-        var num2 = time / 60;
-        timeTxt.text = num2 + ":" + num.ToString("00");
+        var seconds = time % 60;
+        var minutes = time / 60;
+        timeTxt.text = minutes + ":" + seconds.ToString("00");
         // At zero the ticking stops and the time-out message is shown. The answers are not sent.
         if (time == 0)
         {
