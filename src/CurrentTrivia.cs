@@ -183,16 +183,16 @@ public class CurrentTrivia : MonoBehaviour
         // "PNG" match no branch and load no media.
         if (url != null && url.Length > 0)
         {
-            string s = GetFileExtension(url);
-            if (s == "jpg" || s == "png")
+            string extension = GetFileExtension(url);
+            if (extension == "jpg" || extension == "png")
             {
                 currentCorroutineImg = StartCoroutine(GetImage(url));
             }
-            else if (s == "mp3")
+            else if (extension == "mp3")
             {
                 currentCorroutineAudio = StartCoroutine(GetAudio(url));
             }
-            else if (s == "mp4")
+            else if (extension == "mp4")
             {
                 GetVideo(url);
             }
