@@ -243,7 +243,7 @@ public class TriviaManager : MonoBehaviour
         playAudioBtn.SetActive(false);
         ShowMediaDownloading(false);
 		// Null restores the texture captured in Awake instead of leaving the slot blank.
-		mediaImg.texture = tex != null ? tex as Texture : originalTexture as Texture;
+		mediaImg.texture = tex != null ? tex : originalTexture;
         videoImg.SetActive(false);
         mediaLoaded = true;
     }
@@ -271,7 +271,7 @@ public class TriviaManager : MonoBehaviour
     public void SetMediaVideo( string url )
     {
         // An empty url hides the video and shows the still image; url must not be null.
-        bool isValidURL = url.Length > 0 ? true : false ;
+        bool isValidURL = url.Length > 0;
         videoImg.SetActive(isValidURL);
         mediaImg.gameObject.SetActive(!isValidURL);
         // The player is turned off before the file name changes and back on afterwards, so a new
