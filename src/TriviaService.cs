@@ -104,7 +104,7 @@ public class TriviaService {
     /// <summary>
     /// Exactly four questions are expected; fewer list entries throw.
     /// </summary>
-    public static void ResponderTrivia(int triviaValue, List<string> id, List<string> respuestas)
+    public static void ResponderTrivia(int triviaID, List<string> id, List<string> respuestas)
     {
         WWWForm respuestasForm = new WWWForm();
         respuestasForm.AddField("id_1", id[0]);
@@ -117,7 +117,7 @@ public class TriviaService {
         respuestasForm.AddField("respuesta_4", respuestas[3]);
         // This header is set before the post is sent.
         Request.SetHeader("Content-Type", "application/x-www-form-urlencoded");
-        Request.DoOnServer("api/v1/trivias/responder/" + triviaValue, true, respuestasForm, CallbackResponderTrivia);
+        Request.DoOnServer("api/v1/trivias/responder/" + triviaID, true, respuestasForm, CallbackResponderTrivia);
     }
 
     static void CallbackResponderTrivia(WWW www)
@@ -136,9 +136,9 @@ public class TriviaService {
     #endregion
 
     #region CreditosGuardados
-    public static void GuardarCreditos(int triviaValue)
+    public static void GuardarCreditos(int triviaID)
     {
-        Request.DoOnServer("api/v1/trivias/guardarCreditos/" + triviaValue, true, CallbackGuardarCreditos);
+        Request.DoOnServer("api/v1/trivias/guardarCreditos/" + triviaID, true, CallbackGuardarCreditos);
     }
 
     static void CallbackGuardarCreditos(WWW www)
@@ -157,9 +157,9 @@ public class TriviaService {
     #endregion
 
     #region Roulette
-    public static void Ruleta(int triviaValue)
+    public static void Ruleta(int triviaID)
     {
-        Request.DoOnServer("api/v1/trivias/roulette/" + triviaValue, true, CallbackRuleta);
+        Request.DoOnServer("api/v1/trivias/roulette/" + triviaID, true, CallbackRuleta);
     }
 
     static void CallbackRuleta(WWW www)
@@ -170,14 +170,14 @@ public class TriviaService {
             Ruleta ruleta = new Ruleta();
 
             // The response is expected to be a JSON array of slots with color, id and image.
-            SimpleJSON.JSONNode temp0 = SimpleJSON.JSONNode.Parse(www.text);
-            ruleta.slots = new RuletaSlot[temp0.Count];
-            for (int i = 0; i < temp0.Count; i++)
+            SimpleJSON.JSONNode slotsJson = SimpleJSON.JSONNode.Parse(www.text);
+            ruleta.slots = new RuletaSlot[slotsJson.Count];
+            for (int i = 0; i < slotsJson.Count; i++)
             {
                 RuletaSlot s = new RuletaSlot();
-                s.color = temp0[i]["color"];
-                s.id = temp0[i]["id"];
-                s.image = temp0[i]["image"];
+                s.color = slotsJson[i]["color"];
+                s.id = slotsJson[i]["id"];
+                s.image = slotsJson[i]["image"];
                 ruleta.slots[i] = s;
             }
 
@@ -203,9 +203,9 @@ public class TriviaService {
         if (string.IsNullOrEmpty(www.error))
         {
             MonoBehaviour.print("Roulette result OK");
-            SimpleJSON.JSONNode temp = SimpleJSON.JSONNode.Parse(www.text);
+            SimpleJSON.JSONNode reply = SimpleJSON.JSONNode.Parse(www.text);
 
-            string response = temp["message"];
+            string response = reply["message"];
             // Splits a camel-case message at its first capital letter.
             response = response.Replace("roulette.", string.Empty);
             int length = response.Length;
@@ -238,9 +238,9 @@ public class TriviaService {
     #endregion
 
     #region TimeIsUp
-    public static void TiempoAgotado( float triviaValue)
+    public static void TiempoAgotado( float triviaID)
     {
-        Request.DoOnServer("api/v1/trivias/tiempoAgotado/" + triviaValue, true, CallbackTiempoAgotado);
+        Request.DoOnServer("api/v1/trivias/tiempoAgotado/" + triviaID, true, CallbackTiempoAgotado);
     }
 
     static void CallbackTiempoAgotado(WWW www)
