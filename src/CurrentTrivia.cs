@@ -57,7 +57,7 @@ public class CurrentTrivia : MonoBehaviour
     private void SetPregunta(int pPreguntaID)
     {
         // Language 28 uses the _br texts; every other language uses the _es texts.
-        if (LanguageManager.languageID == 28)
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             preguntaUIText.text = currentTrivia.preguntas[pPreguntaID].pregunta_br;
         }
@@ -70,7 +70,7 @@ public class CurrentTrivia : MonoBehaviour
         for (int i = 0; i < botones.Count; i++)
         {
 
-            if (LanguageManager.languageID == 28)
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             {
                 botones[i].GetComponentInChildren<Text>().text = currentTrivia.preguntas[pPreguntaID].opciones[i].enunciado_br;
             }
@@ -183,16 +183,16 @@ public class CurrentTrivia : MonoBehaviour
         // "PNG" match no branch and load no media.
         if (url != null && url.Length > 0)
         {
-            string s = GetFileExtension(url);
-            if (s == "jpg" || s == "png")
+            string extension = GetFileExtension(url);
+            if (extension == "jpg" || extension == "png")
             {
                 currentCorroutineImg = StartCoroutine(GetImage(url));
             }
-            else if (s == "mp3")
+            else if (extension == "mp3")
             {
                 currentCorroutineAudio = StartCoroutine(GetAudio(url));
             }
-            else if (s == "mp4")
+            else if (extension == "mp4")
             {
                 GetVideo(url);
             }

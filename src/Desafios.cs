@@ -118,8 +118,7 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error)) 
         {
-            string _data = www.text;
-            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(_data);
+            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(www.text);
 
             recividosCurrentPageNumber = allData.currentPageNumber;
             recividosTotalCount = allData.totalCount;
@@ -177,11 +176,10 @@ public class Desafios : MonoBehaviour
     {
         if(string.IsNullOrEmpty(www.error) && !www.text.Contains("error.unhandled"))
         {
-            bool status = true;
-            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(status);
+            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(true);
 
             // Envia evento de google Analitics
-            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Generado_Desafios", "Cuando se envia un desafio desde la seccion desafios", (long)(0));
+            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Generado_Desafios", "Cuando se envia un desafio desde la seccion desafios", 0);
 
             // Envia el status para logros
             ProgressDataManager.CheckForAchievementsUpdate();
@@ -190,7 +188,7 @@ public class Desafios : MonoBehaviour
             SetError(www);
             // Every failure is logged under the out-of-challenges event, whatever the real error
             // was.
-            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Notienesmasdesafios", "Cuando un usuario free ya utilizo todos sus desafios", (long)(0));
+            GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Notienesmasdesafios", "Cuando un usuario free ya utilizo todos sus desafios", 0);
         }
 
         Loader.DestroyLoader();
@@ -213,8 +211,7 @@ public class Desafios : MonoBehaviour
         string errorResponse = string.Empty;
         if (string.IsNullOrEmpty(www.error))
         {
-            bool status = true;
-            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(status);
+            GameObject.Find("Canvas").GetComponent<DesafiosManager>().SetMsj(true);
         } else
         {
             // Only a 412 reply carries a parseable exception.errorCode. Any other transport error
@@ -226,7 +223,7 @@ public class Desafios : MonoBehaviour
 
                     // languageID 28 selects the Portuguese text. Every other language gets
                     // Spanish.
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo ainda não está jogando Soy Luna Sticker Game. Junte-se aos amigos e convide-os para jogar!";
                     }
@@ -237,7 +234,7 @@ public class Desafios : MonoBehaviour
                     
                 }else if (error.CompareTo("figuritas.userHasNotFigurita") == 0)
                 {
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo não tem o figurinha que você está procurando. Tente com outro amigo.";
                     }
@@ -248,7 +245,7 @@ public class Desafios : MonoBehaviour
                    
                 }else if(error.CompareTo("invite.alreadyInvited") == 0)
                 {
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo já foi convidado para se juntar ao Soy Luna Sticker Game.";
                     }
@@ -259,7 +256,7 @@ public class Desafios : MonoBehaviour
                     
                 }else if (error.CompareTo("desafios.desafiadoNoTieneFiguritas") == 0)
                 {
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo não possui figurinhas.";
                     }
@@ -273,7 +270,7 @@ public class Desafios : MonoBehaviour
                 {
                     // The Portuguese text for this code matches the one for
                     // desafiadoNoTieneFiguritas, while the Spanish text is specific.
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "Seu amigo não possui figurinhas.";
                     }
@@ -286,7 +283,7 @@ public class Desafios : MonoBehaviour
                 else
                 {
 
-                    if (LanguageManager.languageID == 28)
+                    if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                     {
                         errorResponse = "O email que você digitou está incorreto, verifique-o e tente novamente.";
                     }
@@ -298,7 +295,7 @@ public class Desafios : MonoBehaviour
                 }
             }else {
 
-                if (LanguageManager.languageID == 28)
+                if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
                 {
                     errorResponse = "O email que você digitou está incorreto, verifique-o e tente novamente.";
                 }
@@ -331,8 +328,7 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            string _data = www.text;
-            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(_data);
+            DesafiosAll allData = JsonUtility.FromJson<DesafiosAll>(www.text);
 
             recividosCurrentPageNumber = allData.currentPageNumber;
             recividosTotalCount = allData.totalCount;
@@ -368,7 +364,7 @@ public class Desafios : MonoBehaviour
                     // Analytics
                     if (allData.data[i].status.Contains("VENCIDO") || allData.data[i].status == "10" || allData.data[i].status == "11" || allData.data[i].status == "12" || allData.data[i].status == "13" )
                     {
-                        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Vencido", "Cuando pasa el tiempo de respuesta de desafio", (long)(0));
+                        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Vencido", "Cuando pasa el tiempo de respuesta de desafio", 0);
                     }
 
                 }
@@ -391,7 +387,7 @@ public class Desafios : MonoBehaviour
         Request.DoOnServer("api/v1/desafios/rechazar/" + desafioID, true, CallbackRechasarDesafio);
 
         // Envia el evento de google analytics por rechazar desafio
-        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Rechazado", string.Empty, (long)(0));
+        GoogleAnalyticsV4.instance.LogEvent("Desafios", "Desafio_Rechazado", string.Empty, 0);
 
         Loader.InstanceLoader();
     }
@@ -523,10 +519,9 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            string text = www.text;
             // fD is replaced only on success. On failure SetInfoWhenRespond is not called and the
             // previous fD remains.
-            fD = JsonUtility.FromJson<FetchDesafio>(text);
+            fD = JsonUtility.FromJson<FetchDesafio>(www.text);
             GameObject.Find("Canvas").GetComponent<DesafiosManager>().SendMessage("SetInfoWhenRespond");
         }
         else
@@ -552,8 +547,7 @@ public class Desafios : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            string text = www.text;
-            FinalizarDesafio _fd = JsonUtility.FromJson<FinalizarDesafio>(text);
+            FinalizarDesafio _fd = JsonUtility.FromJson<FinalizarDesafio>(www.text);
             // Needs FinalizarDesafioMng.instance to exist when the reply arrives.
             FinalizarDesafioMng.instance.SetInfo(_fd);
         }
