@@ -442,7 +442,7 @@ public class BuyBarController : MonoBehaviour {
 		}else {
 
             // Language 28 gets the Portuguese message; every other language gets Spanish.
-            if(LanguageManager.languageID==28){
+            if(LanguageManager.languageID==(int)LanguageManager.LanguagesIds.PORTUGUESE){
                 
                 popUpPanel.SetSignMessage("Você não tem mais pacotes\nresgatar seus créditos para mais.");
 			    popUpPanel.SetButtonText("Comprar");

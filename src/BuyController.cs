@@ -211,7 +211,7 @@ public class BuyController : MonoBehaviour
         {
             // Language 28 is treated as Brazilian Portuguese; every other id falls back to
             // Spanish.
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("Suscripção correta!");
             }
@@ -226,7 +226,7 @@ public class BuyController : MonoBehaviour
         }
         else
         {
-            if(LanguageManager.languageID == 28) //PT-BR
+            if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("¡Compra de Créditos\nBem sucedido!");
             }
@@ -260,7 +260,7 @@ public class BuyController : MonoBehaviour
 
         if(errorType == "PurchasingUnavailable")
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("Opa, algo falhou! Incapaz de Compra");
             }
@@ -280,7 +280,7 @@ public class BuyController : MonoBehaviour
         }
         else if (errorType == "ExistingPurchasePending") //GooglePlay
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("Opa, algo falhou! Há um processo de compra");
             }
@@ -300,7 +300,7 @@ public class BuyController : MonoBehaviour
         }
         else if (errorType == "ProductUnavailable") //IStore
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("Opa, algo falhou! O produto não existe");
             }
@@ -320,7 +320,7 @@ public class BuyController : MonoBehaviour
         }
         else if (errorType == "SignatureInvalid") //GooglePlay
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("¡Opa, algo falhou! Houve um erro de segurança");
             }
@@ -340,7 +340,7 @@ public class BuyController : MonoBehaviour
         }
         else if (errorType == "UserCancelled")
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("Opa, você cancelou a compra");
             }
@@ -354,7 +354,7 @@ public class BuyController : MonoBehaviour
         }
         else if (errorType == "PaymentDeclined")
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("Ups! O pagamento foi rejeitado");
             }
@@ -374,7 +374,7 @@ public class BuyController : MonoBehaviour
         }
         else
         {
-            if (LanguageManager.languageID == 28) //PT-BR
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
             {
                 popUp.SetSignMessage("¡Opa, algo falhou! Houve um erro na compra");
             }
@@ -402,7 +402,7 @@ public class BuyController : MonoBehaviour
     public void PurchaseErrorTimeOut()
     {
         waitingPanel.gameObject.SetActive(false);
-        if (LanguageManager.languageID == 28) //PT-BR
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
         {
             popUp.SetSignMessage("conexão I é muito lento, por favor tente novamente mais tarde");
         }
@@ -418,7 +418,7 @@ public class BuyController : MonoBehaviour
     public void PurchaseErrorUnknown()
     {
         waitingPanel.gameObject.SetActive(false);
-        if (LanguageManager.languageID == 28) //PT-BR
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
         {
             popUp.SetSignMessage("Opa, algo deu errado!");
         }
@@ -438,7 +438,7 @@ public class BuyController : MonoBehaviour
     public void PinNotSentToPhone()
     {
         waitingPanel.gameObject.SetActive(false);
-        if (LanguageManager.languageID == 28) //PT-BR
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
         {
             popUp.SetSignMessage("Opa, algo falhou!Verifique os dados enviados");
         }
@@ -457,7 +457,7 @@ public class BuyController : MonoBehaviour
     public void PinNotSetToSentToConfirm()
     {
         waitingPanel.gameObject.SetActive(false);
-        if (LanguageManager.languageID == 28) //PT-BR
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
         {
             popUp.SetSignMessage("¡Ups, não poderia enviar o pino!\nPor favor tente novamente");
         }
@@ -472,7 +472,7 @@ public class BuyController : MonoBehaviour
     public void PhoneAllreadySuscribed()
     {
         waitingPanel.gameObject.SetActive(false);
-        if (LanguageManager.languageID == 28) //PT-BR
+        if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) //PT-BR
         {
             popUp.SetSignMessage("Telefone já inscrito.\nTente outro telefone ou de outra forma");
         }

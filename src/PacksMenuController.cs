@@ -76,7 +76,7 @@ public class PacksMenuController : MonoBehaviour {
 			totalCreditsAmountAsset.gameObject.SetActive(true);
 			buttonAssetBuyCredits.gameObject.SetActive(false);
 			buttonAssetBuyStickerPack.gameObject.SetActive(true);
-			if(LanguageManager.languageID == 28){
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 				buttonTextBuyStickerPacks.SetText("Trocar");
 			}else{
 				buttonTextBuyStickerPacks.SetText("Canjear");
@@ -101,7 +101,7 @@ public class PacksMenuController : MonoBehaviour {
 		BuyBarController.Instance.UpdateCredits (-(buyBarAmountSelector.GetSelectedValue () * stickerPackPrice));
 		BuyBarController.Instance.Shop ();
 		popUpController.gameObject.SetActive (true);
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			popUpController.SetSignMessage ("¡Sucesso comercial!");
 		}else{
 			popUpController.SetSignMessage ("¡Canje Exitoso!");
@@ -115,7 +115,7 @@ public class PacksMenuController : MonoBehaviour {
 	public void PackageExchangeErrorNotEnoughCredits(){
 		waitingPanel.gameObject.SetActive (false);
 		popUpController.gameObject.SetActive (true);
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			popUpController.SetSignMessage ("Você não tem créditos suficientes");
 		}else{
 			popUpController.SetSignMessage ("No tienes suficientes creditos");
@@ -126,7 +126,7 @@ public class PacksMenuController : MonoBehaviour {
 	public void PackageExchangeErrorUnknown(){
 		waitingPanel.gameObject.SetActive (false);
 		popUpController.gameObject.SetActive (true);
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			popUpController.SetSignMessage ("Opa, algo deu errado");
 		}else{
 			popUpController.SetSignMessage ("Ups, algo ha fallado");
@@ -202,7 +202,7 @@ public class PacksMenuController : MonoBehaviour {
 
 	void OnEnable () {
 		SetPurchasePackMenu ();
-		if (LanguageManager.languageID == 28) {
+		if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE) {
 			PriceBarAsset.SetText ("1 Pacote = " + stickerPackPrice + " Creditos");
 			questionTextAsset.text = "Quantos pacotes você?";
 			notEnoughCreditsTextAsset.text = "Você não tem créditos suficientes para resgatar um pacote";

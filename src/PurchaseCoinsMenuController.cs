@@ -18,7 +18,7 @@ public class PurchaseCoinsMenuController : MonoBehaviour {
     // Use this for initialization
     void Awake () {
             // Language 28 gets Portuguese texts; every other language falls back to Spanish.
-            if (LanguageManager.languageID == 28)
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             {
                 mainText.text = "Adquirir, resgatar pacote\n e completar o álbum agora";
 

@@ -118,7 +118,7 @@ public class SuscriptionValidationFormController : MonoBehaviour {
 		WaitForAMoment.SetActive (false);
 		BuyBarController.Instance.UpdatePremium (true);
 		// Language 28 picks Portuguese texts; any other value uses Spanish.
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			// Success marks the user premium locally before showing the popup, which reopens the
 			// premium shop.
 			popUp.Show("A verificação foi bem sucedida.\n¡estes subscrito!", "Perto", BuyBarController.Instance.OpenPremiumShop, true);	
@@ -129,7 +129,7 @@ public class SuscriptionValidationFormController : MonoBehaviour {
 	
 	public void ConfirmationErrorTimeOut() {
 		WaitForAMoment.SetActive (false);
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			popUp.Show("Tempos de espera. Sua conexão é lenta", "Ok", BuyBarController.Instance.CloseShopHeader, true);
 		}else{
 			popUp.Show("Tiempo de espera agotado. Tu conexión es muy lenta", "Ok", BuyBarController.Instance.CloseShopHeader, true);
@@ -138,7 +138,7 @@ public class SuscriptionValidationFormController : MonoBehaviour {
 
 	public void ConfirmationErrorPhoneUsed() {
 		WaitForAMoment.SetActive (false);
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			popUp.Show("Que o telefone já tenha sido introduzido", "tente outro", null, true);
 		}else{
 			popUp.Show("Ese telefono ya fue ingresado", "probar otro", null, true);			
@@ -147,7 +147,7 @@ public class SuscriptionValidationFormController : MonoBehaviour {
 
 	public void ConfirmationError() {
 		WaitForAMoment.SetActive (false);
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			popUp.Show("Os dados inseridos está incorreta", "Ok", null, true);
 		}else{
 			popUp.Show("Los datos ingresados son incorrectos", "Ok", null, true);
@@ -156,7 +156,7 @@ public class SuscriptionValidationFormController : MonoBehaviour {
 
 	void Awake () {
 
-		if(LanguageManager.languageID == 28){
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE){
 			title.text = "Estamos validando se estes\nsubscrito\n\nInsira suas informações";
 			instructionText.text = "Digite o código de área e telefone";
 			phoneCompanyDropdown.gameObject.GetComponent<SignController>().SetText("Operador");
