@@ -243,7 +243,7 @@ public class BuyController : MonoBehaviour
         // Celebration effect: the stars go first among the siblings so they draw behind the popup
         // content.
         parentForAnim.GetComponent<Animator>().enabled = true;
-        GameObject stars = Instantiate(starsPrefab, parentForAnim.transform) as GameObject;
+        GameObject stars = Instantiate(starsPrefab, parentForAnim.transform);
         stars.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         stars.transform.SetAsFirstSibling();
     }

@@ -52,7 +52,7 @@ public class LevelProgressController : MonoBehaviour {
 
 		parentForAnim.GetComponent<Animator> ().enabled = true;
 
-		GameObject star = Instantiate (starsPrefab, parentForAnim.transform) as GameObject;
+		GameObject star = Instantiate (starsPrefab, parentForAnim.transform);
 		star.GetComponent<RectTransform> ().anchoredPosition = Vector2.zero;
 		star.transform.SetAsFirstSibling ();
 

@@ -41,9 +41,9 @@ public class PacksMenuController : MonoBehaviour {
 
 	public void BuyStickersPackSelected(){
 		parentForAnim.GetComponent<Animator>().enabled = true;
-		GameObject auxFlahsazo = Instantiate(starsPrefab, parentForAnim.transform);
-		auxFlahsazo.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-		auxFlahsazo.transform.SetAsFirstSibling();
+		GameObject stars = Instantiate(starsPrefab, parentForAnim.transform);
+		stars.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+		stars.transform.SetAsFirstSibling();
 		StartCoroutine (BuyStickerPacks ());
 	}
 
