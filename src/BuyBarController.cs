@@ -491,11 +491,11 @@ public class BuyBarController : MonoBehaviour {
     public void UpdateTimeText()
     {
         
-        double timeLeftToGetMoreCreditsSTRING;
+        double secondsLeftForCredits;
         // If parsing fails, the value stays 0 and the text shows "00:00:00".
-        double.TryParse(User.data.segundosParaCredito, out timeLeftToGetMoreCreditsSTRING);
+        double.TryParse(User.data.segundosParaCredito, out secondsLeftForCredits);
 
-        timeLeftToGetMoreCredits = TimeSpan.FromSeconds(timeLeftToGetMoreCreditsSTRING);
+        timeLeftToGetMoreCredits = TimeSpan.FromSeconds(secondsLeftForCredits);
         string stringTime = string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeftToGetMoreCredits.Hours, timeLeftToGetMoreCredits.Minutes, timeLeftToGetMoreCredits.Seconds);
         timeLeftToGetMoreCreditsText.text = stringTime;
 

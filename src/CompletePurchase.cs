@@ -2,20 +2,20 @@ using UnityEngine;
 
 public class CompletePurchase : MonoBehaviour
 {
-    BuyController bC;
+    BuyController buyController;
     // Use this for initialization
     void Start()
     {
-        bC = FindObjectOfType<BuyController>();
+        buyController = FindObjectOfType<BuyController>();
     }
 
     public void PurchaseDone()
     {
-        bC.PurchaseCompleted();
+        buyController.PurchaseCompleted();
     }
 
     public void PurchaseError()
     {
-        bC.IAPPurchaseErrors("Alto error", false);
+        buyController.IAPPurchaseErrors("Alto error", false);
     }
 }

@@ -34,17 +34,17 @@ public class OpenStickerPackController : MonoBehaviour {
 		if (string.IsNullOrEmpty (www.error)) {
 			var node = SimpleJSON.JSONNode.Parse (www.text);
 			for (int i = 0; i < 5; i++) {
-				StickerData auxData = new StickerData ();
-				auxData.id = node ["figuritas"] [i] ["id"].AsInt;
-				auxData.number = node ["figuritas"] [i] ["number"].AsInt;
-				auxData.imagen = node ["figuritas"] [i] ["image"].Value;
-				auxData.name_es = node ["figuritas"] [i] ["name-es"].Value;
-				auxData.name_br = node ["figuritas"] [i] ["name-br"].Value;
-				auxData.probability = node["figuritas"][i]["probability"].AsInt;
-				Debug.Log ("Obtuve el sticker Nro " + auxData.number);
+				StickerData stickerData = new StickerData ();
+				stickerData.id = node ["figuritas"] [i] ["id"].AsInt;
+				stickerData.number = node ["figuritas"] [i] ["number"].AsInt;
+				stickerData.imagen = node ["figuritas"] [i] ["image"].Value;
+				stickerData.name_es = node ["figuritas"] [i] ["name-es"].Value;
+				stickerData.name_br = node ["figuritas"] [i] ["name-br"].Value;
+				stickerData.probability = node["figuritas"][i]["probability"].AsInt;
+				Debug.Log ("Obtuve el sticker Nro " + stickerData.number);
 				// The slot is used before the null check below, so a missing slot fails here
 				// rather than being skipped.
-				stickerInPack [i].SetStickerData (auxData);
+				stickerInPack [i].SetStickerData (stickerData);
 				if(stickerInPack [i] != null){
 					// Each slot loads its own image as a coroutine on this component, so the five
 					// downloads run side by side.

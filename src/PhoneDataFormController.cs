@@ -101,11 +101,11 @@ public class PhoneDataFormController : MonoBehaviour
         cantMaxCodeArea = PurchaseManager.GetCountryLocalAreaCodeLength(countryDropdown.captionText.text);
         cantMinCodeArea = PurchaseManager.GetCountryLocalAreaCodeMinLength(countryDropdown.captionText.text);
 
-        int result1, result2;
-        PurchaseManager.GetCountryPhoneLength(countryDropdown.captionText.text, out result1, out result2);
+        int minPhoneLength, maxPhoneLength;
+        PurchaseManager.GetCountryPhoneLength(countryDropdown.captionText.text, out minPhoneLength, out maxPhoneLength);
 
-        minPhoneNumber = result1;
-        maxPhoneNumber = result2;
+        minPhoneNumber = minPhoneLength;
+        maxPhoneNumber = maxPhoneLength;
 
         if (localCodeAreaLength == 0)
         {
@@ -114,7 +114,7 @@ public class PhoneDataFormController : MonoBehaviour
             phoneNumberInputFieldNoAreaCode.gameObject.SetActive(true);
             // The character limit is the country maximum, so typing can never exceed it; only the
             // minimum needs checking in SetPhoneNumber.
-            phoneNumberInputFieldNoAreaCode.characterLimit = result2;
+            phoneNumberInputFieldNoAreaCode.characterLimit = maxPhoneLength;
         }
         else
         {
@@ -155,7 +155,7 @@ public class PhoneDataFormController : MonoBehaviour
             areaCodeInputField.gameObject.SetActive(true);
             areaCodeInputField.characterLimit = localCodeAreaLength;
             phoneNumberInputField.gameObject.SetActive(true);
-            phoneNumberInputField.characterLimit = result2;
+            phoneNumberInputField.characterLimit = maxPhoneLength;
         }
 
         // Clearing the fields and their checks on every country change keeps a number typed for

@@ -23,8 +23,8 @@ public class StickerPackSticker : MonoBehaviour {
 	/// </summary>
 	private static Dictionary<string, int> fm;
 
-	public void SetStickerData(StickerData sd){
-		stickerData = sd;
+	public void SetStickerData(StickerData data){
+		stickerData = data;
 	}
 
 	public IEnumerator SetupSticker(){
