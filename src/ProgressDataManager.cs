@@ -50,10 +50,10 @@ public class ProgressDataManager : MonoBehaviour {
 
 	// Se crea de nuevo al cargar si LogOut lo destruyo (lleva el tag DontDestroyTag).
 	static void Create () {
-		GameObject _object = new GameObject ("ProgressDataManager");
+		GameObject managerObject = new GameObject ("ProgressDataManager");
 		// A new object never already has the component, so this always adds one; DontDestroyOnLoad
 		// keeps it across scenes.
-		instance = _object.GetComponent<ProgressDataManager>() ?? _object.AddComponent<ProgressDataManager>();
+		instance = managerObject.GetComponent<ProgressDataManager>() ?? managerObject.AddComponent<ProgressDataManager>();
 		instance.tag = "DontDestroyTag";
 		DontDestroyOnLoad(instance);
 	}
@@ -97,10 +97,10 @@ public class ProgressDataManager : MonoBehaviour {
 		return instance.level [(int)playersRank - 1].max;
 	}
 
-	public static Rank GetNextRank (Rank playersRankActualRank) {
+	public static Rank GetNextRank (Rank playersRank) {
 		// Nothing stops this at the top rank, so raising LUNA gives an enum value with no level
 		// entry.
-		return playersRankActualRank + 1;
+		return playersRank + 1;
 	}
 
 	public static Achievement GetUserAchievement (AchievementsType achievementRequested) {
@@ -270,27 +270,27 @@ public class ProgressDataManager : MonoBehaviour {
 	private static void CallbackGetUserAchievements(WWW www) {
 		if (string.IsNullOrEmpty (www.error)) {
 			JSONNode achievementsNode = JSONNode.Parse  (www.text);
-			Dictionary<AchievementsType, Achievement> processNewAchievement = GetAchievementsFromJsonNode (achievementsNode ["logros"]);
+			Dictionary<AchievementsType, Achievement> fetchedAchievements = GetAchievementsFromJsonNode (achievementsNode ["logros"]);
 			for (int i = 0; i < Enum.GetValues (typeof(AchievementsType)).Length; i++) {
 				// Every type is checked against the entries, which are mapped by their key.
 				if (Enum.IsDefined (typeof(AchievementsType), i)) {
 					AchievementsType newAchievementType = (AchievementsType)i;
 
 					if (instance.userAchievements.ContainsKey (newAchievementType)) {
-						if (processNewAchievement.ContainsKey (newAchievementType)) {
+						if (fetchedAchievements.ContainsKey (newAchievementType)) {
 							// Replaces an entry only when its value changes and sets changed, so
 							// the screen can tell which achievements moved since the last fetch.
-							if (instance.userAchievements[newAchievementType].value != processNewAchievement[newAchievementType].value) {
-								processNewAchievement [newAchievementType].achievementsObjectives = instance.userAchievements [newAchievementType].achievementsObjectives;
+							if (instance.userAchievements[newAchievementType].value != fetchedAchievements[newAchievementType].value) {
+								fetchedAchievements [newAchievementType].achievementsObjectives = instance.userAchievements [newAchievementType].achievementsObjectives;
 								instance.userAchievements.Remove (newAchievementType);
-								instance.userAchievements.Add (newAchievementType, processNewAchievement [newAchievementType]);
+								instance.userAchievements.Add (newAchievementType, fetchedAchievements [newAchievementType]);
 								instance.userAchievements [newAchievementType].changed = true;
 							} else {
 								instance.userAchievements [newAchievementType].changed = false;
 							}
 						}
-					} else if (processNewAchievement.ContainsKey (newAchievementType)) {
-						instance.userAchievements.Add (newAchievementType, processNewAchievement [newAchievementType]);
+					} else if (fetchedAchievements.ContainsKey (newAchievementType)) {
+						instance.userAchievements.Add (newAchievementType, fetchedAchievements [newAchievementType]);
 						instance.userAchievements [newAchievementType].changed = true;
 					}
 
@@ -325,23 +325,23 @@ public class ProgressDataManager : MonoBehaviour {
 			string[] parts;
 			// The same Bronce, Plata and Oro goals are shared by every achievement; all of them
 			// point at this one array.
-			int[] temp = new int[3];
+			int[] objectives = new int[3];
 			for (int i = 0; i < levelNode.Count; i++) {
 				parts = levelNode [i].Value.Split (delimiters);
 
 				if (parts [0] == "Bronce") {
-					temp [0] = int.Parse (parts [1]);
+					objectives [0] = int.Parse (parts [1]);
 				} else if (parts [0] == "Plata") {
-					temp [1] = int.Parse (parts [1]);
+					objectives [1] = int.Parse (parts [1]);
 				} else if (parts [0] == "Oro") {
-					temp [2] = int.Parse (parts [1]);
+					objectives [2] = int.Parse (parts [1]);
 				}
 			}
 
-			Achievement getAchievement;
+			Achievement achievement;
 			for (int i = 0; i < Enum.GetValues (typeof(AchievementsType)).Length; i++) {
-				if (instance.userAchievements.TryGetValue ((AchievementsType)i, out getAchievement)) {
-					getAchievement.achievementsObjectives = temp;
+				if (instance.userAchievements.TryGetValue ((AchievementsType)i, out achievement)) {
+					achievement.achievementsObjectives = objectives;
 				} else {
 					//logro inexistente o aun no descargado en el jugador
 				}
