@@ -22,17 +22,17 @@ public class CheckForCarrier : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            string brthData = www.text;
+            string carriersText = www.text;
 
-            string brthData1 = brthData.Replace("\"1\"", "\"phoneCarrierByCountry\"");
-            string brthData2 = brthData1.Replace("\"2\"", "\"phoneCarrierByCountry\"");
-            string brthData3 = brthData2.Replace("\"3\"", "\"phoneCarrierByCountry\"");
-            string brthData4 = brthData3.Replace("\"4\"", "\"phoneCarrierByCountry\"");
-            string brthData5 = brthData4.Replace("\"5\"", "\"phoneCarrierByCountry\"");
-            string brthData6 = brthData5.Replace("\"6\"", "\"phoneCarrierByCountry\"");
-            string brthData7 = brthData6.Replace("\"7\"", "\"phoneCarrierByCountry\"");
-            string brthData8 = brthData7.Replace("\"8\"", "\"phoneCarrierByCountry\"");
-            PhoneCarrierAll pCA = JsonUtility.FromJson<PhoneCarrierAll>(brthData8);
+            carriersText = carriersText.Replace("\"1\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"2\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"3\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"4\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"5\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"6\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"7\"", "\"phoneCarrierByCountry\"");
+            carriersText = carriersText.Replace("\"8\"", "\"phoneCarrierByCountry\"");
+            PhoneCarrierAll carriers = JsonUtility.FromJson<PhoneCarrierAll>(carriersText);
         }
         else
         {

@@ -166,7 +166,7 @@ public class SuscriptionValidationFormController : MonoBehaviour {
 			title.text = "Estamos validando si estas\nSuscripto\n\nIngresa tus datos";
 			instructionText.text = "Ingresa código de área y teléfono";
 			phoneCompanyDropdown.gameObject.GetComponent<SignController>().SetText("Operador");
-			countryDropdown.gameObject.GetComponent<SignController> ().SetText ("País");;
+			countryDropdown.gameObject.GetComponent<SignController> ().SetText ("País");
 			buttonConfirm.SetText("Siguiente");
 		}
 	}
