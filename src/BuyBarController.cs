@@ -442,7 +442,7 @@ public class BuyBarController : MonoBehaviour {
 		}else {
 
             // Language 28 gets the Portuguese message; every other language gets Spanish.
-            if(LanguageManager.languageID==28){
+            if(LanguageManager.languageID==(int)LanguageManager.LanguagesIds.PORTUGUESE){
                 
                 popUpPanel.SetSignMessage("Você não tem mais pacotes\nresgatar seus créditos para mais.");
 			    popUpPanel.SetButtonText("Comprar");
@@ -491,11 +491,11 @@ public class BuyBarController : MonoBehaviour {
     public void UpdateTimeText()
     {
         
-        double timeLeftToGetMoreCreditsSTRING;
+        double secondsLeftForCredits;
         // If parsing fails, the value stays 0 and the text shows "00:00:00".
-        double.TryParse(User.data.segundosParaCredito, out timeLeftToGetMoreCreditsSTRING);
+        double.TryParse(User.data.segundosParaCredito, out secondsLeftForCredits);
 
-        timeLeftToGetMoreCredits = TimeSpan.FromSeconds(timeLeftToGetMoreCreditsSTRING);
+        timeLeftToGetMoreCredits = TimeSpan.FromSeconds(secondsLeftForCredits);
         string stringTime = string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeftToGetMoreCredits.Hours, timeLeftToGetMoreCredits.Minutes, timeLeftToGetMoreCredits.Seconds);
         timeLeftToGetMoreCreditsText.text = stringTime;
 
