@@ -296,7 +296,7 @@ public class AlbumServices : MonoBehaviour
             LogAction(sectionAndOthers);
             // Only Portuguese chooses the name_br text. Every other language, not just Spanish,
             // falls back to name_es.
-            if ((int)LanguageManager.languageID == (int)SystemLanguage.Portuguese)
+            if (LanguageManager.languageID == (int)SystemLanguage.Portuguese)
             {
                 // The GoogleAnalyticsV4 LogEvent arguments are category, action, label and value.
                 // Here the label is the section id and the value is always 0.

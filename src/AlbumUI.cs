@@ -90,7 +90,7 @@ public class AlbumUI : MonoBehaviour
 
     public void SectionButtonsBuilder(Secciones _secciones)
     {
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)SystemLanguage.Portuguese)
         {
             albumName.text = _secciones.album.name_br;
         }
@@ -142,7 +142,7 @@ public class AlbumUI : MonoBehaviour
             // each later dot sits 1.5 dot widths to the right of the previous one.
             xPos = 0 - (btnWidth * count / 2) - (btnWidth * 1.5f) / 2;
 
-            GameObject tmp = (GameObject)Instantiate(bulletPrefab);
+            GameObject tmp = Instantiate(bulletPrefab);
             tmp.transform.SetParent(GameObject.Find("CenterLine").transform, false);
             tmp.GetComponent<RectTransform>().localScale = Vector3.one;
 

@@ -33,7 +33,7 @@ public class CheckForAlbum : MonoBehaviour {
 
     public void LookForAlbum()
     {
-        Request.DoOnServer("api/v1/user/mis_albumes_completados", true, (Action<WWW>)(www =>
+        Request.DoOnServer("api/v1/user/mis_albumes_completados", true, www =>
         {
             if (string.IsNullOrEmpty(www.error))
             {
@@ -55,7 +55,7 @@ public class CheckForAlbum : MonoBehaviour {
             {
                 Debug.LogError(www.error);
             }
-        }));
+        });
     }
 
     public void SetAlbumData(string name)

@@ -29,7 +29,7 @@ public class SeccionButtonInfo : MonoBehaviour
     public void SetInfo(SeccionesData seccionData)
     {
         percentage.text = seccionData.completed_percentage + "%";
-        if (LanguageManager.languageID == 28)
+        if (LanguageManager.languageID == (int)SystemLanguage.Portuguese)
         {
             name.text = seccionData.name_br;
         }

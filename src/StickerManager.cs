@@ -1308,16 +1308,16 @@ public class StickerManager : MonoBehaviour
         {
             GameObject uiObject = null;
 
-            uiObject = Instantiate (specialStickerX6, row) as GameObject;
+            uiObject = Instantiate (specialStickerX6, row);
             BuildSpecialHolder(uiObject, row, rowIndex);
             
-            uiObject = Instantiate(specialStickerX4, row) as GameObject;
+            uiObject = Instantiate(specialStickerX4, row);
             BuildSpecialHolder(uiObject, row, rowIndex);
             
-            uiObject = Instantiate(specialStickerX3, row) as GameObject;
+            uiObject = Instantiate(specialStickerX3, row);
             BuildSpecialHolder(uiObject, row, rowIndex);
 
-            uiObject = Instantiate(specialStickerX2, row) as GameObject;
+            uiObject = Instantiate(specialStickerX2, row);
             BuildSpecialHolder(uiObject, row, rowIndex);
 
             rowIndex = rowIndex == stickerRowList.Count-1 ? 0 : rowIndex+1;
@@ -2082,7 +2082,7 @@ public class StickerManager : MonoBehaviour
 
 		if (starsExplosionPrefab == null)
 			starsExplosionPrefab = Resources.Load("StarsAnimPack_resources") as GameObject;
-		GameObject particles = Instantiate(starsExplosionPrefab, pastedStickerHolderGO.transform) as GameObject;
+		GameObject particles = Instantiate(starsExplosionPrefab, pastedStickerHolderGO.transform);
 		particles.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 		particles.transform.localScale = Vector3.one;
 		particles.transform.SetAsLastSibling();
