@@ -196,10 +196,10 @@ public class AlbumServices : MonoBehaviour
     /// <para>Pre-Cond.- Use for retrieving the stickers of a page.</para>
     /// <para>Post-Cond.- The stickers are handed to the album UI once the server answers.</para>
     /// </summary>
-    public static void PaginaFetch(int sectionId)
+    public static void PaginaFetch(int pageId)
     {
         Request.SetHeader("Content-Type", string.Empty);
-        Request.DoOnServer("api/v1/pagina/fetch/" + sectionId, true, CallbackPaginaFetch);
+        Request.DoOnServer("api/v1/pagina/fetch/" + pageId, true, CallbackPaginaFetch);
         // Each call opens its own loader, and each CallbackPaginaFetch removes one. PagineFetches
         // calls this once per page, so the opens and closes pair up per request.
         Loader.InstanceLoader();

@@ -70,10 +70,10 @@ public class AlbumUI : MonoBehaviour
     }
 
 
-    public static void FindMatchingAlbum( int Album)
+    public static void FindMatchingAlbum( int albumId)
     {
 
-        AlbumID = Album;
+        AlbumID = albumId;
     }
     
 	public static void FindMatchingSeccion(int album, int section)

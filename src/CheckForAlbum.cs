@@ -65,8 +65,8 @@ public class CheckForAlbum : MonoBehaviour {
         {
             if (albumCompleto.misAlbumesCompletosData[i].name_es == name)
             {
-                int aName_Current = int.Parse(albumCompleto.misAlbumesCompletosData[i].id);
-                iA.LoadAlbum(aName_Current);
+                int albumId = int.Parse(albumCompleto.misAlbumesCompletosData[i].id);
+                iA.LoadAlbum(albumId);
             }
         }
         iA.ClosePanelAndLoadScene("Album");
