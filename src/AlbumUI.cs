@@ -102,20 +102,20 @@ public class AlbumUI : MonoBehaviour
         btnMenCtrl.Buttons = new RectTransform[_secciones.secciones.Length];
         for (int i = 0; i < _secciones.secciones.Length; i++)
         {
-            GameObject tmp = Instantiate(Prefab);
-            tmp.transform.SetParent(scrollSnap.panel,false);
+            GameObject sectionButton = Instantiate(Prefab);
+            sectionButton.transform.SetParent(scrollSnap.panel,false);
             //enlazar al array converside en rectTransform
-            RectTransform tmRec = (RectTransform)tmp.transform;
-            scrollSnap.bttns[i] = tmRec;
-            btnMenCtrl.Buttons[i] = tmRec;
+            RectTransform buttonRect = (RectTransform)sectionButton.transform;
+            scrollSnap.bttns[i] = buttonRect;
+            btnMenCtrl.Buttons[i] = buttonRect;
 
             // Section buttons are placed 550 units apart. AlbumScrollSnap reads its spacing from
             // the first two buttons.
-            tmRec.anchoredPosition = Vector2.zero + new Vector2(i * 550, 0);
+            buttonRect.anchoredPosition = Vector2.zero + new Vector2(i * 550, 0);
 
-            tmp.GetComponent<SeccionButtonInfo>().SetInfo(_secciones.secciones[i]);
+            sectionButton.GetComponent<SeccionButtonInfo>().SetInfo(_secciones.secciones[i]);
 
-            tmp.transform.GetComponent<RectTransform>().localScale = Vector3.one;
+            sectionButton.transform.GetComponent<RectTransform>().localScale = Vector3.one;
         }
 
         if (bulletPrefab)
@@ -142,9 +142,9 @@ public class AlbumUI : MonoBehaviour
             // each later dot sits 1.5 dot widths to the right of the previous one.
             xPos = 0 - (btnWidth * count / 2) - (btnWidth * 1.5f) / 2;
 
-            GameObject tmp = Instantiate(bulletPrefab);
-            tmp.transform.SetParent(GameObject.Find("CenterLine").transform, false);
-            tmp.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject bullet = Instantiate(bulletPrefab);
+            bullet.transform.SetParent(GameObject.Find("CenterLine").transform, false);
+            bullet.GetComponent<RectTransform>().localScale = Vector3.one;
 
             if (i > 0)
             {
@@ -153,9 +153,9 @@ public class AlbumUI : MonoBehaviour
 
             }
             
-            tmp.GetComponent<RectTransform>().anchoredPosition = new Vector2(xPos, yPos);
+            bullet.GetComponent<RectTransform>().anchoredPosition = new Vector2(xPos, yPos);
 
-            bullets[i] = tmp;
+            bullets[i] = bullet;
         }
     }
 
