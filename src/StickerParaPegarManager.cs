@@ -44,7 +44,7 @@ public class StickerParaPegarManager : MonoBehaviour
 	private float slideValue;
 	private Touch t;
 	private Transform currTr;
-	private RaycastHit2D hit2;
+	private RaycastHit2D holderHit;
 	private bool slideAllTheWayToTheBeggining;
 	private bool slideDone;
 	private bool slideSrickersViewport;
@@ -101,17 +101,17 @@ public class StickerParaPegarManager : MonoBehaviour
 
 	private void AddDraggable()
 	{
-		int num = 0;
+		int holderIndex = 0;
 		originalPositions = new Vector2[holderCount];
 
-		foreach (GameObject gameObject in stickerHolders)
+		foreach (GameObject holder in stickerHolders)
 		{
-			gameObject.AddComponent<MyDraggable>();
-			gameObject.layer = 8;
-			gameObject.GetComponent<MyDraggable>().parentToReturnTo = gameObject.GetComponent<RectTransform>();
-			gameObject.GetComponent<MyDraggable>().enabled = false;
-			originalPositions[num] = gameObject.GetComponent<RectTransform>().anchoredPosition;
-			num++;
+			holder.AddComponent<MyDraggable>();
+			holder.layer = DRAGGABLE_LAYER;
+			holder.GetComponent<MyDraggable>().parentToReturnTo = holder.GetComponent<RectTransform>();
+			holder.GetComponent<MyDraggable>().enabled = false;
+			originalPositions[holderIndex] = holder.GetComponent<RectTransform>().anchoredPosition;
+			holderIndex++;
 		}
 	}
 
@@ -143,22 +143,22 @@ public class StickerParaPegarManager : MonoBehaviour
 
 	private void ClearStickerInfo()
 	{
-		int num = 0;
+		int holderIndex = 0;
 
-		foreach (GameObject gameObject in stickerHolders)
+		foreach (GameObject holder in stickerHolders)
 		{
-			gameObject.GetComponent<StickerHolder>().ResetStickerHolder();
-			gameObject.transform.Find("StickerNumber").GetComponent<Text>().text = string.Empty;
-			gameObject.transform.Find("ComentsAmmount").GetComponent<Text>().text = string.Empty;
-			gameObject.transform.Find("LikesAmmount").GetComponent<Text>().text = string.Empty;
-			gameObject.transform.Find("StickerImage").GetComponent<RawImage>().texture = null;
-			gameObject.transform.Find("DownloadingIcon").gameObject.SetActive(true);
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.GetComponent<StickerHolder>().holderID = num;
-			gameObject.GetComponent<Button>().enabled = false;
+			holder.GetComponent<StickerHolder>().ResetStickerHolder();
+			holder.transform.Find("StickerNumber").GetComponent<Text>().text = string.Empty;
+			holder.transform.Find("ComentsAmmount").GetComponent<Text>().text = string.Empty;
+			holder.transform.Find("LikesAmmount").GetComponent<Text>().text = string.Empty;
+			holder.transform.Find("StickerImage").GetComponent<RawImage>().texture = null;
+			holder.transform.Find("DownloadingIcon").gameObject.SetActive(true);
+			holder.transform.localScale = Vector3.one;
+			holder.GetComponent<StickerHolder>().holderID = holderIndex;
+			holder.GetComponent<Button>().enabled = false;
 			// Holders that AdjustScrollRect turned off for a shorter list come back for this one.
-			gameObject.SetActive(true);
-			num++;
+			holder.SetActive(true);
+			holderIndex++;
 		}
 	}
 
@@ -206,15 +206,15 @@ public class StickerParaPegarManager : MonoBehaviour
 				if (stationaryTime > dragHoldTime) {
 					// Layer mask 256 is bit 8, the layer AddDraggable puts every holder on, so
 					// only holders can be hit.
-					hit2 = Physics2D.Raycast((Vector2)Input.mousePosition, (Vector2)Vector3.forward, 500f, 256);
-					if ((bool)hit2.collider && (bool)hit2.collider.transform.GetComponent<MyDraggable>()) {
+					holderHit = Physics2D.Raycast(Input.mousePosition, Vector3.forward, 500f, 256);
+					if (holderHit.collider && holderHit.collider.transform.GetComponent<MyDraggable>()) {
 						// Holding still over a different sticker while one is held drops the
 						// current one, and the new one is not picked up on that frame.
-						if (currTr && currTr != hit2.collider.transform) {
+						if (currTr && currTr != holderHit.collider.transform) {
 							ReleaseSticker(currTr);
 						} else {
-							if (hit2.collider.transform != currTr) {
-								currTr = hit2.collider.transform;
+							if (holderHit.collider.transform != currTr) {
+								currTr = holderHit.collider.transform;
 								PickSticker (currTr);
 							}	
 						}
@@ -513,15 +513,15 @@ public class StickerParaPegarManager : MonoBehaviour
 		rect.anchoredPosition = stickerContainer.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition - new Vector2 (rect.rect.width + offset, 0f);
 		rect.transform.SetSiblingIndex (0);
 
-		StickerHolder shR = rect.GetComponent<StickerHolder> ();
+		StickerHolder holder = rect.GetComponent<StickerHolder> ();
 		// This is the inverse of BringToEnd: the index goes back one full cycle.
-		shR.ModifyHolderID (-holderCount);
+		holder.ModifyHolderID (-holderCount);
 
 		if (!slideAllTheWayToBeggining) {
-			c = new CSticker (shR.GetNewHolderStickerData (), rect.transform.gameObject);
+			c = new CSticker (holder.GetNewHolderStickerData (), rect.transform.gameObject);
 		}
 
-		shR.ShowHolder (true);
+		holder.ShowHolder (true);
 	}
 
 	private void AdjustScrollRect()
@@ -578,9 +578,9 @@ public class StickerParaPegarManager : MonoBehaviour
 				response = response.Replace("-br", "_br");
 				response = response.Replace("-es", "_es");
 				
-				SeccionInfo S = JsonUtility.FromJson<SeccionInfo>(response);
+				SeccionInfo sectionInfo = JsonUtility.FromJson<SeccionInfo>(response);
 				// int.Parse throws if the album field is not a plain integer.
-				albumID = int.Parse(S.seccion.album);
+				albumID = int.Parse(sectionInfo.seccion.album);
 
 				// The Album scene is reloaded with the new section. The static shortcut ids
 				// survive the scene load, and Start clears them only in "My Stickers".
