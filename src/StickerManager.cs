@@ -63,7 +63,7 @@ public class StickerManager : MonoBehaviour
 
 	private bool showAlbumInfo;
 
-	private int n = 0; // loop var
+	private int missingNumber = 0; // loop var
               // control del scroll infinito
 
 	private bool slideAllTheWayToTheTop;
@@ -308,8 +308,8 @@ public class StickerManager : MonoBehaviour
 			{
 				// Builds the set of sticker numbers the player is missing, which
 				// CheckIfStickerIsMissing reads. Numbers are stored without duplicates.
-				n = data[i]["number"].AsInt;
-				if (!idsStickersFaltantes.Contains(n)) idsStickersFaltantes.Add(n);
+				missingNumber = data[i]["number"].AsInt;
+				if (!idsStickersFaltantes.Contains(missingNumber)) idsStickersFaltantes.Add(missingNumber);
 			}
 		}
 		else
@@ -612,31 +612,31 @@ public class StickerManager : MonoBehaviour
 
 		StickerData sticker;
 		
-		StickerHolder hTs = rect.transform.GetChild(0).GetComponent<StickerHolder>();
-        hTs.ModifyHolderID(-holderCount);
+		StickerHolder holder = rect.transform.GetChild(0).GetComponent<StickerHolder>();
+        holder.ModifyHolderID(-holderCount);
 
         // While the container slides back to the top for a category change, no new Sticker is
         // built; rebuilding during the slide would load data that ClearStickerInfo is about to
         // reset.
         if (!slideAllTheWayToTheTop)
 		{
-			sticker = hTs.GetNewHolderStickerData();
+			sticker = holder.GetNewHolderStickerData();
             new Sticker(sticker, rect.transform.GetChild(0).gameObject);
 		}
 
-		hTs.ShowHolder (true, false);
+		holder.ShowHolder (true, false);
 
 		//------------------------------------
 
-        hTs = rect.transform.GetChild(1).GetComponent<StickerHolder>();
-		hTs.ModifyHolderID(-holderCount);
+        holder = rect.transform.GetChild(1).GetComponent<StickerHolder>();
+		holder.ModifyHolderID(-holderCount);
 
         if (!slideAllTheWayToTheTop)
 		{
-			sticker = hTs.GetNewHolderStickerData();
+			sticker = holder.GetNewHolderStickerData();
 			new Sticker(sticker, rect.transform.GetChild(1).gameObject);
 		}
-        hTs.ShowHolder (true, false);
+        holder.ShowHolder (true, false);
 	}
 
 
@@ -1066,7 +1066,7 @@ public class StickerManager : MonoBehaviour
         bottomLimitVal = (stickerHeight+offset)*Mathf.CeilToInt(stickerCount / 2f)-(stickerHeight + offset) * 2 - offset * 2;
         originalBottomLimitVal = bottomLimitVal;
         int i = 0;
-        int _i = 0;
+        int stickerGosIndex = 0;
         holdersArranged = false;
 
 		List<Figuritas> figusEspecialesList = new List<Figuritas>();
@@ -1129,12 +1129,12 @@ public class StickerManager : MonoBehaviour
             }
             else
             {
-                stickerGos[_i].GetComponent<StickerHolder>().SetHolderStickerData(i, newSticker);
-                stickerGos[_i].GetComponent<StickerHolder>().SetAsSpecialHolder(i, false);
-                Sticker sticker = new Sticker(stickerGos[_i].GetComponent<StickerHolder>().GetNewHolderStickerData(), stickerGos[_i]);
+                stickerGos[stickerGosIndex].GetComponent<StickerHolder>().SetHolderStickerData(i, newSticker);
+                stickerGos[stickerGosIndex].GetComponent<StickerHolder>().SetAsSpecialHolder(i, false);
+                Sticker sticker = new Sticker(stickerGos[stickerGosIndex].GetComponent<StickerHolder>().GetNewHolderStickerData(), stickerGos[stickerGosIndex]);
 
                 // Ring index over the holder pool, wrapping from holderCount-1 back to 0.
-                _i = _i == holderCount - 1 ? 0 : _i + 1;
+                stickerGosIndex = stickerGosIndex == holderCount - 1 ? 0 : stickerGosIndex + 1;
 
                 if (newSticker.id > lastStickerDataIdLoaded)
                 {
@@ -1171,7 +1171,7 @@ public class StickerManager : MonoBehaviour
 
         int currentHolderIndex = -1;
         int tempHolderIndex = 0;
-        int _t = 0;
+        int sideIndex = 0;
 		int rowIndex = 0;
 		int totalRows = 0;
         int ssIndex = 0;
@@ -1184,7 +1184,7 @@ public class StickerManager : MonoBehaviour
 			// every row is taken by a special holder, this never ends.
 			for(; ; )
 			{
-				int _t2 = 0;
+				int holdersWithoutData = 0;
 
             // Maps the half-row counter onto the physical rows. Example: holderCount 14, rowIndex
             // 17 gives page 1 and row (17 - 14) / 2 = 1.
@@ -1208,33 +1208,33 @@ public class StickerManager : MonoBehaviour
                 if (row.GetChild(j).GetComponent<StickerHolder>().specialHolder && 
                     row.GetChild(j).GetComponent<StickerHolder>().GetSubHoldersStickerDataByHolderID(totalRows) == null)
                 {
-                        _t2++;
+                        holdersWithoutData++;
                         continue;
                 }
                 else if(!row.GetChild(j).GetComponent<StickerHolder>().specialHolder && 
 						row.GetChild(j).GetComponent<StickerHolder>().GetNewHolderStickerDataByID(rowIndex) == null) 
                 {
-                    _t2++;
+                    holdersWithoutData++;
                     continue;
                 }
             }
 
-				// _t2 counts holders in the row that have no data at this index. The assignment
-				// happens only when more than five are found, which the code treats as "no special
-				// holder claims this row"; this depends on each row holding 2 normal and 4 special
-				// holders.
-				if (_t2 > 5)
+				// holdersWithoutData counts holders in the row that have no data at this index.
+				// The assignment happens only when more than five are found, which the code treats
+				// as "no special holder claims this row"; this depends on each row holding 2 normal
+				// and 4 special holders.
+				if (holdersWithoutData > 5)
 				{
 					currentHolderIndex = row.GetSiblingIndex();
 
-					row.GetChild(_t).GetComponent<StickerHolder>().SetHolderStickerData(rowIndex, sticker.Value);
+					row.GetChild(sideIndex).GetComponent<StickerHolder>().SetHolderStickerData(rowIndex, sticker.Value);
 
-					Sticker s = new Sticker(row.GetChild(_t).GetComponent<StickerHolder>().GetNewHolderStickerData(), row.GetChild(_t).gameObject);
-					row.GetChild(_t).GetComponent<StickerHolder>().ShowHolder(true, false);
+					Sticker s = new Sticker(row.GetChild(sideIndex).GetComponent<StickerHolder>().GetNewHolderStickerData(), row.GetChild(sideIndex).gameObject);
+					row.GetChild(sideIndex).GetComponent<StickerHolder>().ShowHolder(true, false);
 					rowIndex++;
 
-					// _t alternates between the left (0) and right (1) holder of the row.
-					_t = _t > 0 ? 0 : _t + 1;
+					// sideIndex alternates between the left (0) and right (1) holder of the row.
+					sideIndex = sideIndex > 0 ? 0 : sideIndex + 1;
 					break;
 				}
 				else
