@@ -31,7 +31,7 @@ public class StickerViewManager : MonoBehaviour
     public RawImage stickerBorder;
     private Texture lastBorder;
     private static StickerManager sM;
-    private GameObject tempStickerToVisualize;
+    private GameObject visualizedSticker;
 
     private void Awake()
     {
@@ -46,7 +46,7 @@ public class StickerViewManager : MonoBehaviour
 
     public void SetStickerAndVisualize(GameObject stickerToVisualize)
     {
-        tempStickerToVisualize = stickerToVisualize;
+        visualizedSticker = stickerToVisualize;
         stickerimage.texture = stickerToVisualize.transform.Find("StickerImage").GetComponent<RawImage>().texture;
         // Special stickers keep their number text under "StickerNumberHolder"; regular ones under
         // "StickerNumber". The child names must match exactly or Find returns null.
@@ -189,9 +189,9 @@ public class StickerViewManager : MonoBehaviour
 
             // The on-card counter is incremented from its displayed text, so it must hold a plain
             // integer.
-            int comment = int.Parse(tempStickerToVisualize.transform.Find("ComentsAmmount").GetComponent<Text>().text);
-            comment++;
-            tempStickerToVisualize.transform.Find("ComentsAmmount").GetComponent<Text>().text = comment.ToString();
+            int commentAmount = int.Parse(visualizedSticker.transform.Find("ComentsAmmount").GetComponent<Text>().text);
+            commentAmount++;
+            visualizedSticker.transform.Find("ComentsAmmount").GetComponent<Text>().text = commentAmount.ToString();
         }
         else
         {
@@ -609,11 +609,10 @@ public class StickerViewManager : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            var tempString = www.text;
-            Users temp = JsonUtility.FromJson<Users>(tempString);
+            Users candidates = JsonUtility.FromJson<Users>(www.text);
             // Goes to the challenge scene only when the server lists at least one candidate user;
             // otherwise the error panel is shown.
-            if (temp.users.Length > 0)
+            if (candidates.users.Length > 0)
             {
                 DesafiosManager.externalID = stickerId;
                 FindObjectOfType<InterfaceActions>().ClosePanelAndLoadScene("Desafios");
@@ -639,9 +638,8 @@ public class StickerViewManager : MonoBehaviour
     {
         if (string.IsNullOrEmpty(www.error))
         {
-            var tempString = www.text;
-            Users temp = JsonUtility.FromJson<Users>(tempString);
-            if (temp.users.Length > 0)
+            Users candidates = JsonUtility.FromJson<Users>(www.text);
+            if (candidates.users.Length > 0)
             {
                 IntercambiosManager.externalID = stickerId;
                 FindObjectOfType<InterfaceActions>().ClosePanelAndLoadScene("Intercambios");
