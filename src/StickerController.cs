@@ -19,7 +19,7 @@ public class StickerController : MonoBehaviour {
 	public Text stickerNumberText;
 	public Text stickerCommentsText;
 	public Text stickerLikesText;
-    Texture tmpBorder;
+    Texture stickerBorder;
 
 	bool debugFlag = true;
 
@@ -35,7 +35,7 @@ public class StickerController : MonoBehaviour {
     // Un get extra de la figurita
     public Texture GetStickerBorder()
     {
-        return tmpBorder;
+        return stickerBorder;
     }
 
     //Lo que realmente se carga en el objeto
@@ -46,7 +46,7 @@ public class StickerController : MonoBehaviour {
 		stickerImage.sprite = stickerInfo.GetStickerImage();
         GetComponent<RawImage>().texture = stickerInfo.GetStickerBorder();
         // Kept so the frame can be read back later through GetStickerBorder.
-        tmpBorder = stickerInfo.GetStickerBorder();
+        stickerBorder = stickerInfo.GetStickerBorder();
 
     }
 

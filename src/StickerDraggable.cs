@@ -41,18 +41,18 @@ public class StickerDraggable : MonoBehaviour, IBeginDragHandler, IDragHandler, 
     public void OnEndDrag(PointerEventData eventData)
     {
         // A 2D raycast at the drop point finds the slot under the sticker.
-        RaycastHit2D inter = Physics2D.Raycast(transform.position, Vector3.forward);
-        if (inter.collider != null)
-            print(inter.collider.name);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector3.forward);
+        if (hit.collider != null)
+            print(hit.collider.name);
         // The sticker's own collider is excluded so it is not taken for its own target.
-        if (inter.collider != null && inter.collider != GetComponent<BoxCollider2D>())
+        if (hit.collider != null && hit.collider != GetComponent<BoxCollider2D>())
         {
             print(stickerID);
-            if (inter.transform.gameObject.GetComponent<StickerHolder>())
-                print(inter.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().id);
-            if (inter.transform.gameObject.GetComponent<StickerHolder>() && inter.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().id == stickerID)
+            if (hit.transform.gameObject.GetComponent<StickerHolder>())
+                print(hit.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().id);
+            if (hit.transform.gameObject.GetComponent<StickerHolder>() && hit.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().id == stickerID)
             {
-                if (inter.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().pegada)
+                if (hit.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().pegada)
                 {
                     print("FAIL DUDE");
 
@@ -60,8 +60,8 @@ public class StickerDraggable : MonoBehaviour, IBeginDragHandler, IDragHandler, 
                 else
                 {
                     print("Sticker pasted. YEY");
-                    Debug.Log(inter.transform.name + "END");
-                    inter.transform.Find("StickerImage").GetComponent<UnityEngine.UI.RawImage>().texture = transform.Find("StickerImage").GetComponent<UnityEngine.UI.RawImage>().texture;
+                    Debug.Log(hit.transform.name + "END");
+                    hit.transform.Find("StickerImage").GetComponent<UnityEngine.UI.RawImage>().texture = transform.Find("StickerImage").GetComponent<UnityEngine.UI.RawImage>().texture;
                     // Refreshes the list of stickers still waiting to be pasted.
                     GameObject.Find("Stickers ScrollView").GetComponent<StickerParaPegarManager>().GetFiguritasParaPegar();
                 }

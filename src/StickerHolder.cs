@@ -268,7 +268,7 @@ public class StickerHolder : MonoBehaviour {
                 holders[i].ShowHolder(show);
             }
         }
-        var canvas = GetComponentsInChildren<CanvasRenderer>();
+        var renderers = GetComponentsInChildren<CanvasRenderer>();
         // Hidden by scaling to zero and culling the renderers, not by deactivating, so the object
         // keeps running its scripts.
         GetComponent<RectTransform>().localScale = show ? Vector3.one : Vector3.zero;
@@ -278,9 +278,9 @@ public class StickerHolder : MonoBehaviour {
         if (GetComponent<UnityEngine.UI.Button>())
             GetComponent<UnityEngine.UI.Button>().enabled = show;
 
-        foreach (CanvasRenderer canva in canvas)
+        foreach (CanvasRenderer canvasRenderer in renderers)
         {
-            canva.cull = !show;
+            canvasRenderer.cull = !show;
         }
         visible = show;
     }
