@@ -18,7 +18,7 @@ public class AlbumScrollSnap : MonoBehaviour
     float[] distReposition;
     bool dragging = false;
     int bttnDistance;
-    int minButtonsNum;
+    int nearestButtonIndex;
     int bttnLenght;
 
     void Start()
@@ -79,13 +79,13 @@ public class AlbumScrollSnap : MonoBehaviour
         {
             if (minDistance == distance[i])
             {
-                minButtonsNum = i;
+                nearestButtonIndex = i;
             }
         }
 
         if (!dragging)
         {
-            LearpToBttn(-bttns[minButtonsNum].anchoredPosition.x);
+            LearpToBttn(-bttns[nearestButtonIndex].anchoredPosition.x);
         }
     }
 

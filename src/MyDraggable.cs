@@ -64,15 +64,15 @@ public class MyDraggable : MonoBehaviour {
 		GetComponent<BoxCollider2D>().enabled = false; //desactivamos el collider al solar el dibujo
 		RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector3.forward);
 		if ( hit.collider!=null && hit.collider != GetComponent<BoxCollider2D>()){ //comprobamos que el dibujo se ha soltado dentro del contorno de una imagen
-			StickerHolder stHolBox = hit.transform.gameObject.GetComponent<StickerHolder>();
-			if(stHolBox != null){
-				if(stHolBox.GetNewHolderStickerData()!= null){ //comprobamos que el gameobject tiene informacion acerca de su sticker
+			StickerHolder targetHolder = hit.transform.gameObject.GetComponent<StickerHolder>();
+			if(targetHolder != null){
+				if(targetHolder.GetNewHolderStickerData()!= null){ //comprobamos que el gameobject tiene informacion acerca de su sticker
 					print (hit.transform.gameObject.GetComponent<StickerHolder>().GetNewHolderStickerData().id);
 					// Only a slot with the same id accepts the sticker.
-					if(stHolBox.GetNewHolderStickerData().id==stickerID){ //comparamos los Ids de los dibujos
+					if(targetHolder.GetNewHolderStickerData().id==stickerID){ //comparamos los Ids de los dibujos
 						IsDragging = false;
 						// An already-stuck slot sends the sticker back to the bar.
-						if(stHolBox.GetNewHolderStickerData().pegada==true){
+						if(targetHolder.GetNewHolderStickerData().pegada==true){
 							print("FAIL ");
 							Drop();
 						}
@@ -81,11 +81,11 @@ public class MyDraggable : MonoBehaviour {
 							// A normal sticker is stuck with -1 and its data removed. A special
 							// one keeps its data and passes its sibling index.
 							if(GetComponent<StickerHolder>().specialSticker==false){
-								StickerManager.StickTheSticker(GetComponent<StickerHolder>().GetNewHolderStickerData(), stHolBox.gameObject,-1); //Pegamos el dibuo
+								StickerManager.StickTheSticker(GetComponent<StickerHolder>().GetNewHolderStickerData(), targetHolder.gameObject,-1); //Pegamos el dibuo
 								GetComponent<StickerHolder>().DeleteHolderStickerData();
 							}
 							else{
-								StickerManager.StickTheSticker(GetComponent<StickerHolder>().GetNewHolderStickerData(), stHolBox.gameObject, transform.GetSiblingIndex());
+								StickerManager.StickTheSticker(GetComponent<StickerHolder>().GetNewHolderStickerData(), targetHolder.gameObject, transform.GetSiblingIndex());
 							}
 							Drop();
 						}
