@@ -196,10 +196,10 @@ public class AlbumServices : MonoBehaviour
     /// <para>Pre-Cond.- Use for retrieving the stickers of a page.</para>
     /// <para>Post-Cond.- The stickers are handed to the album UI once the server answers.</para>
     /// </summary>
-    public static void PaginaFetch(int sectionId)
+    public static void PaginaFetch(int pageId)
     {
         Request.SetHeader("Content-Type", string.Empty);
-        Request.DoOnServer("api/v1/pagina/fetch/" + sectionId, true, CallbackPaginaFetch);
+        Request.DoOnServer("api/v1/pagina/fetch/" + pageId, true, CallbackPaginaFetch);
         // Each call opens its own loader, and each CallbackPaginaFetch removes one. PagineFetches
         // calls this once per page, so the opens and closes pair up per request.
         Loader.InstanceLoader();
@@ -296,7 +296,7 @@ public class AlbumServices : MonoBehaviour
             LogAction(sectionAndOthers);
             // Only Portuguese chooses the name_br text. Every other language, not just Spanish,
             // falls back to name_es.
-            if ((int)LanguageManager.languageID == (int)SystemLanguage.Portuguese)
+            if (LanguageManager.languageID == (int)SystemLanguage.Portuguese)
             {
                 // The GoogleAnalyticsV4 LogEvent arguments are category, action, label and value.
                 // Here the label is the section id and the value is always 0.
