@@ -71,7 +71,7 @@ public class FriendStickerPanelController : MonoBehaviour
 		if(isChallenge)
 		{
 			// Language id 28 selects Portuguese text; every other id falls back to Spanish.
-			if(LanguageManager.languageID == 28)
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				mainSign.SetText ("¡Estes são os adesivos\nvocê pode desafiar!");
 			}
@@ -82,7 +82,7 @@ public class FriendStickerPanelController : MonoBehaviour
 		}
 		else
 		{
-			if(LanguageManager.languageID == 28)
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				mainSign.SetText ("¡Estes são os adesivos\nvocê pode trocar!");
 			}
@@ -159,7 +159,7 @@ public class FriendStickerPanelController : MonoBehaviour
 
 		if (friendsStickers.Length == 0) 
 		{
-			if(LanguageManager.languageID == 28)
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				EmptyText.text = "<color=#791352>" + stickerOwnerUsername + "</color> atualmente não tem adesivos disponíveis.\n\ntente mais tarde";
 			}

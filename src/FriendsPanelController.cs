@@ -153,7 +153,7 @@ public class FriendsPanelController : MonoBehaviour
 	{
 		Loader.DestroyLoader ();
 
-		if(LanguageManager.languageID == 28)
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 		{
 			popUp.SetSignMessage("Agora você deve esperar para o seu amigo para responder");
 		}
@@ -175,7 +175,7 @@ public class FriendsPanelController : MonoBehaviour
 	{
 		Loader.DestroyLoader ();
 
-		if(LanguageManager.languageID == 28)
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 		{
 			popUp.SetSignMessage("O adesivo seleccionado e foi usada");
 		}
@@ -192,7 +192,7 @@ public class FriendsPanelController : MonoBehaviour
 	{
 		Loader.DestroyLoader ();
 
-		if(LanguageManager.languageID == 28)
+		if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 		{
 			popUp.SetSignMessage("Sentimos muito. Houve um erro, por favor tente mais tarde");
 		}

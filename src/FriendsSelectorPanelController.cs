@@ -75,7 +75,7 @@ public class FriendsSelectorPanelController : MonoBehaviour
         FriendDataManager.GetFriendStickers(myFriend.id, false);
 
         // Language id 28 gets Portuguese text; every other id falls back to Spanish.
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             actionBannerIntercambios.text = "¡Estes são os adesivos\nvocê pode trocar!";
         else
             actionBannerIntercambios.text = "¡Estos son los stickers\nque puedes intercambiar!";
@@ -87,7 +87,7 @@ public class FriendsSelectorPanelController : MonoBehaviour
         stickerManager.SetChallenge(myFriend.id,true);
         FriendDataManager.GetFriendStickers(myFriend.id, true);
 
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             actionBanner.text = "¡Estes são os adesivos\nvocê pode desafiar!";
         else
             actionBanner.text = "¡Estos son los stickers\nque puedes desafiar!";
@@ -110,7 +110,7 @@ public class FriendsSelectorPanelController : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        if(LanguageManager.languageID== 28)
+        if(LanguageManager.languageID== (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             challengesWonText = "Desafios Ganhou: ";
             ButtonSwap.SetText("Swaps!");

@@ -40,7 +40,7 @@ public class InviteFriendsForm : MonoBehaviour
 
     public void InvitationSentOk()
     {
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             PopUp.SetSignMessage("Convite enviado amizade. Agora você deve esperar os seus amigos para se registrar para adicionar créditos");
             // No callback, so "invite more" only closes the pop-up and leaves the form open for
@@ -60,7 +60,7 @@ public class InviteFriendsForm : MonoBehaviour
     public void InvitationAlreayDone()
     {
         // Already-invited shows the same text as a fresh invitation.
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             PopUp.SetSignMessage("Convite enviado amizade. Agora você deve esperar os seus amigos para se registrar para adicionar créditos");
         else
             PopUp.SetSignMessage("Invitación de amistad enviada.\nAhora debes esperar que tu amigo\nse registre para sumar los creditos");
@@ -70,7 +70,7 @@ public class InviteFriendsForm : MonoBehaviour
     
     public void InvitationUserAlreayExists()
     {
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             PopUp.SetSignMessage("O usuário já existe no sistema");
         else
              PopUp.SetSignMessage("El usuario ya existe en el sistema");
@@ -80,7 +80,7 @@ public class InviteFriendsForm : MonoBehaviour
 
     public void InvitationErrorUnknown()
     {
-        if(LanguageManager.languageID == 28)
+        if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             PopUp.SetSignMessage("Houve um convite erro desconocido.La não pôde ser enviado Tente novamente mais tarde");
         else
             PopUp.SetSignMessage("Hubo un error desconocido.\nLa invitacion no pudo ser enviada\nintentalo mas tarde");
@@ -101,7 +101,7 @@ public class InviteFriendsForm : MonoBehaviour
     void Awake()
     {
 
-        if(LanguageManager.languageID== 28)
+        if(LanguageManager.languageID== (int)LanguageManager.LanguagesIds.PORTUGUESE)
         {
             MessageText.text = "<color=#e5036e>Convide seus amigos para jogar</color>\n<color=#7a1453>¡Cada usuário registrado\nobter 100 créditos gratuitos!</color>";
             ActionText.text = "E-mail meu amigo:";
