@@ -15,7 +15,7 @@ public class FriendDataManager : MonoBehaviour
 	FriendObject[] userFriendsObject;
 	Dictionary<int, FriendSticker[]> friendStickers;
 
-	int stickersMissedByStickersedError = 0;
+	int friendsWithAllStickersReserved = 0;
 
 	#region Service Control Values
 
@@ -239,10 +239,10 @@ public class FriendDataManager : MonoBehaviour
 	/// </summary>
 	public static FriendSticker[] FriendStickers(int friendId)
 	{
-		if(!instance.friendStickers.ContainsKey(friendId) && instance.friendStickers.Count + instance.stickersMissedByStickersedError == instance.userFriendsObject.Length)
+		if(!instance.friendStickers.ContainsKey(friendId) && instance.friendStickers.Count + instance.friendsWithAllStickersReserved == instance.userFriendsObject.Length)
 		{
 			instance.friendStickers.Add(friendId, new FriendSticker[0]);
-			instance.stickersMissedByStickersedError--;
+			instance.friendsWithAllStickersReserved--;
 		}
 
 		for(int i = 0; i < instance.friendStickers[friendId].Length; i++)
@@ -293,7 +293,7 @@ public class FriendDataManager : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode userFriends = SimpleJSON.JSONNode.Parse(www.text);
-			var queFriends = new List<FriendObject>();
+			var friendList = new List<FriendObject>();
 
 			for (int i = 0; i < userFriends.Count; i++)
 			{
@@ -310,10 +310,10 @@ public class FriendDataManager : MonoBehaviour
 				f.levelNumber = userFriends [i] ["logros"] ["nivel_numero"].AsInt;
 				f.nextBound = userFriends [i] ["logros"] ["next_bound"].AsInt;
 
-				queFriends.Add(f);
+				friendList.Add(f);
 
 			}
-			instance.userFriendsObject = queFriends.ToArray();
+			instance.userFriendsObject = friendList.ToArray();
 		} 
 		else 
 		{
@@ -346,7 +346,7 @@ public class FriendDataManager : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode stickers = SimpleJSON.JSONNode.Parse(www.text);
-			var queStickers = new List<FriendSticker>();
+			var stickerList = new List<FriendSticker>();
 			// In this response the stickers sit under "figuritas" and the owner under "user_id";
 			// the swap response is read as an array at its root instead.
 			if (stickers.Count != 0) 
@@ -360,23 +360,23 @@ public class FriendDataManager : MonoBehaviour
 					s.commentsAmount = stickers ["figuritas"] [i] ["comments"].AsInt;
 					s.imageLink = stickers ["figuritas"] [i] ["image"].Value;
 					s.probability = stickers["figuritas"][i]["probability"].AsInt;
-					queStickers.Add (s);
+					stickerList.Add (s);
 
 				}
 				var panelController = FindObjectOfType<FriendsPanelController>();
-				panelController.PrepareStickers(queStickers.ToArray());
+				panelController.PrepareStickers(stickerList.ToArray());
 			}
 			// The cache always gets an entry for the owner, empty when no stickers came back, so
 			// FriendStickers can index it without a missing key.
-			if(queStickers.Count != 0)
+			if(stickerList.Count != 0)
 			{
 				if(!instance.friendStickers.ContainsKey(stickers["user_id"].AsInt))
 				{
-					instance.friendStickers.Add(stickers["user_id"].AsInt, queStickers.ToArray());
+					instance.friendStickers.Add(stickers["user_id"].AsInt, stickerList.ToArray());
 				}
 				else
 				{
-					instance.friendStickers[stickers["user_id"].AsInt] = queStickers.ToArray();
+					instance.friendStickers[stickers["user_id"].AsInt] = stickerList.ToArray();
 				}	
 			}
 			else
@@ -401,7 +401,7 @@ public class FriendDataManager : MonoBehaviour
 
 			if(error["exception"]["errorCode"].Value == "error.todasReservadasParaDesafios")
 			{
-				instance.stickersMissedByStickersedError++;
+				instance.friendsWithAllStickersReserved++;
 			}
 			else
 			{
@@ -427,7 +427,7 @@ public class FriendDataManager : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode stickers = SimpleJSON.JSONNode.Parse(www.text);
-			var queStickers = new List<FriendSticker>();
+			var stickerList = new List<FriendSticker>();
 			if (stickers.Count != 0) 
 			{
 				for (int i = 0; i < stickers.Count; i++) 
@@ -439,21 +439,21 @@ public class FriendDataManager : MonoBehaviour
 					s.commentsAmount = stickers[i] ["comments"].AsInt;
 					s.imageLink = stickers[i] ["image"].Value;
 					s.probability = stickers[i]["probability"].AsInt;
-					queStickers.Add (s);
+					stickerList.Add (s);
 				}
 				var panelController = FindObjectOfType<FriendsPanelController>();
-				panelController.PrepareStickers(queStickers.ToArray());
+				panelController.PrepareStickers(stickerList.ToArray());
 			}
 
-			if(queStickers.Count != 0)
+			if(stickerList.Count != 0)
 			{
 				if(!instance.friendStickers.ContainsKey(friendId))
 				{
-					instance.friendStickers.Add(friendId, queStickers.ToArray());
+					instance.friendStickers.Add(friendId, stickerList.ToArray());
 				}
 				else
 				{
-					instance.friendStickers[friendId] = queStickers.ToArray();
+					instance.friendStickers[friendId] = stickerList.ToArray();
 				}	
 			}
 			else
@@ -474,7 +474,7 @@ public class FriendDataManager : MonoBehaviour
 
 			if(error["exception"]["errorCode"].Value == "error.todasReservadasParaDesafios")
 			{
-				instance.stickersMissedByStickersedError++;
+				instance.friendsWithAllStickersReserved++;
 			}
 			else
 			{
@@ -515,7 +515,7 @@ public class FriendDataManager : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode body = SimpleJSON.JSONNode.Parse(www.text);
-			response = (string)body["resultCode"];
+			response = body["resultCode"];
 			ProgressDataManager.CheckForAchievementsUpdate ();
 		} 
 		else if (www.error.Contains("412"))
