@@ -23,15 +23,15 @@ public class FriendObject {
 	/// </summary>
 	public int GetChallengesWon(){
 
-		int challengeWons;
+		int challengesWon;
 		ProgressDataManager.Achievement achievement;
 		if(achievements.TryGetValue(ProgressDataManager.AchievementsType.CHALLENGES_WON, out achievement)){
-			challengeWons = achievement.value;
+			challengesWon = achievement.value;
 		}else{
-			challengeWons = 0;
+			challengesWon = 0;
 		}
 
-		return challengeWons;
+		return challengesWon;
 	}
 
 	public IEnumerator SetupFriendImage() {

@@ -23,9 +23,9 @@ public class FriendStickerPanelController : MonoBehaviour
 	/// Each container gets two stickers taken in turn from a circular cursor, then swapped in
 	/// place. With 3 stickers and 2 containers the indexes are 0,1 and then 2,0.
 	/// </summary>
-	public void SetStickersItems(FriendSticker[] fsc, string owner, bool challenge)
+	public void SetStickersItems(FriendSticker[] stickersToShow, string owner, bool challenge)
 	{
-		friendsStickers = fsc;
+		friendsStickers = stickersToShow;
 		stickerOwnerUsername = owner;
 		isChallenge = challenge;
 
@@ -51,9 +51,7 @@ public class FriendStickerPanelController : MonoBehaviour
 					stickers[j] = friendsStickers[lastStickerIdLoaded];
 				}
 
-				FriendSticker f = new FriendSticker();
-
-				f = stickers[0];
+				FriendSticker f = stickers[0];
 				stickers[0] = stickers[1];
 				stickers[1] = f;
 
@@ -111,9 +109,7 @@ public class FriendStickerPanelController : MonoBehaviour
 				{
 					lastStickerIdLoaded++;
 
-					FriendSticker f = new FriendSticker();
-
-					f = stickers[0];
+					FriendSticker f = stickers[0];
 					stickers[0] = stickers[1];
 					stickers[1] = f;
 
