@@ -44,12 +44,12 @@ public class AmigosADesafiar : MonoBehaviour
     {
         firstTime = true;
 
-        if (FetchAmigosParaDesafiar.myDta.Count>0)
+        if (FetchAmigosParaDesafiar.fetchedFriends.Count>0)
         {
 
             // A new friend id is taken only when there are more than three friends; otherwise the
             // card keeps its current one and only refreshes its info.
-            if (FetchAmigosParaDesafiar.myDta.Count > 3)
+            if (FetchAmigosParaDesafiar.fetchedFriends.Count > 3)
             {
 
             friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_m") as Texture;

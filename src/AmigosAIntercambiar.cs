@@ -51,9 +51,9 @@ public class AmigosAIntercambiar : MonoBehaviour {
 
         // With no friends loaded nothing changes; with more than three the card is reset to a
         // placeholder and given a new id.
-        if(FetchAmigosParaIntercambiar.myDta.Count > 0)
+        if(FetchAmigosParaIntercambiar.fetchedFriends.Count > 0)
         {
-            if(FetchAmigosParaIntercambiar.myDta.Count > 3)
+            if(FetchAmigosParaIntercambiar.fetchedFriends.Count > 3)
             {
                 friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_m") as Texture;
                 friendName.text = string.Empty;
@@ -78,18 +78,18 @@ public class AmigosAIntercambiar : MonoBehaviour {
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        bool left = false;
+        bool side = false;
 
         if (col.name == "Trigger+1")
         {
-            left = true;
-            SetID(left);
+            side = true;
+            SetID(side);
         }
 
         if (col.name == "Trigger-1")
         {
-            left = false;
-            SetID(left);
+            side = false;
+            SetID(side);
         }
 
         if (col.name == "TriggerCenter")

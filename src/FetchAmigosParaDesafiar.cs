@@ -9,7 +9,7 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 	public GameObject errorMsj;
 
 	private List<int> initialIDs = new List<int>();
-	static public Dictionary<int, UsersData> myDta = new Dictionary<int, UsersData>();
+	static public Dictionary<int, UsersData> fetchedFriends = new Dictionary<int, UsersData>();
 	public string figuToUseId;
 	public string friendToUseID;
 
@@ -36,7 +36,7 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 	}
 
 	public void CleanFriends () {
-		myDta.Clear();
+		fetchedFriends.Clear();
 		for (int i = 0; i < amigos.Count; i++) {
 			amigos[i].friendPick.GetComponent<RawImage>().texture = null;
 			amigos[i].friendName.text = string.Empty;
@@ -71,10 +71,9 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 			AskForFriend();
 		}else{
 			if(string.IsNullOrEmpty(www.error)){
-				var fetchData = www.text;
-				var dataObj = JsonUtility.FromJson<Users>(fetchData);
+				var dataObj = JsonUtility.FromJson<Users>(www.text);
 				for (int i = 0; i < dataObj.users.Length; i++) {
-					myDta.Add(i,dataObj.users[i]);
+					fetchedFriends.Add(i,dataObj.users[i]);
 				}
                 if (dataObj.users.Length > 0)
                 { //if there is data, it goes on a loop to fill the cards
@@ -99,10 +98,10 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 	}
 
 	public int CheckID (AmigosADesafiar aAI, bool side) { //en caso de elegir otro amigo, para no tener los mismos comentarios
-		int r = 0;
+		int newID = 0;
 		AmigosADesafiar current = amigos[0];
 
-		int max = myDta.Count - 1;
+		int max = fetchedFriends.Count - 1;
 		if(side)
 		{ //si es derecha
 			for (int i = 0; i < amigos.Count; i++) {
@@ -110,18 +109,18 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 					current = amigos[i];
 				}
 			}
-			r = current.friendCardID + 1;
-			if(r > max){
-				r = 0;
+			newID = current.friendCardID + 1;
+			if(newID > max){
+				newID = 0;
 				for (int i = 0; i < amigos.Count; i++) {
-					if(r == amigos[i].friendCardID){
-					r = amigos[i].friendCardID + 1;
+					if(newID == amigos[i].friendCardID){
+					newID = amigos[i].friendCardID + 1;
 				}
 			}
 		}
 		for (int i = 0; i < amigos.Count; i++) { //check ids of friends to fill
-			if(r == amigos[i].friendCardID){
-				r = amigos[i].friendCardID + 1;
+			if(newID == amigos[i].friendCardID){
+				newID = amigos[i].friendCardID + 1;
 			}
 		}
 	}else{ //if left
@@ -130,39 +129,37 @@ public class FetchAmigosParaDesafiar : MonoBehaviour
 				current = amigos[i];
 			}
 		}
-		r = current.friendCardID - 1;
-		if(r < 0){
-			r = max;
+		newID = current.friendCardID - 1;
+		if(newID < 0){
+			newID = max;
 			for (int i = 0; i < amigos.Count; i++) {
-				if(r == amigos[i].friendCardID){
-					r = amigos[i].friendCardID - 1;
+				if(newID == amigos[i].friendCardID){
+					newID = amigos[i].friendCardID - 1;
 				}
 			}
 		}
 		for (int i = 0; i < amigos.Count; i++) {
-			if(r == amigos[i].friendCardID){
-				r = amigos[i].friendCardID - 1;
+			if(newID == amigos[i].friendCardID){
+				newID = amigos[i].friendCardID - 1;
 			}
 		}
 	}
-	return r;
+	return newID;
 }
 
 	public void SetInfo (AmigosADesafiar amigo) {//when asking for profile info, this is filled
-		if(!myDta.ContainsKey(amigo.friendCardID)) return;
-		amigo.friendName.text = myDta[amigo.friendCardID].username;
-		amigo.friendID = myDta[amigo.friendCardID].id;
-		amigo.url = myDta[amigo.friendCardID].image;
-		amigo.gender = myDta[amigo.friendCardID].gender;
-		amigo.lvl = myDta[amigo.friendCardID].logros.nivel;
+		if(!fetchedFriends.ContainsKey(amigo.friendCardID)) return;
+		amigo.friendName.text = fetchedFriends[amigo.friendCardID].username;
+		amigo.friendID = fetchedFriends[amigo.friendCardID].id;
+		amigo.url = fetchedFriends[amigo.friendCardID].image;
+		amigo.gender = fetchedFriends[amigo.friendCardID].gender;
+		amigo.lvl = fetchedFriends[amigo.friendCardID].logros.nivel;
 		if(amigo.url != string.Empty){
 			UIdata.DoSetImage(Request.server+amigo.url,amigo.friendPick);
 		}else if(amigo.gender == "F"){
-            var img = Resources.Load("avatar_usuario_f") as Texture;
-            amigo.friendPick.GetComponent<RawImage>().texture = img;
+            amigo.friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_f") as Texture;
 		}else{
-			var img = Resources.Load("avatar_usuario_m") as Texture;
-            amigo.friendPick.GetComponent<RawImage>().texture = img;
+            amigo.friendPick.GetComponent<RawImage>().texture = Resources.Load("avatar_usuario_m") as Texture;
 		}
 		SetLvl(amigo.lvl);
 

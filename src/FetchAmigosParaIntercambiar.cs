@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Drives a row of friend slots that page through the server's suggested friends; each slot shows
-/// the friend whose index in myDta equals its friendCardID.
+/// the friend whose index in fetchedFriends equals its friendCardID.
 /// </summary>
 public class FetchAmigosParaIntercambiar : MonoBehaviour {
 
@@ -25,7 +25,7 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
   /// Static and keyed 0..n-1 by position in the server response, so it is shared by every instance
   /// and must be cleared before each refill or Add throws on a duplicate key.
   /// </summary>
-  public static Dictionary<int, UsersData> myDta = new Dictionary<int, UsersData>();
+  public static Dictionary<int, UsersData> fetchedFriends = new Dictionary<int, UsersData>();
 
   void Start()
   {
@@ -49,7 +49,7 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
 
   public void CleanFriends()
   {
-    myDta.Clear();
+    fetchedFriends.Clear();
 
     for (int i = 0; i < amigos.Count; i++)
     {
@@ -86,13 +86,11 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
   {
     if ( string.IsNullOrEmpty( www.error ) )
     {
-      string data = www.text;
-      
-      Users users = JsonUtility.FromJson<Users>(data);
+      Users users = JsonUtility.FromJson<Users>(www.text);
       for (int i = 0; i < users.users.Length; i++)
       {
         // Keys are the array positions, which is what CheckID and SetInfo look up.
-        myDta.Add(i, users.users[i]);
+        fetchedFriends.Add(i, users.users[i]);
 
       }
 
@@ -128,26 +126,26 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
   public int CheckID(AmigosAIntercambiar aAI, bool side)
   {
     int newID = 0;
-    AmigosAIntercambiar localAIntercambio = amigos[0];
-    // Highest valid key in myDta; with no friends this is -1.
-    int totalAmigos = (myDta.Count-1);
+    AmigosAIntercambiar edgeAmigo = amigos[0];
+    // Highest valid key in fetchedFriends; with no friends this is -1.
+    int lastFriendIndex = (fetchedFriends.Count-1);
     if (side)
     {
       
 
       for (int i = 0; i < amigos.Count; i++)
       {
-        if (amigos[i].friendCardID > localAIntercambio.friendCardID)
+        if (amigos[i].friendCardID > edgeAmigo.friendCardID)
         {
-          localAIntercambio = amigos[i];
+          edgeAmigo = amigos[i];
 
         }
       }
 
-      newID = localAIntercambio.friendCardID + 1;
+      newID = edgeAmigo.friendCardID + 1;
 
 
-      if (newID > totalAmigos)
+      if (newID > lastFriendIndex)
       {
         newID = 0;
         for (int i = 0; i < amigos.Count; i++)
@@ -177,17 +175,17 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
     {
       for (int i = 0; i < amigos.Count; i++)
       {
-        if (amigos[i].friendCardID < localAIntercambio.friendCardID)
+        if (amigos[i].friendCardID < edgeAmigo.friendCardID)
         {
-          localAIntercambio = amigos[i];
+          edgeAmigo = amigos[i];
         }
       }
-      newID = localAIntercambio.friendCardID - 1;
+      newID = edgeAmigo.friendCardID - 1;
 
      
       if (newID < 0)
       {
-        newID = totalAmigos;
+        newID = lastFriendIndex;
         for (int i = 0; i < amigos.Count; i++)
         {
           if (newID == amigos[i].friendCardID)
@@ -216,13 +214,13 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
   {
 
     // Indexes past the fetched friends leave the slot unchanged.
-    if (myDta.ContainsKey(amigo.friendCardID))
+    if (fetchedFriends.ContainsKey(amigo.friendCardID))
     {
-      amigo.friendName.text = myDta[amigo.friendCardID].username;
-      amigo.friendID = myDta[amigo.friendCardID].id;
-      amigo.url = myDta[amigo.friendCardID].image;
-      amigo.gender = myDta[amigo.friendCardID].gender;
-      amigo.lvl = myDta[amigo.friendCardID].logros.nivel;
+      amigo.friendName.text = fetchedFriends[amigo.friendCardID].username;
+      amigo.friendID = fetchedFriends[amigo.friendCardID].id;
+      amigo.url = fetchedFriends[amigo.friendCardID].image;
+      amigo.gender = fetchedFriends[amigo.friendCardID].gender;
+      amigo.lvl = fetchedFriends[amigo.friendCardID].logros.nivel;
 
       // A friend without a picture gets the gender default avatar instead of a download.
       if (amigo.url != string.Empty)
@@ -247,11 +245,11 @@ public class FetchAmigosParaIntercambiar : MonoBehaviour {
 
   }
 
-  private void SetImageCallback(WWW www, GameObject amigoTemp)
+  private void SetImageCallback(WWW www, GameObject amigoPick)
   {
     if ( string.IsNullOrEmpty( www.error ) )
     {
-      UIdata.DoSetImage( www.url, amigoTemp );
+      UIdata.DoSetImage( www.url, amigoPick );
     }
     else
     {
