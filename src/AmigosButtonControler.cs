@@ -33,8 +33,8 @@ public class AmigosButtonControler : MonoBehaviour
             {
                 // Alpha is not clamped and d can be zero; a button at the centre gets an infinite
                 // or very large value.
-                float oppacitySize = 0.1f + (MinDistance / d);
-                image.color = new Color(1, 1, 1, oppacitySize + alphaOffset);
+                float opacity = 0.1f + (MinDistance / d);
+                image.color = new Color(1, 1, 1, opacity + alphaOffset);
             }
             // At d equal to MinDistance the scale is 1.5, which is clamped to 1.1; far buttons
             // shrink toward 0.5.

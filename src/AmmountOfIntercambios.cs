@@ -12,7 +12,6 @@ public class AmmountOfIntercambios : MonoBehaviour {
 	
     void Initialize()
     {
-        string pick = User.data.intercambiosExtras;
-        ammount.text = pick;
+        ammount.text = User.data.intercambiosExtras;
     }
 }
