@@ -43,9 +43,7 @@ public class Intercambios : MonoBehaviour
     {
         if (string.IsNullOrEmpty( www.error ) )
         {
-            string data = www.text;
-
-            IntercambiosAll iData = JsonUtility.FromJson<IntercambiosAll>(data);
+            IntercambiosAll iData = JsonUtility.FromJson<IntercambiosAll>(www.text);
 
             if (iData.data != null)
             {
@@ -90,9 +88,7 @@ public class Intercambios : MonoBehaviour
     {
         if (string.IsNullOrEmpty( www.error ) )
         {
-            string data = www.text;
-
-            IntercambiosAll iData = JsonUtility.FromJson<IntercambiosAll>(data);
+            IntercambiosAll iData = JsonUtility.FromJson<IntercambiosAll>(www.text);
 
             if (iData.data != null)
             {
@@ -148,9 +144,8 @@ public class Intercambios : MonoBehaviour
         if (string.IsNullOrEmpty(www.error))
         {
             Debug.Log( www.text );
-            bool reboot = true;
             // True tells the manager to refresh after showing its message.
-            GameObject.Find("Canvas").GetComponent<IntercambiosManager>().SetMsj(reboot);
+            GameObject.Find("Canvas").GetComponent<IntercambiosManager>().SetMsj(true);
 
       GoogleAnalyticsV4.instance.LogEvent("Intercambio", "Intercambio_Enviado", "Genera un intercambio", 0);
             
@@ -207,8 +202,7 @@ public class Intercambios : MonoBehaviour
     {
       if (string.IsNullOrEmpty(www.error))
       {
-        string info = www.text;
-        FinalizarIntercambio fD = JsonUtility.FromJson<FinalizarIntercambio>(info);
+        FinalizarIntercambio fD = JsonUtility.FromJson<FinalizarIntercambio>(www.text);
         FinalizarIntercambioMng.instance.SetInfo(fD);
 
         ProgressDataManager.CheckForAchievementsUpdate();        
@@ -247,8 +241,7 @@ public class Intercambios : MonoBehaviour
 
       GoogleAnalyticsV4.instance.LogEvent("Intercambio", "Intercambio_Rechazado", "rechaza un intercambio", 0);
 
-            IntercambiosManager iM = FindObjectOfType<IntercambiosManager>();
-            iM.CallbackRechazar();
+            FindObjectOfType<IntercambiosManager>().CallbackRechazar();
     
     
     }
