@@ -170,7 +170,7 @@ public class IntercambiosManager : MonoBehaviour {
 		}
 		for (int i = 0; i < cards.Count; i++) {
 			cards[i].GetComponent<StickerHolder>().ResetStickerHolder();
-			cards[i].GetComponent<StickerHolder>().holderID = (int)i;
+			cards[i].GetComponent<StickerHolder>().holderID = i;
 		}
 		switch (service) {
 		case "enviados":
@@ -222,8 +222,7 @@ public class IntercambiosManager : MonoBehaviour {
 			tempIC.solicitanteId = g.Value.solicitanteId;
 			tempIC.statusDescription = g.Value.statusDescription;
 			tempIC.status = g.Value.status;
-			string tSTATUSDESCR = g.Value.statusDescription.Replace("_"," ");
-			tempIC.statusDescription = tSTATUSDESCR;
+			tempIC.statusDescription = g.Value.statusDescription.Replace("_"," ");
 			switch (tempIC.status){
 			case("0"):
 				pendientesList.Add (tempIC);
@@ -247,20 +246,20 @@ public class IntercambiosManager : MonoBehaviour {
 		myFilter = filtro;
 	}
 
-	public void SendInfoForEnviados(List<IntercambiosData> dED){
+	public void SendInfoForEnviados(List<IntercambiosData> trades){
 		// The scroll limit and the bottom clamp start again for the list now shown. The limit is one
 		// row pitch (card height plus offset) per entry beyond the first: height 100, offset 10 and
 		// 5 trades give 440; an empty list makes it negative.
-		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (dED.Count - 1);
+		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (trades.Count - 1);
 		applyBottomDragLimit = false;
-		if(dED.Count > 0){
+		if(trades.Count > 0){
 			noLista.SetActive(false);
 			lista.SetActive(true);
 			// Every card receives the whole list; which entry it shows depends on its holder id
 			// inside StickerHolder.
 			for (int i  = 0; i < cards.Count;i++){
-				for(int j = 0; j < dED.Count;j++){
-					cards[i].GetComponent<StickerHolder>().SetHolderIntercambiosData(j,dED[j]);
+				for(int j = 0; j < trades.Count;j++){
+					cards[i].GetComponent<StickerHolder>().SetHolderIntercambiosData(j,trades[j]);
 				}
 				cards[i].GetComponent<IntercambioCard>().SetInfo(cards[i].GetComponent<StickerHolder>().GetNewHolderIntercambioData());
 			}
@@ -313,8 +312,7 @@ public class IntercambiosManager : MonoBehaviour {
 			tempIC.solicitanteId = g.Value.solicitanteId;
 			tempIC.statusDescription = g.Value.statusDescription;
 			tempIC.status = g.Value.status;
-			string tSTATUSDESCR = g.Value.statusDescription.Replace("_"," ");
-			tempIC.statusDescription = tSTATUSDESCR;
+			tempIC.statusDescription = g.Value.statusDescription.Replace("_"," ");
 			switch (tempIC.status){
 			case("0"):
 				pendientesList.Add (tempIC);
@@ -339,15 +337,15 @@ public class IntercambiosManager : MonoBehaviour {
 		SendInfoForRecibidos(recibidosList);
 	}
 
-	public void SendInfoForRecibidos(List<IntercambiosData> iRD){
-		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (iRD.Count - 1);
+	public void SendInfoForRecibidos(List<IntercambiosData> trades){
+		bottomLimitVal = (cards[0].GetComponent<RectTransform>().rect.height + offset) * (trades.Count - 1);
 		applyBottomDragLimit = false;
-		if(iRD.Count > 0){
+		if(trades.Count > 0){
 			noLista.SetActive(false);
 			lista.SetActive(true);
 			for (int i  = 0; i < cards.Count; i++){
-				for(int j = 0; j < iRD.Count; j++){
-					cards[i].GetComponent<StickerHolder>().SetHolderIntercambiosData(j,iRD[j]);
+				for(int j = 0; j < trades.Count; j++){
+					cards[i].GetComponent<StickerHolder>().SetHolderIntercambiosData(j,trades[j]);
 				}
 				cards[i].GetComponent<IntercambioCard>().SetInfo(cards[i].GetComponent<StickerHolder>().GetNewHolderIntercambioData());
 			}
@@ -454,7 +452,7 @@ public class IntercambiosManager : MonoBehaviour {
 		}
 		for (int i = 0; i < cards.Count; i++) {
 			cards[i].GetComponent<StickerHolder>().ResetStickerHolder();
-			cards[i].GetComponent<StickerHolder>().holderID = (int)i;
+			cards[i].GetComponent<StickerHolder>().holderID = i;
 		}
 		// Resets the container position so a newly filtered list starts from the top.
 		rowContainer.position = new Vector3(-10,0,0);
@@ -539,7 +537,6 @@ public class IntercambiosManager : MonoBehaviour {
 
 	void FetchFiguDataCallback(WWW www){
 		if(string.IsNullOrEmpty(www.error)){
-			string temp = www.text;
 			StickerData sD = new StickerData();
 			sD.userLikes = new List<string>();
 			JSONNode N = JSONNode.Parse(www.text);
@@ -606,16 +603,16 @@ public class IntercambiosManager : MonoBehaviour {
 				NotificationData[] notificationData = new NotificationData[n["itemsPerPage"].AsInt];
 				for(int i = 0; i < n["notifications"].Count ; i++){
 					JSONNode notificationNode = n["notifications"][i];
-					NotificationData temp = new NotificationData();
-					temp.clase = notificationNode["clase"].Value;
-					temp.date = DateTime.Parse(notificationNode["date"].Value,null,DateTimeStyles.RoundtripKind);
-					temp.id = notificationNode["id"].AsInt;
+					NotificationData notification = new NotificationData();
+					notification.clase = notificationNode["clase"].Value;
+					notification.date = DateTime.Parse(notificationNode["date"].Value,null,DateTimeStyles.RoundtripKind);
+					notification.id = notificationNode["id"].AsInt;
 					// Only the day of the month is compared, not month or year, so a notification
 					// from the same day number in another month also matches. The id list stops
 					// one notification from reloading twice, and the break means at most one
 					// reload per page.
-					if(temp.clase == "notifications.intercambios" && temp.date.Day == today.Day && !notificationsIDLoaded.Contains(temp.id)){
-						notificationsIDLoaded.Add(temp.id);
+					if(notification.clase == "notifications.intercambios" && notification.date.Day == today.Day && !notificationsIDLoaded.Contains(notification.id)){
+						notificationsIDLoaded.Add(notification.id);
 						DoResetAndReload(true);
 						break;
 					}
