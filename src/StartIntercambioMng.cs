@@ -17,12 +17,12 @@ public class StartIntercambioMng : MonoBehaviour {
 	public RawImage border;
 
 	public void SetInfo(string baseUrlPick,string baseUrlProfilePick,string baseNombre,
-		string baseNumeroFigu,string dID,string desafID,string fID,string probability){
-		intercambioID = dID;
-		desafianteID = desafID;
+		string baseNumeroFigu,string baseIntercambioID,string baseSolicitanteID,string baseFiguID,string probability){
+		intercambioID = baseIntercambioID;
+		desafianteID = baseSolicitanteID;
 		urlProfilePick = baseUrlProfilePick;
 		urlFigu = baseUrlPick;
-		figuID = fID;
+		figuID = baseFiguID;
 		nombre.text = baseNombre;
 		numeroFigu.text = "#" + baseNumeroFigu;
 		// Codes "0" to "3" pick a border texture. Any other value leaves the previous border in
