@@ -23,9 +23,9 @@ public class FriendStickerPanelController : MonoBehaviour
 	/// Each container gets two stickers taken in turn from a circular cursor, then swapped in
 	/// place. With 3 stickers and 2 containers the indexes are 0,1 and then 2,0.
 	/// </summary>
-	public void SetStickersItems(FriendSticker[] fsc, string owner, bool challenge)
+	public void SetStickersItems(FriendSticker[] stickersToShow, string owner, bool challenge)
 	{
-		friendsStickers = fsc;
+		friendsStickers = stickersToShow;
 		stickerOwnerUsername = owner;
 		isChallenge = challenge;
 
@@ -51,9 +51,7 @@ public class FriendStickerPanelController : MonoBehaviour
 					stickers[j] = friendsStickers[lastStickerIdLoaded];
 				}
 
-				FriendSticker f = new FriendSticker();
-
-				f = stickers[0];
+				FriendSticker f = stickers[0];
 				stickers[0] = stickers[1];
 				stickers[1] = f;
 
@@ -71,7 +69,7 @@ public class FriendStickerPanelController : MonoBehaviour
 		if(isChallenge)
 		{
 			// Language id 28 selects Portuguese text; every other id falls back to Spanish.
-			if(LanguageManager.languageID == 28)
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				mainSign.SetText ("¡Estes são os adesivos\nvocê pode desafiar!");
 			}
@@ -82,7 +80,7 @@ public class FriendStickerPanelController : MonoBehaviour
 		}
 		else
 		{
-			if(LanguageManager.languageID == 28)
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				mainSign.SetText ("¡Estes são os adesivos\nvocê pode trocar!");
 			}
@@ -111,9 +109,7 @@ public class FriendStickerPanelController : MonoBehaviour
 				{
 					lastStickerIdLoaded++;
 
-					FriendSticker f = new FriendSticker();
-
-					f = stickers[0];
+					FriendSticker f = stickers[0];
 					stickers[0] = stickers[1];
 					stickers[1] = f;
 
@@ -159,7 +155,7 @@ public class FriendStickerPanelController : MonoBehaviour
 
 		if (friendsStickers.Length == 0) 
 		{
-			if(LanguageManager.languageID == 28)
+			if(LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
 			{
 				EmptyText.text = "<color=#791352>" + stickerOwnerUsername + "</color> atualmente não tem adesivos disponíveis.\n\ntente mais tarde";
 			}
