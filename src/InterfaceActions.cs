@@ -44,9 +44,9 @@ public class InterfaceActions : MonoBehaviour
     private string country;                     // IMPUT PAIS
     private string carrier;                        // INPUT CARRIER       
     public Image ReignImage;                    // Picture Field
-    private GameObject myGo;
+    private GameObject checkedButton;
     public bool doneIgnore = false;
-    private int realValue;
+    private int selectedCountryId;
     /// <summary>
     /// Static because DateCallback is a nested class with no instance, so it can only reach static
     /// state; it seeds the native picker's initial date.
@@ -56,7 +56,7 @@ public class InterfaceActions : MonoBehaviour
     /// Set by DateCallback once a date is chosen; ReciveDate keeps polling until it turns true and
     /// then cancels itself.
     /// </summary>
-    private static bool negrada = false;
+    private static bool dateChosen = false;
 
     public string selectedStickerID;
     public string selectedFriendID;
@@ -126,11 +126,11 @@ public class InterfaceActions : MonoBehaviour
 
     public void CheckButton(GameObject go)
     {
-        myGo = go;
+        checkedButton = go;
     }
 
     /// <summary>
-    /// myGo must be set through CheckButton first, or this throws a null reference.
+    /// checkedButton must be set through CheckButton first, or this throws a null reference.
     /// </summary>
     public void CheckIfFieldIsEmpty(Text myText)
     {
@@ -142,11 +142,11 @@ public class InterfaceActions : MonoBehaviour
         {
             // Writing the trimmed string back turns an all-spaces field into a truly empty one.
             myText.text = myString;
-            myGo.SetActive(false);
+            checkedButton.SetActive(false);
         }
         else
         {
-            myGo.SetActive(true);
+            checkedButton.SetActive(true);
         }
     }
 
@@ -196,7 +196,7 @@ public class InterfaceActions : MonoBehaviour
 
     /// <summary>
     /// The dropdown index is mapped to the id of the matching Countrys entry; an out-of-range index
-    /// keeps the previous realValue.
+    /// keeps the previous selectedCountryId.
     /// </summary>
     public void SetCountry2(Dropdown drop)
     {
@@ -206,15 +206,15 @@ public class InterfaceActions : MonoBehaviour
 
         if (drop.value >= 0 && drop.value < tempList.Count)
         {
-            realValue = int.Parse(tempList[drop.value].id);
+            selectedCountryId = int.Parse(tempList[drop.value].id);
         }
-        country = realValue.ToString();
+        country = selectedCountryId.ToString();
         GoogleAnalyticsV4.instance.LogEvent("Flujo Registro", "Registro_Elige Pais_continuar", "Boton continuar", 9);
         drop.RefreshShownValue();
     }
 
     /// <summary>
-    /// Picks the carrier list from realValue, the country id stored by SetCountry2, so SetCountry2
+    /// Picks the carrier list from selectedCountryId, the country id stored by SetCountry2, so SetCountry2
     /// must run first. Ids not listed fall back to the first list.
     /// </summary>
     public void SetMovileByCountry(Dropdown drop)
@@ -282,57 +282,57 @@ public class InterfaceActions : MonoBehaviour
 
         // The last entry of every list is the "Elige Aqui" prompt, and each drop.value below
         // points to it: index 3 for four entries, 2 for three, 1 for two.
-        List<string> aux = new List<string>();
+        List<string> carriers = new List<string>();
 
-        switch (realValue)
+        switch (selectedCountryId)
         {
             case 4:
-                aux = ArgenList;
+                carriers = ArgenList;
                 drop.value = 3;
                 break;
             case 5:
-                aux = BrazilList;
+                carriers = BrazilList;
                 drop.value = 3;
                 break;
             case 6:
-                aux = ChileList;
+                carriers = ChileList;
                 drop.value = 3;
                 break;
             case 7:
-                aux = ColomList;
+                carriers = ColomList;
                 drop.value = 3;
                 break;
             case 8:
-                aux = EcuadorList;
+                carriers = EcuadorList;
                 drop.value = 3;
                 break;
             case 9:
-                aux = MexiList;
+                carriers = MexiList;
                 drop.value = 3;
                 break;
             case 10:
-                aux = PanamaList;
+                carriers = PanamaList;
                 drop.value = 2;
                 break;
             case 23:
-                aux = paraguayList;
+                carriers = paraguayList;
                 drop.value = 1;
                 break;
 
             default:
-                aux = ArgenList;
+                carriers = ArgenList;
                 drop.value = 3;
                 break;
         }
         // The value has to be set again after the options are rebuilt, because clearing and
         // refilling them does not keep the prompt selected.
         drop.options.Clear();
-        foreach (string item in aux)
+        foreach (string item in carriers)
         {
             drop.options.Add(new Dropdown.OptionData(item));
         }
 
-        switch (realValue)
+        switch (selectedCountryId)
         {
             case 4:
                 drop.value = 3;
@@ -483,14 +483,14 @@ public class InterfaceActions : MonoBehaviour
 
     /// <summary>
     /// Called every 0.35 s from OpenDatePicker; it copies selectedDate into the labels and stops
-    /// once the callback has set negrada.
+    /// once the callback has set dateChosen.
     /// </summary>
     private void ReciveDate()
     {
         birthDate_D_Edit.text = selectedDate.Day.ToString();
         birthDate_M_Edit.text = selectedDate.Month.ToString();
         birthDate_Y_Edit.text = selectedDate.Year.ToString();
-        if (negrada == true)
+        if (dateChosen == true)
         {
             CancelInvoke("ReciveDate");
         }
@@ -615,7 +615,7 @@ public class InterfaceActions : MonoBehaviour
             // Android months run 0–11, so one is taken off here and added back in the callback.
             AndroidJavaObject dialog = new AndroidJavaObject("android.app.DatePickerDialog", activity, new DateCallback(), selectedDate.Year, selectedDate.Month - 1, selectedDate.Day);
             dialog.Call("show");
-            negrada = false;
+            dateChosen = false;
             // This runs on Android's UI thread: the polling is started from Unity's main thread.
             lock (DoOnMainThread.ExecuteOnMainThread)
             DoOnMainThread.ExecuteOnMainThread.Enqueue(() => InvokeRepeating("ReciveDate", 0f, 0.35f));
@@ -771,7 +771,7 @@ public class InterfaceActions : MonoBehaviour
         {
             // Length is in seconds and normalizedTime in loops, so the scene loads once the loop
             // count is larger than the clip length in seconds.
-            if (an.GetCurrentAnimatorStateInfo(0).length < an.GetCurrentAnimatorStateInfo(0).normalizedTime)
+            if (panelAnimator.GetCurrentAnimatorStateInfo(0).length < panelAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime)
             {
                 animActivated = false;
                 loadScene();
@@ -823,15 +823,15 @@ public class InterfaceActions : MonoBehaviour
         if (blackPanel2)
         {
             blackPanel2.SetActive(true);
-            an = blackPanel2.GetComponent<Animator>();
-            an.enabled = true;
-            an.Play("BlackPanel2B", 0);
+            panelAnimator = blackPanel2.GetComponent<Animator>();
+            panelAnimator.enabled = true;
+            panelAnimator.Play("BlackPanel2B", 0);
             animActivated = true;
         }
         sceneToLoad = level;
     }
     private bool animActivated = false;
-    private Animator an;
+    private Animator panelAnimator;
     public void loadScene()
     {
         SceneManager.LoadScene(sceneToLoad);
@@ -868,7 +868,7 @@ public class InterfaceActions : MonoBehaviour
             // Android passes the arguments in the order year, month, day, so these parameter names
             // do not match the values they hold.
             selectedDate = new System.DateTime(dayOfMonth, monthOfYear + 1, year);
-            negrada = true;
+            dateChosen = true;
 
         }
     }
