@@ -92,13 +92,13 @@ public class User : MonoBehaviour
     public static void LogIn(string username, string password) 
     {
         Request.ClearHeaders();
-        WWWForm word = new WWWForm();
+        WWWForm form = new WWWForm();
 
         userName = username;
-        word.AddField("username", username);
-        word.AddField("password", password);
+        form.AddField("username", username);
+        form.AddField("password", password);
         Request.SetHeader("Content-Type", "application/x-www-form-urlencoded");
-        Request.DoOnServer(serviceUrl + "authenticates", true, word, CallbackApiKey);
+        Request.DoOnServer(serviceUrl + "authenticates", true, form, CallbackApiKey);
 		userToUse = username;
 		passToUse = password;
     }
@@ -114,8 +114,7 @@ public class User : MonoBehaviour
     {
 		if (string.IsNullOrEmpty(www.error) && !www.text.Contains("notCorrectPass") && !www.text.Contains("noAccount"))
         {
-            APIService apiService = new APIService();
-            apiService = JsonUtility.FromJson<APIService>(www.text);
+            APIService apiService = JsonUtility.FromJson<APIService>(www.text);
 
 			Request.SetHeader("apiKey", apiService.apiKey);
 			Request.SetHeader("Content-Type", string.Empty);
@@ -150,10 +149,10 @@ public class User : MonoBehaviour
 	{
 		if (www.text.Contains("userunauthorized"))
 		{
-			string u = PlayerPrefs.GetString("user");
-			string p = PlayerPrefs.GetString("pass");
+			string savedUser = PlayerPrefs.GetString("user");
+			string savedPass = PlayerPrefs.GetString("pass");
 
-			LogIn(u, p);
+			LogIn(savedUser, savedPass);
 		}
 		else if (string.IsNullOrEmpty(www.error))
 		{
@@ -351,7 +350,7 @@ public class User : MonoBehaviour
 			UserDataUIFill userUI = GameObject.Find("Canvas").GetComponent<UserDataUIFill>();
 			if(userUI != null)
 			{
-				userUI.GetComponent<UserDataUIFill>().SendMessage("ReSetInfo");
+				userUI.SendMessage("ReSetInfo");
 			}
 
 			if (SceneManager.GetActiveScene().name == "Perfil")
@@ -411,10 +410,10 @@ public class User : MonoBehaviour
 	{
 		Loader.InstanceLoader();
 
-		UserDataRegister userData = new UserDataRegister();
-		userData.username = username;
+		UserDataRegister registerData = new UserDataRegister();
+		registerData.username = username;
 
-		string json = JsonUtility.ToJson(userData);
+		string json = JsonUtility.ToJson(registerData);
 		byte[] jsonByte = System.Text.Encoding.UTF8.GetBytes (json);
 
 		Request.SetHeader("Content-Type", "application/json");
@@ -447,8 +446,7 @@ public class User : MonoBehaviour
 			}
 			else
 			{
-				APIServiceTest apiService = new APIServiceTest();
-				apiService = JsonUtility.FromJson<APIServiceTest>(www.text);
+				APIServiceTest apiService = JsonUtility.FromJson<APIServiceTest>(www.text);
 
 				Request.SetHeader("apiKey", apiService.api_key);
 
@@ -474,11 +472,11 @@ public class User : MonoBehaviour
 	//Pcontra perdida
 	public static void ForgotPassword(string email)
 	{
-		WWWForm word = new WWWForm();
+		WWWForm form = new WWWForm();
 
-		word.AddField("email", email);
+		form.AddField("email", email);
 		Request.SetHeader("Content-Type", "application/x-www-form-urlencoded");
-		Request.DoOnServer(serviceUrl + "forgotPass", true, word, CallbackForgotPassService);
+		Request.DoOnServer(serviceUrl + "forgotPass", true, form, CallbackForgotPassService);
 	}
 
 	private static void CallbackForgotPassService(WWW www)
@@ -507,12 +505,12 @@ public class User : MonoBehaviour
 	{
 		if (field != null && value != null)
 		{
-			WWWForm word = new WWWForm();
+			WWWForm form = new WWWForm();
 
-			word.AddField("field", field);
-			word.AddField("value", value);
+			form.AddField("field", field);
+			form.AddField("value", value);
 			Request.SetHeader("Content-Type", "application/x-www-form-urlencoded");
-			Request.DoOnServer(serviceUrl + "gratificationRegisters", true, word, (www) => { });
+			Request.DoOnServer(serviceUrl + "gratificationRegisters", true, form, (www) => { });
 		}
 	}
 
@@ -585,7 +583,7 @@ public class User : MonoBehaviour
 
 		foreach (KeyValuePair<string, string> entry in data)
 		{
-			string field = entry.Key.ToString();
+			string field = entry.Key;
 			string value = entry.Value;
 
 			if (field == "birthDate")
