@@ -70,9 +70,7 @@ public class LogInMng : MonoBehaviour
      // On error the list stays as it was. The response text is logged in either case.
      if(string.IsNullOrEmpty(www.error))
      {
-       AbrirPrimerPaquete abrir = new AbrirPrimerPaquete();
-       // The parsed object replaces the instance created just above.
-       abrir = JsonUtility.FromJson<AbrirPrimerPaquete>(www.text);
+       AbrirPrimerPaquete abrir = JsonUtility.FromJson<AbrirPrimerPaquete>(www.text);
 
       for(int i = 0; i < abrir.figuritas.Length; i++)
       {
