@@ -24,7 +24,7 @@ public class EditAnim : MonoBehaviour
     InputField data_numero;
     
     int data_indicePaisElegirAqui;
-    int data_indiceAreaElegirAqui;
+    int data_indiceMovilElegirAqui;
 
     public float percentaje;
     public Text percentajeTxt;
@@ -186,7 +186,7 @@ public class EditAnim : MonoBehaviour
                     {
                         if (data_movil.options[j].text.CompareTo("Elige Aqui") == 0)
                         {
-                            data_indiceAreaElegirAqui = j;
+                            data_indiceMovilElegirAqui = j;
                             data_movil.value = j;
                         }
                     }
@@ -260,13 +260,13 @@ public class EditAnim : MonoBehaviour
 
         if (StepList[step].name.CompareTo("Pais") == 0 && !User.alreadyPais)
         {
-            Dropdown data_pais=StepList[step].GetComponentInChildren<Dropdown>();
-            for (int j = 0; j < data_pais.options.Count; j++)
+            Dropdown paisDropdown=StepList[step].GetComponentInChildren<Dropdown>();
+            for (int j = 0; j < paisDropdown.options.Count; j++)
             {
-                if (data_pais.options[j].text.CompareTo("Elige aqui") == 0)
+                if (paisDropdown.options[j].text.CompareTo("Elige aqui") == 0)
                 {
                     data_indicePaisElegirAqui = j;
-                    data_pais.value = j;
+                    paisDropdown.value = j;
                 }
             }
         }
@@ -330,7 +330,7 @@ public class EditAnim : MonoBehaviour
                 }
                 if (StepList[checkIndex].name.CompareTo("Movil") == 0)
                 {
-                    if (User.alreadyCarrier || data_movil.value != data_indiceAreaElegirAqui)
+                    if (User.alreadyCarrier || data_movil.value != data_indiceMovilElegirAqui)
                     {
                         percentaje += currentPercentaje;
                     }
@@ -434,7 +434,7 @@ public class EditAnim : MonoBehaviour
     void ErrorMsj(string error)
     {
         // The message is attached to the object named "Canvas" and centered at full scale.
-        GameObject go = (GameObject)Instantiate(Resources.Load("ErrorMsjMail"),GameObject.Find ("Canvas").transform) as GameObject;
+        GameObject go = (GameObject)Instantiate(Resources.Load("ErrorMsjMail"),GameObject.Find ("Canvas").transform);
         go.GetComponentInChildren<Text>().text = error;
         go.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         go.GetComponent<RectTransform>().localScale = Vector3.one;
