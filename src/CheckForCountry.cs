@@ -23,13 +23,12 @@ public class CheckForCountry : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            string brthData = www.text;
-            SimpleJSON.JSONNode countryJson = SimpleJSON.JSONNode.Parse(brthData);
-            SimpleJSON.JSONArray bjsonarray = countryJson.AsArray;
+            SimpleJSON.JSONNode countryJson = SimpleJSON.JSONNode.Parse(www.text);
+            SimpleJSON.JSONArray countryArray = countryJson.AsArray;
 
-            for (int i = 0; i < bjsonarray.Count; i++)
+            for (int i = 0; i < countryArray.Count; i++)
             {
-                myCountry.Add(JsonUtility.FromJson<Countrys>(bjsonarray[i].ToString()));
+                myCountry.Add(JsonUtility.FromJson<Countrys>(countryArray[i].ToString()));
             }
 
             for (int i = 0; i < myCountry.Count; i++)
