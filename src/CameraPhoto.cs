@@ -17,7 +17,7 @@ public class CameraPhoto : MonoBehaviour
 
     public RectTransform rawImageTransform;
 
-    private Image rawimage;
+    private Image image;
 
     bool photoTaken = false;
 
@@ -29,14 +29,14 @@ public class CameraPhoto : MonoBehaviour
     {
         devices = WebCamTexture.devices;
 
-        rawimage = GetComponent<Image>();
+        image = GetComponent<Image>();
         webCamTexture = new WebCamTexture();
-        rawimage.material.mainTexture = webCamTexture;
+        image.material.mainTexture = webCamTexture;
         webCamTexture.Play();
         // Until the camera delivers its first frame the texture reports a 16x16 placeholder, so the
         // width and height are read only once it is larger.
         yield return new WaitUntil(() => webCamTexture.width > 16);
-        float currentAspectRatio = (float)webCamTexture.width / (float)webCamTexture.height;
+        float currentAspectRatio = (float)webCamTexture.width / webCamTexture.height;
         Vector2 v = rawImageTransform.sizeDelta;
         // Keeps the height and sets the width from the feed's ratio, so a 640x480 feed on a
         // 300-high rect gives a width of 400.

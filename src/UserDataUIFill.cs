@@ -293,14 +293,14 @@ public class UserDataUIFill : MonoBehaviour
 		StartCoroutine(SetImage(url, pick));
 	}
 
-	IEnumerator CheckIfImageWorks(string url, GameObject profilePick)
+	IEnumerator CheckIfImageWorks(string url, GameObject pick)
 	{			
 		WWW www = new WWW(url);
 		yield return www;
 
 		if (!www.text.Contains("errorCode"))
 		{			
-			StartCoroutine(SetImage(url, profilePick));
+			StartCoroutine(SetImage(url, pick));
 		}
 	}
 
@@ -330,7 +330,7 @@ public class UserDataUIFill : MonoBehaviour
 			if (aspectFitter) 
 			{
 				aspectFitter.aspectMode = AspectRatioFitter.AspectMode.EnvelopeParent;
-				aspectFitter.aspectRatio = (float)tex.width / (float)tex.height;
+				aspectFitter.aspectRatio = (float)tex.width / tex.height;
 			}			
 		}
 
