@@ -64,7 +64,7 @@ public class Request : MonoBehaviour
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             Loader.DestroyLoader();
-            if (LanguageManager.languageID == 28)
+            if (LanguageManager.languageID == (int)LanguageManager.LanguagesIds.PORTUGUESE)
             {
                 ErrorMsj("Por favor, verifique sua conexão com a internet e tente novamente.");
             }
