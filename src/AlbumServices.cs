@@ -132,14 +132,14 @@ public class AlbumServices : MonoBehaviour
         if (string.IsNullOrEmpty(www.error))
         {
             JSONNode albumJSON = JSON.Parse(www.text);
-            AlbumInfo iAlbumInfoo = new AlbumInfo();
-            iAlbumInfoo.id = albumJSON["id"].AsInt;
-            iAlbumInfoo.numero = albumJSON["numero"].AsInt;
-            iAlbumInfoo.description = albumJSON["description"];
-            iAlbumInfoo.name_es = albumJSON["name-es"];
-            iAlbumInfoo.name_br = albumJSON["name-br"];
+            AlbumInfo albumInfo = new AlbumInfo();
+            albumInfo.id = albumJSON["id"].AsInt;
+            albumInfo.numero = albumJSON["numero"].AsInt;
+            albumInfo.description = albumJSON["description"];
+            albumInfo.name_es = albumJSON["name-es"];
+            albumInfo.name_br = albumJSON["name-br"];
             if (debugFlag)
-                Debug.Log("ID: " + iAlbumInfoo.id + "- Number: " + iAlbumInfoo.numero + "- Description: " + iAlbumInfoo.description + "- Nombre en Español: " + iAlbumInfoo.name_es + "- Nombre en Portugues: " + iAlbumInfoo.name_br + ".");
+                Debug.Log("ID: " + albumInfo.id + "- Number: " + albumInfo.numero + "- Description: " + albumInfo.description + "- Nombre en Español: " + albumInfo.name_es + "- Nombre en Portugues: " + albumInfo.name_br + ".");
         }
         else
         {

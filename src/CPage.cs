@@ -55,14 +55,14 @@ public class CPage : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode albumsJSON = JSON.Parse(www.text);
-			PageInfo iPageInfoo = pageData;
+			PageInfo pageInfo = pageData;
 			// The response nests the page fields under "pagina" and the sticker list under
 			// "figuritas".
-			iPageInfoo.id = albumsJSON["pagina"]["id"].AsInt;
-			iPageInfoo.number = albumsJSON["pagina"]["number"].AsInt;
-			iPageInfoo.image = albumsJSON["pagina"]["image"];
+			pageInfo.id = albumsJSON["pagina"]["id"].AsInt;
+			pageInfo.number = albumsJSON["pagina"]["number"].AsInt;
+			pageInfo.image = albumsJSON["pagina"]["image"];
 			if (debugFlag)
-				Debug.Log("Page ID: " + iPageInfoo.id + "- Page Number: " + iPageInfoo.number + "- Page Image: " + iPageInfoo.image + ".");
+				Debug.Log("Page ID: " + pageInfo.id + "- Page Number: " + pageInfo.number + "- Page Image: " + pageInfo.image + ".");
 			StickerData iStickerData;
 			for (int i = 0; i < albumsJSON["figuritas"].Count; ++i)
 			{

@@ -54,20 +54,20 @@ public class CSection : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			JSONNode albumsJSON = JSON.Parse(www.text);
-			PageInfo iPageInfoo = new PageInfo();
+			PageInfo pageInfo = new PageInfo();
 			for (int i = 0; i < albumsJSON["current"]["pages"].Count; ++i)
 			{
-				iPageInfoo = new PageInfo();
-				iPageInfoo.id = albumsJSON["current"]["pages"][i]["id"].AsInt;
-				iPageInfoo.seccionId = albumsJSON["current"]["pages"][i]["seccion"].AsInt;
-				iPageInfoo.number = albumsJSON["current"]["pages"][i]["number"].AsInt;
+				pageInfo = new PageInfo();
+				pageInfo.id = albumsJSON["current"]["pages"][i]["id"].AsInt;
+				pageInfo.seccionId = albumsJSON["current"]["pages"][i]["seccion"].AsInt;
+				pageInfo.number = albumsJSON["current"]["pages"][i]["number"].AsInt;
 				// The page image comes from the "backgroundImage" key.
-				iPageInfoo.image = albumsJSON["current"]["pages"][i]["backgroundImage"];
+				pageInfo.image = albumsJSON["current"]["pages"][i]["backgroundImage"];
 				if (debugFlag)
-					Debug.Log("ID: " + iPageInfoo.id + "- Seccion ID: " + iPageInfoo.seccionId + "- Number: " + iPageInfoo.number + "- URL Image: " + iPageInfoo.image + ".");
+					Debug.Log("ID: " + pageInfo.id + "- Seccion ID: " + pageInfo.seccionId + "- Number: " + pageInfo.number + "- URL Image: " + pageInfo.image + ".");
 				// Pages are keyed by number, not by id. A repeated number throws
 				// ArgumentException, and so does calling GetSectionPages twice on one instance.
-				pages.Add(iPageInfoo.number, new CPage(iPageInfoo));
+				pages.Add(pageInfo.number, new CPage(pageInfo));
 			}
 		}
 		else
